@@ -1,0 +1,84 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// A company row. Its labels are filled once in Start from Company.
+/// </summary>
+public class CompanyShowItem : MonoBehaviour
+{
+    public Text companyText;
+
+    public Text companyTypeText;
+
+    public Text supplyText;
+
+    public Text purchaseText;
+
+    private Company _company;
+
+    public Company Company
+    {
+        get
+        {
+            return _company;
+        }
+        set
+        {
+            _company = value;
+        }
+    }
+
+    private void Start()
+    {
+        Init();
+    }
+
+    private void Init()
+    {
+        if (Company != null)
+        {
+            companyText.text = Company.CompanyName;
+            // Relation type 1 shows "供", and every other value shows "采".
+            companyTypeText.text = (Company.CompanyRelationType == 1) ? "供" : "采";
+            string empty = string.Empty;
+            empty = "供应：";
+            // At most three names are listed, followed by ".." when there are more. An empty list
+            // leaves only the label.
+            if (Company.CompanySupply.Count > 0)
+            {
+                for (int i = 0; i < Company.CompanySupply.Count; i++)
+                {
+                    if (i < 3)
+                    {
+                        empty = empty + Company.CompanySupply[i] + " ";
+                        continue;
+                    }
+                    empty += "..";
+                    break;
+                }
+            }
+            supplyText.text = empty;
+            empty = "采购：";
+            if (Company.CompanyPurchase.Count > 0)
+            {
+                for (int j = 0; j < Company.CompanyPurchase.Count; j++)
+                {
+                    if (j < 3)
+                    {
+                        empty = empty + Company.CompanyPurchase[j] + " ";
+                        continue;
+                    }
+                    empty += "..";
+                    break;
+                }
+            }
+            purchaseText.text = empty;
+        }
+    }
+
+    public void OnClick()
+    {
+        MonoSingletonBase<SoundManage>.Instance.PlayOnceSound(SoundManage.SoundTypeEnum.Click);
+        MonoSingletonBase<TradeManage>.Instance.ShowChooseCompany(Company);
+    }
+}

@@ -1,0 +1,64 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class ResourcePoolManage
+{
+    private GameObject itemMoveprefab; //选项prefab
+    private Queue<ItemMove> itemMovePool;
+    private Transform itemMovePatentTrans;
+
+    //创建资源池
+    public ResourcePoolManage(GameObject obj, Transform parent, int count)
+    {
+        itemMoveprefab = obj;
+        itemMovePool = new Queue<ItemMove>(count);
+        itemMovePatentTrans = parent;
+        for (int i=0; i<count; i++)
+        {
+            GameObject itemMoveObj = GameObject.Instantiate(itemMoveprefab);
+            itemMoveObj.transform.parent = itemMovePatentTrans;
+            itemMoveObj.name = "itemMove0" + i;
+            SetItemActive(false, itemMoveObj);
+            itemMovePool.Enqueue(itemMoveObj.GetComponent<ItemMove>());
+        }
+    }
+
+    //从池中拿去对象
+    public ItemMove GetItemMove()
+    {
+        ItemMove item = null;
+        if (itemMovePool.Count > 0)
+        {
+            item = itemMovePool.Dequeue();
+            item.transform.position = itemMovePatentTrans.position;
+        }
+        else
+        {
+            item = GameObject.Instantiate(itemMoveprefab).GetComponent<ItemMove>();
+            item.transform.SetParent(itemMovePatentTrans);
+        }
+        return item;
+    }
+
+    //回收对象到池中
+    public void Recycle(ItemMove obj)
+    {
+        SetItemActive(false, obj.gameObject);
+        itemMovePool.Enqueue(obj);
+    }
+
+    /// <summary>
+    /// 设置物品激活状态（隐藏时将物品移出父级区域）
+    /// </summary>
+    /// <param name="isActive"></param>
+    /// <param name="obj"></param>
+    public void SetItemActive(bool isActive, GameObject obj)
+    {
+        // Hiding only moves the object to (-5, -5) and leaves it active. Passing true does
+        // nothing.
+        if (!isActive)
+        {
+            obj.transform.position = new Vector2(-5, -5);
+        }
+    }
+}
