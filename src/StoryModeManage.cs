@@ -171,3 +171,148 @@ public class StoryModeItem : MonoBehaviour
         }
     }
 }
+
+/// <summary>
+/// 故事模式管理
+/// </summary>
+public class StoryModeManage : MonoSingletonBase<StoryModeManage>
+{
+    /// <summary>
+    /// 所有故事模式
+    /// </summary>
+    public List<StoryMode> storyModeBooks = new List<StoryMode>();
+
+    /// <summary>
+    /// 故事模式信息文本
+    /// </summary>
+    public Text storyInfoText;
+
+    /// <summary>
+    /// 是否允许资金不足时照常支出
+    /// </summary>
+    [SerializeField]
+    private bool isIgnoreCash;
+
+    private StoryMode currStoryMode;
+
+    public StoryMode CurrStoryMode
+    {
+        get { return currStoryMode; }
+        set { currStoryMode = value; }
+    }
+
+    private void Awake()
+    {
+        string storyName = PlayerPrefs.GetString("storyMode");
+        CurrStoryMode = storyModeBooks.Find(x => x.storyModeName == storyName);
+        if (CurrStoryMode == null)
+        {
+            CurrStoryMode = storyModeBooks.Find(x => x.storyModeName == "富二代的娱乐人生");
+        }
+    }
+
+    /// <summary>
+    /// 新游戏设置当前故事模式，并应用其初始条件
+    /// </summary>
+    public void TrySetCurrStoryMode(string storyModeName)
+    {
+        StoryMode storyMode = storyModeBooks.Find(x => x.storyModeName == storyModeName);
+        if (storyMode != null)
+        {
+            CurrStoryMode = storyMode;
+            // 等所有物体Start完成（科技树列表等）后再应用
+            StartCoroutine(InitStoryMode(storyMode));
+        }
+    }
+
+    System.Collections.IEnumerator InitStoryMode(StoryMode storyMode)
+    {
+        yield return null;
+        MonoSingletonBase<PropertyManage>.Instance.Cash = storyMode.storyInitMoney;
+        MonoSingletonBase<MarketManage>.Instance.MarketChangeRate = storyMode.storyMarketChangeTime;
+        for (int i = 0; i < storyMode.storyInitTechs.Count; i++)
+        {
+            MonoSingletonBase<TechTreeManage>.Instance.SetUnLockTech(storyMode.storyInitTechs[i]);
+        }
+        if (!string.IsNullOrEmpty(storyMode.storyInitRoomJson))
+        {
+            List<SaveRoomItem> saveRoomItems = JsonConvert.DeserializeObject<List<SaveRoomItem>>(storyMode.storyInitRoomJson);
+            for (int i = 0; i < saveRoomItems.Count; i++)
+            {
+                SaveRoomItem saveRoom = saveRoomItems[i];
+                string machineName = saveRoom.machine?.machineName ?? saveRoom.saveDigging?.diggingName ?? saveRoom.saveWeapon?.weaponName ?? string.Empty;
+                Vector2 pos = saveRoom.roomPos.GetPos();
+                MonoSingletonBase<FactoryInfoPanel>.Instance.TryAddRoomItem(saveRoom.roomType, saveRoom.roomName, machineName, pos, saveRoom.taskPriority, saveRoom.isInstallSolarPower);
+                MonoSingletonBase<RoomManage>.Instance.TrySetRoomCreateStatus(pos, true);
+            }
+        }
+        if (storyMode.storyInitMaterials != null)
+        {
+            for (int i = 0; i < storyMode.storyInitMaterials.Count; i++)
+            {
+                TryAddMaterialToWareHouse(storyMode.storyInitMaterials[i].itemName, storyMode.storyInitMaterials[i].itemNum);
+            }
+        }
+        MonoSingletonBase<ItemStatisticManage>.Instance.TryUpdatePollution();
+    }
+
+    /// <summary>
+    /// 初始材料放入仓库存储箱
+    /// </summary>
+    private void TryAddMaterialToWareHouse(string itemName, float itemNum)
+    {
+        List<RoomItem> roomItemList = MonoSingletonBase<FactoryInfoPanel>.Instance.roomItemList;
+        for (int i = 0; i < roomItemList.Count && itemNum > 0; i++)
+        {
+            if (roomItemList[i].RoomType != RoomTypeEnum.Warehouse || roomItemList[i].WareHouse == null)
+            {
+                continue;
+            }
+            List<CacheBox> cacheBoxes = roomItemList[i].WareHouse.cacheBoxeList;
+            for (int j = 0; j < cacheBoxes.Count && itemNum > 0; j++)
+            {
+                ProductionMaterial boxItems = cacheBoxes[j].CurrCacheItems;
+                if ((boxItems.itemName == string.Empty || boxItems.itemName == itemName) && cacheBoxes[j].IsAllowItem(itemName))
+                {
+                    float num = Mathf.Min(itemNum, cacheBoxes[j].Accommodation - boxItems.itemNum);
+                    if (num > 0)
+                    {
+                        boxItems.itemName = itemName;
+                        boxItems.itemNum += num;
+                        itemNum -= num;
+                    }
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// 获取当前故事模式允许的物品类型
+    /// </summary>
+    public List<string> TryGetCurrStoryModeAllowItemTypes()
+    {
+        if (CurrStoryMode.storyJustAllowItemType.Count > 0)
+        {
+            return new List<string>(CurrStoryMode.storyJustAllowItemType);
+        }
+        List<string> itemTypes = new List<string>(MonoSingletonBase<ItemManage>.Instance.TryGetItemStrs());
+        itemTypes.RemoveAll(x => x == string.Empty || CurrStoryMode.storyLimitItemType.Contains(x));
+        return itemTypes;
+    }
+
+    public bool IsIgnoreCash()
+    {
+        return isIgnoreCash;
+    }
+
+    /// <summary>
+    /// 点击选择故事模式
+    /// </summary>
+    public void OnClickStoryModeItem(StoryModeItem storyModeItem)
+    {
+        MonoSingletonBase<SoundManage>.Instance.PlayOnceSound(SoundManage.SoundTypeEnum.Click);
+        CurrStoryMode = storyModeItem.StoryMode;
+        PlayerPrefs.SetString("storyMode", CurrStoryMode.storyModeName);
+        storyInfoText.text = CurrStoryMode.TryGetStoryInfoStr();
+    }
+}
