@@ -48,7 +48,7 @@ namespace UnityEngine
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => Engine.DestroyNow(obj, true);
         public static void DontDestroyOnLoad(Object target) { }
 
-        public static Object FindObjectOfType(Type type) => Engine.ActiveComponents(type).FirstOrDefault();
+        public static Object FindObjectOfType(Type type) => Engine.FirstActive(type);
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
         public static Object[] FindObjectsOfType(Type type) => Engine.ActiveComponents(type).ToArray();
         public static T[] FindObjectsOfType<T>() where T : Object => Engine.ActiveComponents(typeof(T)).Cast<T>().ToArray();
@@ -290,6 +290,7 @@ namespace UnityEngine
         public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetSiblingIndex(int index)
         {
+            if (parentT == null && go.isAsset) return;
             var list = Siblings;
             list.Remove(this);
             int seen = 0;

@@ -127,8 +127,8 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = -5, AllLayers = -1;
         static HashSet<(int, int)> contacts = new HashSet<(int, int)>();
 
-        static IEnumerable<Collider2D> Live(int mask) => Engine.all.OfType<Collider2D>()
-            .Where(c => !c.destroyed && c.enabled && !c.go.isAsset && c.go.activeInHierarchy && (mask == 0 || (mask & (1 << c.go.layer)) != 0)).ToList();
+        static List<Collider2D> Live(int mask) => Engine.colliders
+            .Where(c => c.enabled && Engine.InScene(c) && (mask == 0 || (mask & (1 << c.go.layer)) != 0)).ToList();
 
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {

@@ -86,8 +86,8 @@ namespace UnityEngine
         {
             get
             {
-                foreach (var c in Engine.all)
-                    if (c is Camera cam && !c.destroyed && cam.enabled && !c.go.isAsset && c.go.CompareTag("MainCamera") && c.go.activeInHierarchy) return cam;
+                foreach (var cam in Engine.cameras)
+                    if (cam.enabled && cam.go.CompareTag("MainCamera") && Engine.InScene(cam)) return cam;
                 return null;
             }
         }

@@ -182,7 +182,14 @@ namespace UnityEngine.UI
         public int value
         {
             get => val;
-            set { if (val == value) return; val = value; RefreshShownValue(); onValueChanged.Invoke(value); }
+            set
+            {
+                if (options.Count > 0) value = Mathf.Clamp(value, 0, options.Count - 1);
+                if (val == value) return;
+                val = value;
+                RefreshShownValue();
+                onValueChanged.Invoke(value);
+            }
         }
         public void AddOptions(List<string> items) => options.AddRange(items.Select(s => new OptionData(s)));
         public void AddOptions(List<OptionData> items) => options.AddRange(items);
