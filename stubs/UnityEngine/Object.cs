@@ -144,9 +144,9 @@ namespace UnityEngine
         }
 
         public static GameObject Find(string name) =>
-            Engine.SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+            Engine.SceneObjects().FirstOrDefault(g => g.name == name && !g.hidden && g.activeInHierarchy);
         public static GameObject FindWithTag(string tag) =>
-            Engine.SceneObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
+            Engine.SceneObjects().FirstOrDefault(g => g.tag == tag && !g.hidden && g.activeInHierarchy);
         public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
     }
 

@@ -138,10 +138,15 @@ namespace UnityEngine
             foreach (var c in Live(layerMask))
             {
                 float t = c.RayHit(origin, d);
-                if (t >= 0 && t <= distance && t < bestT) { bestT = t; best = new RaycastHit2D { collider = c, point = origin + d * t, distance = t }; }
+                if (t < 0 || t > distance || t > bestT) continue;
+                if (t == bestT && Area(c) >= Area(best.collider)) continue;
+                { bestT = t; best = new RaycastHit2D { collider = c, point = origin + d * t, distance = t }; }
             }
             return best;
         }
+
+        // Among hits at the same distance the smallest shape wins (a person standing in a room).
+        static float Area(Collider2D c) => c.HalfSize.x * c.HalfSize.y;
 
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = DefaultRaycastLayers) =>
             Live(layerMask).Where(c => c.OverlapCircle(point, radius)).ToArray();

@@ -30,9 +30,9 @@ namespace UnityEngine
                 for (var t = type; t != null && t != typeof(object); t = t.BaseType)
                     foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if (f.IsNotSerialized || f.IsLiteral) continue;
+                        if (f.IsNotSerialized || f.IsLiteral || f.IsInitOnly) continue;
                         if (IsEngineType(f.DeclaringType)) { list.Add(f); continue; }
-                        if (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
+                        if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
                         if (CanSerialize(f.FieldType)) list.Add(f);
                     }
                 return fieldCache[type] = list.ToArray();
