@@ -238,7 +238,7 @@ namespace UnityEngine
         static readonly JsonSerializerOptions opts = new JsonSerializerOptions
         {
             IncludeFields = true, PropertyNameCaseInsensitive = true,
-            NumberHandling = JsonNumberHandling.AllowReadingFromString, Converters = { new JsonStringEnumConverter() }
+            NumberHandling = JsonNumberHandling.AllowReadingFromString, Converters = { new JsonStringEnumConverter(), new ColorConverter() }
         };
 
         internal static void ClearCache() => cache.Clear();
@@ -344,6 +344,23 @@ namespace UnityEngine
                 }
             }
             return componentTypes.TryGetValue(name, out var r) ? r : null;
+        }
+    }
+
+    // Colors in prefab JSON: {"r","g","b"} with "a" optional (1 when left out).
+    class ColorConverter : JsonConverter<Color>
+    {
+        public override Color Read(ref Utf8JsonReader reader, Type typeToConvert, JsonSerializerOptions options)
+        {
+            using var doc = JsonDocument.ParseValue(ref reader);
+            float F(string k, float d) => doc.RootElement.TryGetProperty(k, out var v) ? v.GetSingle() : d;
+            return new Color(F("r", 0), F("g", 0), F("b", 0), F("a", 1));
+        }
+        public override void Write(Utf8JsonWriter writer, Color value, JsonSerializerOptions options)
+        {
+            writer.WriteStartObject();
+            writer.WriteNumber("r", value.r); writer.WriteNumber("g", value.g); writer.WriteNumber("b", value.b); writer.WriteNumber("a", value.a);
+            writer.WriteEndObject();
         }
     }
 
