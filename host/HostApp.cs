@@ -130,7 +130,7 @@ public static class HostApp
     static List<Component> Live(string typeName)
     {
         Type type = ComponentType(typeName);
-        return Engine.SceneObjects().SelectMany(go => go.GetComponents(type)).ToList();
+        return Engine.SceneObjects().SelectMany(go => go.GetComponents<Component>()).Where(type.IsInstanceOfType).ToList();
     }
 
     /// <summary>"Type" or "Type#n": the n-th live instance, active ones first.</summary>
