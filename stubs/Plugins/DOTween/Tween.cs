@@ -103,7 +103,8 @@ namespace DG.Tweening
                 to = endFrom(from);
             }
             elapsed += dt;
-            if (elapsed >= duration)
+            // A little slack so that frame times summing to the duration end it on that frame.
+            if (elapsed >= duration - 1e-4f)
             {
                 setter(to);
                 return true;
