@@ -15,6 +15,11 @@ public static class GameData
 {
     static readonly JsonSerializer serializer = JsonSerializer.Create(new JsonSerializerSettings { ContractResolver = new SerializedFieldResolver() });
 
+    public static List<StoryMode> StoryModes()
+    {
+        return Load<StoryMode>("StoryModes");
+    }
+
     public static List<T> Load<T>(string name)
     {
         return Records(name).ToObject<List<T>>(serializer);

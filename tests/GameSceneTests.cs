@@ -1,7 +1,5 @@
-using System;
-using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class GameSceneTests
@@ -9,35 +7,12 @@ public class GameSceneTests
     [Fact]
     public void GameSceneRunsAGameDayWithoutExceptions()
     {
-        var exceptions = new List<string>();
-        Application.LogCallback log = (message, stack, type) =>
-        {
-            if (type == LogType.Exception)
-                exceptions.Add(message + "\n" + stack);
-        };
-        Application.logMessageReceived += log;
-        try
-        {
-            Engine.Reset();
-            Engine.ResourcesPath = ResourcesFolder();
-            Engine.SceneBuilder = s => { if (s == "GameScene") GameScene.Build(); };
-            Engine.Boot();
-            Engine.LoadScene("GameScene");
-            Engine.Run(24f);
-        }
-        finally
-        {
-            Application.logMessageReceived -= log;
-        }
+        TestHost.Start();
+        TestHost.Run("call MainGamePanel.OnClickNewGame");
+        Engine.Step();
+        Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
         Assert.Empty(GameScene.Missing);
-        Assert.Empty(exceptions);
-    }
-
-    static string ResourcesFolder()
-    {
-        for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
-            if (Directory.Exists(Path.Combine(dir.FullName, "src", "Resources")))
-                return Path.Combine(dir.FullName, "src", "Resources");
-        throw new DirectoryNotFoundException("src/Resources");
+        Engine.Run(24f);
+        Assert.Empty(TestHost.Exceptions);
     }
 }
