@@ -342,7 +342,7 @@ public class GameEventManage : MonoSingletonBase<GameEventManage>
                         string mineral = minerals[UnityEngine.Random.Range(0, minerals.Length)];
                         //随机找个区域位置
                         Vector2 randomPos = MonoSingletonBase<RoomManage>.Instance.TryGetRandomPos();
-                        RoomItem createRoomItem = MonoSingletonBase<FactoryInfoPanel>.Instance.TryAddRoomItem(RoomTypeEnum.Digging, "陨石", mineral, randomPos, 2);
+                        RoomItem createRoomItem = MonoSingletonBase<FactoryInfoPanel>.Instance.TryAddRoomItem(RoomTypeEnum.Digging, "陨石", mineral, randomPos, 2, false);
                         // TryAddRoomItem can return null. Storage is set only when a digging room
                         // was actually created.
                         if (createRoomItem != null && createRoomItem.RoomType == RoomTypeEnum.Digging)

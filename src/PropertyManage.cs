@@ -564,7 +564,7 @@ public class PropertyManage : MonoSingletonBase<PropertyManage>
         List<BankLoanShowItem> bankLoanList = MonoSingletonBase<TradeManage>.Instance.BankLoanList;
         for (int i = 0; i < bankLoanList.Count; i++)
         {
-            if (bankLoanList[i].BankLoanStatus == BankLoanStatus.ON)
+            if (bankLoanList[i].BankLoanStatus == BankLoanShowItem.bankLoanStatusEnum.Going)
             {
                 totalLoan += bankLoanList[i].Bankloan.Money;
             }
@@ -588,7 +588,7 @@ public class PropertyManage : MonoSingletonBase<PropertyManage>
 
         for (int i = 0; i < bankLoanList.Count; i++)
         {
-            if (bankLoanList[i].BankLoanStatus == BankLoanStatus.ON)
+            if (bankLoanList[i].BankLoanStatus == BankLoanShowItem.bankLoanStatusEnum.Going)
             {
                 totalLoan += bankLoanList[i].Bankloan.Money;
 

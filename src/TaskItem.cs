@@ -64,7 +64,7 @@ public class TaskItem
                 // current count.
                 float accommodation = CacheBoxType == 1 ? TaskCacheBox.Accommodation - TaskCacheBox.CurrCacheItems.itemNum : TaskCacheBox.CurrCacheItems.itemNum;
                 // Type 1 passes search 2 and amount rule 1; any other type passes 1 and 2.
-                RoomItem canTakeRoomItem = MonoSingletonBase<TaskQueueManage>.Instance.GetBestRoomByItem(taskCacheBox.CurrCacheItems.itemName, accommodation, taskCacheBox.transform.position, CacheBoxType == 1 ? 2 : 1, CacheBoxType == 1 ? 1 : 2);
+                CacheBox canTakeRoomItem = MonoSingletonBase<TaskQueueManage>.Instance.GetBestRoomByItem(taskCacheBox.CurrCacheItems.itemName, accommodation, taskCacheBox.transform.position, CacheBoxType == 1 ? 2 : 1, CacheBoxType == 1 ? 1 : 2);
                 if (canTakeRoomItem != null)
                 {
                     TaskItemStatus = taskItemStatusEnum.UnReceive;
@@ -112,6 +112,7 @@ public class TaskItem
         Finish,
     }
 
+    public static class taskLvlEnum { public const int L1 = 1, L2 = 2, L3 = 3; }
     public enum taskItemTypeEnum
     {
         CarryInCacheBox,//搬入物资箱
