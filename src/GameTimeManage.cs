@@ -21,7 +21,7 @@ public class GameTimeManage : MonoSingletonBase<GameTimeManage>
 
     public Text gameTimeText;
 
-    private float gameTime;        //已过去的游戏小时数
+    private double gameTime;       //已过去的游戏小时数
     private int passedHours;       //已发出事件的整小时数
     private float autoSaveGameTime = 12; //自动保存间隔（游戏天数）
     private int autoSaveDayCount;  //距上次自动保存的天数
@@ -34,7 +34,7 @@ public class GameTimeManage : MonoSingletonBase<GameTimeManage>
     /// </summary>
     public float GameTime
     {
-        get { return gameTime; }
+        get { return (float)gameTime; }
         set
         {
             gameTime = value;
@@ -118,7 +118,7 @@ public class GameTimeManage : MonoSingletonBase<GameTimeManage>
     /// </summary>
     public float TryGetDayValue()
     {
-        return gameTime / 24f;
+        return (float)(gameTime / 24);
     }
 
     void SetShow()
