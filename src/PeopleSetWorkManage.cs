@@ -29,12 +29,12 @@ public class PeopleSetWorkManage : MonoSingletonBase<PeopleSetWorkManage>
             return;
         }
         editPeople = people;
+        setWorkPanel.SetActive(true);
         singlePeopleWorkItem.IsSinglePeopleWorkSet = true;
         singlePeopleWorkItem.WorkName = people.PeopleClass.PersonName;
         singlePeopleWorkItem.workNameText.text = people.PeopleClass.PersonName;
         singlePeopleWorkItem.WorkTimeList = new List<int>(people.WorkTimeList);
         singlePeopleWorkItem.OnReSetWorkTimeShow();
-        setWorkPanel.SetActive(true);
     }
 
     public void ClosePanel()
