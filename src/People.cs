@@ -573,7 +573,7 @@ public class People : MonoBehaviour
     private IEnumerator Work(float seconds)
     {
         yield return new WaitForSeconds(seconds / GetEffectWorkRate());
-        PeopleClass.Fatige = Mathf.Min(100, PeopleClass.Fatige + seconds * 0.1f);
+        PeopleClass.Fatige = Mathf.Min(100, PeopleClass.Fatige + seconds);
     }
 
     private void FinishTask(TaskItem task)
