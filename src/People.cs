@@ -184,7 +184,7 @@ public class People : MonoBehaviour
             }
             str += start + ":00-" + (hours[i] + 1) + ":00 ";
         }
-        return str == string.Empty ? "无" : str;
+        return str == string.Empty ? "无" : str.TrimEnd();
     }
 
     #endregion
