@@ -460,7 +460,7 @@ public class TaskQueueManage : MonoSingletonBase<TaskQueueManage> {
     }
 
     public void TryClearAllTask() {
-
+        TaskItemList.Clear();
     }
     #endregion
 
