@@ -301,6 +301,7 @@ public class SaveManage : MonoSingletonBase<SaveManage>
         currFileItem = FileItemList.Find(x => x.fileID == data.fileItem.fileID);
         StoryModeManage storyModeManage = MonoSingletonBase<StoryModeManage>.Instance;
         storyModeManage.CurrStoryMode = storyModeManage.storyModeBooks.Find(x => x.storyModeName == data.storyModeName);
+        MonoSingletonBase<MarketManage>.Instance.MarketChangeRate = storyModeManage.CurrStoryMode.storyMarketChangeTime;
         MonoSingletonBase<GameTimeManage>.Instance.GameTime = data.gameTime;
         StartCoroutine(LoadCoroutine(data));
     }
@@ -369,6 +370,22 @@ public class SaveManage : MonoSingletonBase<SaveManage>
         MonoSingletonBase<TechTreeManage>.Instance.ReLoadGoingTech();
 
         TradeManage tradeManage = MonoSingletonBase<TradeManage>.Instance;
+        PropertyManage propertyManage = MonoSingletonBase<PropertyManage>.Instance;
+        propertyManage.DealList = data.dealList;
+        foreach (Deal deal in data.dealList)
+        {
+            tradeManage.CreateCashFlowItem(deal);
+        }
+        propertyManage.CashStatisticsList = data.cashStatisticsList;
+        propertyManage.InvestmentList = data.investmentList;
+        forbesManage.ResetForbesItemPurchased(data.investmentList);
+        propertyManage.Fame = data.fame;
+        propertyManage.BankBalance = data.bankBalance;
+        propertyManage.ExploitationLicenseDay = data.exploitationLicenseDay;
+        propertyManage.LastExplodeDay = data.lastExplodeDay;
+        propertyManage.PeopleInsurance = data.peopleInsurance;
+        propertyManage.Cash = data.cash;
+
         foreach (SaveOrder saveOrder in data.orderList)
         {
             OrderShowItem order = tradeManage.CreateOrder(saveOrder.deal);
@@ -395,21 +412,7 @@ public class SaveManage : MonoSingletonBase<SaveManage>
             MonoSingletonBase<TransportCartManage>.Instance.CreateTransportCart(saveCart);
         }
 
-        PropertyManage propertyManage = MonoSingletonBase<PropertyManage>.Instance;
-        propertyManage.DealList = data.dealList;
-        foreach (Deal deal in data.dealList)
-        {
-            tradeManage.CreateCashFlowItem(deal);
-        }
-        propertyManage.CashStatisticsList = data.cashStatisticsList;
-        propertyManage.InvestmentList = data.investmentList;
-        forbesManage.ResetForbesItemPurchased(data.investmentList);
-        propertyManage.Fame = data.fame;
-        propertyManage.BankBalance = data.bankBalance;
-        propertyManage.ExploitationLicenseDay = data.exploitationLicenseDay;
-        propertyManage.LastExplodeDay = data.lastExplodeDay;
-        propertyManage.PeopleInsurance = data.peopleInsurance;
-        propertyManage.Cash = data.cash;
+        // 拖欠费用最后恢复：资金不足时会触发资产抵债判定
         propertyManage.BackPay = data.backPay;
     }
 
