@@ -102,7 +102,7 @@ public class GameTimeManage : MonoSingletonBase<GameTimeManage>
     /// </summary>
     private void AutoSave()
     {
-        // SaveManage 存档调用放在此处：MonoSingletonBase<SaveManage>.Instance.SaveByJson();
+        MonoSingletonBase<SaveManage>.Instance.SaveByJson();
     }
 
     /// <summary>
