@@ -318,7 +318,7 @@ public class TradeDetailManage : MonoSingletonBase<TradeDetailManage>
         if (isInitiativeLookFor && MonoSingletonBase<ForbesManage>.Instance.IsJoinedGroup==false)
         {
             addJianKongFee = allPrice * 0.05f;
-            s += "*(1+0.05)";
+            s += company.CompanyRelationType == CompanyRelationTypeEnum.HighRelation ? "*(1+0.05)" : "*(1-0.05)";
         }
 
         if (company.CompanyRelationType == CompanyRelationTypeEnum.HighRelation)
