@@ -139,7 +139,8 @@ public class TradeAndBankTests
         Assert.Equal(line.DealPrice * line.Num, order.OrderDeal.DealTotalPrice, 0);
         var cart = Get<TransportCart>("TransportCart");
         Assert.Equal(line.Num, cart.wareHouse.cacheBoxeList.Where(b => b.CurrCacheItems.itemName == line.Item).Sum(b => b.Accommodation));
-        Engine.Run(501);
+        Run("set AppointOrderShowItem#0.WaitForNextCompanyTime 5");
+        Engine.Run(6);
         Assert.Equal(0, offer.CurrState);
         Assert.NotNull(offer.Company);
         Assert.Empty(TestHost.Exceptions);
@@ -179,7 +180,8 @@ public class TradeAndBankTests
         Run("call TradeDetailManage.OnClickEnsure");
         OrderShowItem late = Trade.OrderList[0], dropped = Trade.OrderList[1];
         var carts = Get<TransportCartManage>("TransportCartManage");
-        Engine.Run(601);
+        Run("set OrderShowItem#0.OrderFinishTime 20");
+        Engine.Run(21);
         Assert.Equal(OrderShowItem.orderStatusEnum.Timeout, late.OrderStatus);
         float full = late.OrderDeal.DealTotalPrice;
         TransportCart lateCart = carts.GetCurrTransportCartsByOrder(late);
@@ -341,9 +343,13 @@ public class TradeAndBankTests
         Run("call ForbesManage.OnClickBeList");
         Assert.Equal("近30天出货盈利不满足上市标准：100万", Notice);
 
-        Engine.Run(701);
+        Run("set AppointOrderShowItem#0.WaitForReportTime 1");
+        Engine.Run(1.5f);
+        Run("set AppointOrderShowItem#0.WaitForReportTime 200");
+        Run("set AppointOrderShowItem#0.WaitForNextCompanyTime 1");
+        Engine.Run(1.5f);
         Run("call AppointOrderShowItem#0.OnClick");
-        Run("call PrePayItem#0.OnClickSetNum 5000");
+        Run("set PrePayItem#0.CurrNum " + (int)(1100000 / Get<PrePayItem>("PrePayItem#0").DealItem.DealPrice + 1));
         Run("call TradeDetailManage.OnClickEnsure");
         var cart = Get<TransportCart>("TransportCart");
         Engine.Run(12);
@@ -384,7 +390,8 @@ public class TradeAndBankTests
         BankLoanShowItem row = Assert.Single(Trade.BankLoanList);
         Assert.Same(loan, row.Bankloan);
         Assert.Equal(1, offer.CurrState);
-        Engine.Run(501);
+        Run("set BankItem#0.WaitForNextTime 5");
+        Engine.Run(6);
         Assert.Equal(0, offer.CurrState);
         Assert.Equal(loan.Bank.CompanyName, offer.Bankloan.Bank.CompanyName);
         Assert.Empty(TestHost.Exceptions);
