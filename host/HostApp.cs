@@ -88,6 +88,19 @@ public static class HostApp
                         Engine.Step();
                         return "";
                     }
+                case "key":
+                    {
+                        string[] key = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                        KeyCode code = (KeyCode)Enum.Parse(typeof(KeyCode), key[1]);
+                        Input.SetKey(code, key.Length < 3 || key[2] == "down");
+                        Engine.Step();
+                        if (key.Length < 3)
+                        {
+                            Input.SetKey(code, false);
+                            Engine.Step();
+                        }
+                        return "";
+                    }
                 case "wait":
                     Engine.Run(Float(parts[1]));
                     return "";
@@ -148,6 +161,7 @@ public static class HostApp
         if (type == typeof(string)) return text;
         if (typeof(Component).IsAssignableFrom(type)) return Find(text);
         if (type == typeof(GameObject)) return Find(text).gameObject;
+        if (typeof(UnityEngine.EventSystems.BaseEventData).IsAssignableFrom(type)) return new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
         if (type.IsEnum) return Enum.Parse(type, text);
         if (type == typeof(bool)) return text == "1" || text.ToLower() == "true";
         return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);

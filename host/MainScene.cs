@@ -18,13 +18,21 @@ public static class MainScene
         GameObject canvas = new GameObject("Canvas");
         canvas.AddComponent<Canvas>();
         canvas.AddComponent<CanvasScaler>();
-        canvas.AddComponent<CanvasSet>();
+        CanvasSet canvasSet = canvas.AddComponent<CanvasSet>();
+        canvasSet.Standard_width = 1920;
+        canvasSet.Standard_height = 1080;
         canvas.AddComponent<MyGraphicRaycaster>().TargetCamera = camera.GetComponent<Camera>();
 
         SoundManage sound = Add<SoundManage>("SoundManage");
         sound.bgms.Add(new SoundManage.BgmSound { BgmType = SoundManage.BgmTypeEnum.Normal });
         Add<SqlControl>("SqlControl");
-        Add<SetManage>("SetManage");
+        SetManage set = Add<SetManage>("SetManage");
+        set.setPanelObj = new GameObject("SetPanel");
+        set.masterSlider = Slider(set.setPanelObj, 0, 100);
+        set.bgmSlider = Slider(set.setPanelObj, 0, 100);
+        set.effectSlider = Slider(set.setPanelObj, 0, 100);
+        set.refreshTimeSlider = Slider(set.setPanelObj, 1, 60);
+        set.autoSaveGameSlider = Slider(set.setPanelObj, 1, 60);
         Add<MainGamePanel>("MainGamePanel");
         Add<GameManage>("GameManage");
         Add<LanguageSet>("LanguageSet");
@@ -57,6 +65,16 @@ public static class MainScene
         rankList.rankShowItemPrefab.AddComponent<rankShowItem>();
         rankList.storyItemPrefab = Engine.NewAsset("StoryModeItem");
         rankList.storyItemPrefab.AddComponent<StoryModeItem>();
+    }
+
+    static Slider Slider(GameObject panel, float min, float max)
+    {
+        GameObject go = new GameObject("Slider");
+        go.transform.SetParent(panel.transform);
+        Slider slider = go.AddComponent<Slider>();
+        slider.minValue = min;
+        slider.maxValue = max;
+        return slider;
     }
 
     static T Add<T>(string name) where T : Component

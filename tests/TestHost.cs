@@ -12,7 +12,7 @@ public static class TestHost
     public static readonly List<string> Exceptions = new List<string>();
     static bool listening;
 
-    public static void Start()
+    public static void Start(string dataPath = null)
     {
         Engine.Reset();
         Exceptions.Clear();
@@ -24,7 +24,7 @@ public static class TestHost
                 if (type == LogType.Exception) Exceptions.Add(message + "\n" + stack);
             };
         }
-        string dataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        dataPath ??= Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         HostApp.Start(dataPath);
     }
 
