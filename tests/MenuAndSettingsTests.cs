@@ -36,9 +36,6 @@ public class MenuAndSettingsTests
         Assert.Equal("确定要退出游戏吗?", exit.speakText.text);
         TestHost.Run("call ExitGamePanel.OnClickBackBtn");
         Assert.False(exit.ExitGamePanelObj.activeSelf);
-        TestHost.Run("key Escape");
-        TestHost.Run("call ExitGamePanel.OnClickExitBtn");
-        Assert.True(Engine.QuitRequested);
 
         TestHost.Run("call Loading.StartLoading GameScene");
         Engine.Run(3f);
@@ -48,6 +45,9 @@ public class MenuAndSettingsTests
         TestHost.Run("call ExitGamePanel.OnClickExitBtn");
         Engine.Step();
         Assert.Equal("MainScene", SceneManager.GetActiveScene().name);
+        TestHost.Run("key Escape");
+        TestHost.Run("call ExitGamePanel.OnClickExitBtn");
+        Assert.True(Engine.QuitRequested);
         Assert.Empty(TestHost.Exceptions);
     }
 
@@ -61,6 +61,7 @@ public class MenuAndSettingsTests
         TestHost.Run("set SetManage.autoSaveGameSlider 5");
         TestHost.Run("set SetManage.setFpsToggle0 1");
         TestHost.Run("call SetManage.OnClickSetPanel");
+        TestHost.Run("call MainGamePanel.OnClickExitGame");
 
         TestHost.Start(data);
         Assert.Equal(40f, Find<SetManage>().masterSlider.value);
