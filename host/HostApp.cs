@@ -101,6 +101,16 @@ public static class HostApp
                         }
                         return "";
                     }
+                case "touch":
+                    {
+                        string[] touch = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                        Input.ClearTouches();
+                        TouchPhase phase = (TouchPhase)Enum.Parse(typeof(TouchPhase), touch[3], true);
+                        Input.AddTouch(new Touch { position = new Vector2(Float(touch[1]), Float(touch[2])), phase = phase });
+                        Engine.Step();
+                        if (phase == TouchPhase.Ended) Input.ClearTouches();
+                        return "";
+                    }
                 case "wait":
                     Engine.Run(Float(parts[1]));
                     return "";

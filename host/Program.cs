@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 HostApp.Start();
-Console.WriteLine("MainScene ready. Commands: call, set, mouse, key, wait, show, list, quit");
+Console.WriteLine("MainScene ready. Commands: call, set, mouse, key, touch, wait, show, list, quit");
 string line;
 while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
 {

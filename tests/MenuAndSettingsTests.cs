@@ -72,4 +72,49 @@ public class MenuAndSettingsTests
         Assert.Equal(30, Application.targetFrameRate);
         Assert.Empty(TestHost.Exceptions);
     }
+
+    [Fact]
+    public void J4_TheClockRunsHoursAndDays()
+    {
+        TestHost.Start();
+        TestHost.Run("call MainGamePanel.OnClickNewGame");
+        Engine.Step();
+        Engine.Run(25f);
+
+        GameTimeManage clock = Find<GameTimeManage>();
+        Assert.Equal(1f, clock.TotalDay);
+        Assert.Equal(1, clock.GameTimeInt);
+        Assert.Equal("2020年01月02日 01:00 第2天", clock.gameTimeText.text);
+        Assert.Equal(2, Find<PropertyManage>().LastExplodeDay);
+        Assert.Empty(TestHost.Exceptions);
+    }
+
+    [Fact]
+    public void J5_CameraPansByKeysAndDragZoomsAndFollows()
+    {
+        TestHost.Start();
+        TestHost.Run("call MainGamePanel.OnClickNewGame");
+        Engine.Step();
+        Transform camera = Camera.main.transform;
+
+        TestHost.Run("key W down");
+        Engine.Run(2f);
+        TestHost.Run("key W up");
+        Assert.InRange(camera.position.y, 1.9f, 2.1f);
+
+        TestHost.Run("touch 0 0 began");
+        TestHost.Run("touch 0.1 0 moved");
+        Engine.Run(3f);
+        TestHost.Run("touch 0.1 0 ended");
+        Assert.InRange(camera.position.x, -10.1f, -9.5f);
+
+        TestHost.Run("set MapCamera.mapSizeSlider 40");
+        Assert.Equal(40f, Camera.main.orthographicSize);
+
+        TestHost.Run("call MapCamera.ClickToFollow RoomItem#0");
+        TestHost.Run("call MapCamera.ClickToFollow RoomItem#0");
+        Engine.Run(2f);
+        Assert.True(Vector2.Distance(camera.position, HostApp.Find("RoomItem#0").transform.position) < 0.1f);
+        Assert.Empty(TestHost.Exceptions);
+    }
 }
