@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 public class MenuAndSettingsTests
@@ -116,5 +117,98 @@ public class MenuAndSettingsTests
         Engine.Run(2f);
         Assert.True(Vector2.Distance(camera.position, HostApp.Find("RoomItem#0").transform.position) < 0.1f);
         Assert.Empty(TestHost.Exceptions);
+    }
+
+    [Fact]
+    public void J73_CodeOpensTheDebugConsoleWithLogAndFps()
+    {
+        TestHost.Start();
+        DebugManage debug = Find<DebugManage>();
+        TestHost.Run("call DebugManage.OnClickCodeButton 0111");
+        Assert.False(debug.debugPanelObj.activeSelf);
+        TestHost.Run("call DebugManage.OnClickCodeButton 0010");
+        Assert.True(debug.debugPanelObj.activeSelf);
+
+        TestHost.Run("call DebugManage.OnClickCodeButton 7");
+        Assert.Contains("<color=#000000>7</color>", debug.logText.text);
+        TestHost.Run("call DebugManage.OnClickClear");
+        Assert.Equal("", debug.logText.text);
+        Engine.Run(3.5f);
+        Assert.StartsWith("FPS:", debug.fpsText.text);
+        Assert.Equal("版本号:0.1.5008", debug.versionText.text);
+        TestHost.Run("call DebugManage.OnClickClosePanel");
+        Assert.False(debug.debugPanelObj.activeSelf);
+        Assert.Empty(TestHost.Exceptions);
+    }
+
+    [Fact]
+    public void J78_ANewBoxReplacesTheOldAndConfirmRunsItsCallback()
+    {
+        TestHost.Start();
+        TestHost.Run("call MainGamePanel.OnClickNewGame");
+        Engine.Run(0.5f);
+        TestHost.Run("set SetManage.InCacheSlider 0.9");
+        TestHost.Run("call SetManage.OnClickSetAllMachineTaskValue 1");
+        TestHost.Run("call ForbesManage.OnClickJoinGroup");
+        Assert.Equal("是否确认加入商盟？", Find<MessageBoxDialog>().MessageText.text);
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<MessageBoxDialog>());
+
+        TestHost.Run("call EventTriggerListener#0.OnPointerClick x");
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType<MessageBoxDialog>());
+        Assert.True(Find<ForbesManage>().IsJoinedGroup);
+        Assert.DoesNotContain(Find<FactoryInfoPanel>().roomItemList, r => r.Machine != null && r.Machine.InCacheBoxWaringPCT == 0.9f);
+        Assert.StartsWith("加入商盟成功", Find<SystemNotice>().noticeText.text);
+        Engine.Run(3.5f);
+        Assert.Equal("", Find<SystemNotice>().noticeText.text);
+
+        TestHost.Run("call ForbesManage.OnClickJoinGroup");
+        Assert.Equal("您已经加入了商盟，无需重复操作！", Find<SystemNotice>().noticeText.text);
+        Assert.Empty(TestHost.Exceptions);
+    }
+
+    [Fact]
+    public void J79_TooltipShowsWrappedTextWhilePressedAndTheAboutPanelOpens()
+    {
+        TestHost.Start();
+        TooltipPanel tooltip = Find<TooltipPanel>();
+        TestHost.Run("mouse 1500 900");
+        TestHost.Run("call TooltipShowItem.OnPointerDown x");
+        Assert.True(tooltip.TooltipPanelObj.activeSelf);
+        Assert.Equal(BaseTools.GetSplitStr(ConfigDict.App["HOW_TO_PLAY"], 20), tooltip.toolTipText.text);
+        Assert.Contains("\n", tooltip.toolTipText.text);
+        TestHost.Run("call TooltipShowItem.OnPointerUp x");
+        Assert.False(tooltip.TooltipPanelObj.activeSelf);
+        TestHost.Run("call AboutManage.OnOpenPanel");
+        Assert.True(Find<AboutManage>().aboutPanel.activeSelf);
+        Assert.Equal(ConfigDict.App["ABOUT"], Find<AboutManage>().aboutText.text);
+
+        TestHost.Run("call MainGamePanel.OnClickNewGame");
+        Engine.Step();
+        TestHost.Run("call TooltipShowItem#2.OnPointerDown x");
+        Assert.Equal("GameEvent", Find<TooltipShowItem>("TooltipShowItem#2").tooltipType);
+        Assert.False(Find<TooltipPanel>().TooltipPanelObj.activeSelf);
+        Assert.Empty(TestHost.Exceptions);
+    }
+
+    [Fact]
+    public void J80_CanvasFitsANarrowScreenByWidthAndTheLanguageIsSet()
+    {
+        Screen.width = 1080;
+        try
+        {
+            TestHost.Start();
+            Assert.Equal(0f, Find<CanvasScaler>().matchWidthOrHeight);
+            Assert.Same(Camera.main, Find<MyGraphicRaycaster>().eventCamera);
+
+            TestHost.Run("call LanguageSet.SetLanguage English");
+            TestHost.Run("key Escape");
+            Assert.Equal("Are you sure you want to quit the game?", Find<ExitGamePanel>().speakText.text);
+            Assert.Empty(TestHost.Exceptions);
+        }
+        finally
+        {
+            Screen.width = 1920;
+            LTLocalization.ManualSetLanguage(SystemLanguage.ChineseSimplified);
+        }
     }
 }
