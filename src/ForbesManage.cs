@@ -193,6 +193,8 @@ public class ForbesManage : MonoSingletonBase<ForbesManage>
         for (int i = 0; i < ForbesShowItemList.Count; i++)
         {
             ForbesShowItemList[i].transform.SetSiblingIndex(i);
+            ForbesShowItemList[i].MaxProperty = ForbesShowItemList[0].AllProperty;
+            ForbesShowItemList[i].SetShow();
             if (ForbesShowItemList[i].IsMyself)
             {
                 ForbesNO = i + 1;
