@@ -62,12 +62,13 @@ public static class HostApp
                         int dot = parts[1].LastIndexOf('.');
                         Component target = Find(parts[1].Substring(0, dot));
                         string arg = parts.Length > 2 ? parts[2] : null;
+                        string[] words = arg == null ? new string[0] : arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
                         MethodInfo method = target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-                            .Where(m => m.Name == parts[1].Substring(dot + 1) && m.GetParameters().Length <= (arg == null ? 0 : 1)
-                                && m.GetParameters().All(p => arg != null))
-                            .OrderByDescending(m => m.GetParameters().Length).FirstOrDefault()
+                            .Where(m => m.Name == parts[1].Substring(dot + 1) && (m.GetParameters().Length <= (arg == null ? 0 : 1)
+                                || m.GetParameters().Length == words.Length))
+                            .OrderByDescending(m => m.GetParameters().Length == words.Length ? 9 : m.GetParameters().Length).FirstOrDefault()
                             ?? throw new ArgumentException("no method " + parts[1]);
-                        object[] args = method.GetParameters().Select(p => Convert(arg, p.ParameterType)).ToArray();
+                        object[] args = method.GetParameters().Select((p, i) => Convert(method.GetParameters().Length > 1 ? words[i] : arg, p.ParameterType)).ToArray();
                         object result = method.Invoke(target, args);
                         Engine.Step();
                         return result == null ? "" : result.ToString();

@@ -43,17 +43,20 @@ public class BrandManage : MonoSingletonBase<BrandManage> {
     /// </summary>
     private void Instance_OnGameDayChange(float day, string dayStr)
     {
+        BrandShowItem selected = brandShowItem;
         for (int i = 0; i < BrandItemList.Count; i++)
         {
             BrandItemList[i].BrandItem.Popularity -= 2 * UnityEngine.Random.Range(0.7f, 1.3f);
             BrandItemList[i].BrandItem.Quality -= 2 * UnityEngine.Random.Range(0.8f, 1.2f);
-            // This also selects the row through OnClickThis, so after the loop the selected brand
-            // is the last one in the list.
             BrandItemList[i].SetBrandItemPriceRate();
             if (BrandItemList[i].BrandItem.IsAutoMaintain)
             {
                 BrandItemList[i].SetAddBrandDay(1);
             }
+        }
+        if (selected != null)
+        {
+            OnClickBrandShowItem(selected);
         }
     }
     void Update () {
