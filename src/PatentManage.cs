@@ -167,7 +167,7 @@ public class PatentManage : MonoSingletonBase<PatentManage>
         {
             for (int i = 0; i < PatentShowItemList.Count; i++)
             {
-                if (PatentShowItemList[i].Patent.patentName == "追光式薄膜太阳能技术"&& PatentShowItemList[i].Patent.UnLockLevel > 0)
+                if (PatentShowItemList[i].Patent.patentName == "13"&& PatentShowItemList[i].Patent.UnLockLevel > 0)
                 {
                     return PatentShowItemList[i].GetItemPriceRate();
                 }
@@ -177,7 +177,7 @@ public class PatentManage : MonoSingletonBase<PatentManage>
         {
             for (int i = 0; i < PatentShowItemList.Count; i++)
             {
-                if (PatentShowItemList[i].Patent.patentName == "自动拣货协作移动技术" && PatentShowItemList[i].Patent.UnLockLevel > 0)
+                if (PatentShowItemList[i].Patent.patentName == "14" && PatentShowItemList[i].Patent.UnLockLevel > 0)
                 {
                     return PatentShowItemList[i].GetItemPriceRate();
                 }
