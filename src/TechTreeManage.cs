@@ -343,7 +343,10 @@ public class TechTreeManage : MonoSingletonBase<TechTreeManage>
     /// </summary>
     public void OnEndGoing()
     {
-        // Unlike SetUnTechGoing, this leaves the item's own IsGoing flag as it is.
+        if (CurrGoingTech != null)
+        {
+            CurrGoingTech.IsGoing = false;
+        }
         IsGoing = false;
         CurrGoingTech = null;
         techRateInfoText.text = "当前没有正在进行的研究，请添加研究项目";

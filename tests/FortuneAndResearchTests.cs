@@ -270,4 +270,51 @@ public class FortuneAndResearchTests
         Assert.InRange(Property.Cash - cash, 500000 / 1.2f - 1, 500000 * 1.2f + 1);
         Assert.Empty(TestHost.Exceptions);
     }
+
+    [Fact]
+    public void J61_ChooseStartAndStopResearch()
+    {
+        NewGame();
+        var tech = Get<TechTreeManage>("TechTreeManage");
+        TestHost.Run("call TechTreeItem#4.OnClickItem");
+        TestHost.Run("call TechTreeManage.OnStartResearch");
+        Assert.Null(tech.CurrGoingTech);
+        TestHost.Run("call PatentManage.CreatePatentItemType GangTie");
+        TestHost.Run("call PatentShowItem#0.OnClickTech");
+        TestHost.Run("call TechTreeItem#1.OnClickItem");
+        Assert.Equal("自动烘焙技术", tech.techNameText.text);
+        TestHost.Run("call TechTreeManage.OnStartResearch");
+        Assert.Same(Get<TechTreeItem>("TechTreeItem#1"), tech.CurrGoingTech);
+        Assert.False(Get<PatentShowItem>("PatentShowItem#0").Patent.isTeching);
+        TestHost.Run("call TechTreeManage.OnEndGoing");
+        Assert.Null(tech.CurrGoingTech);
+        Assert.Equal("当前没有正在进行的研究，请添加研究项目", tech.techRateInfoText.text);
+        TestHost.Run("call TechTreeManage.OnStartResearch");
+        Assert.True(tech.CurrGoingTech.IsGoing);
+        Assert.Empty(TestHost.Exceptions);
+    }
+
+    [Fact]
+    public void J62_LabsAdvanceResearchThatUnlocksMachines()
+    {
+        NewGame();
+        var bakery = Object.FindObjectsOfType<OptionItem>().First(o => o.Machine.ItemName == "面包机");
+        Assert.False(bakery.IsUsable);
+        TestHost.Run("call TechTreeItem#1.OnClickItem");
+        TestHost.Run("call TechTreeManage.OnStartResearch");
+        TestHost.Run("call TgAdsManage.PlayVidioAds");
+        Assert.Equal("啊哦,加载未完成，已重新加载 请重试", Notice);
+        TestHost.Run("call FactoryInfoPanel.OnClickRommItem RoomItem#0");
+        TestHost.Run("call FactoryInfoPanel.SetRoomUse 4");
+        Confirm();
+        Engine.Run(24);
+        var item = Get<TechTreeItem>("TechTreeItem#1");
+        Assert.True(item.CurrWorkload > 24 * 0.1f * 1.25f);
+        TestHost.Run("call TechTreeManage.SetTechCurrWorkload 40");
+        Engine.Run(2);
+        Assert.True(item.IsUnLocked);
+        Assert.True(bakery.IsUsable);
+        Assert.Equal("已解锁", bakery.needTechText.text);
+        Assert.Empty(TestHost.Exceptions);
+    }
 }
