@@ -82,7 +82,9 @@ public class FortuneAndResearchTests
     {
         NewGame();
         TestHost.Run("call ShopManage.OnClickOpenPanel");
-        TestHost.Run("call ShopManage.OnClickTab 1");
+        TestHost.Run("call ShopManage.OnClickTab 0");
+        var shopPanel = Get<ShopManage>("ShopManage").shopPanel.transform;
+        Assert.Equal("ShopTab0", shopPanel.GetChild(shopPanel.childCount - 1).name);
         TestHost.Run("call ShopItem#0.OnClickBuyShopItem");
         Assert.StartsWith("名望值不足", Notice);
         TestHost.Run("call ShopItem#2.OnClickBuyShopItem");
