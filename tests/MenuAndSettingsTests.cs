@@ -148,21 +148,22 @@ public class MenuAndSettingsTests
         TestHost.Run("call MainGamePanel.OnClickNewGame");
         Engine.Run(0.5f);
         TestHost.Run("set SetManage.InCacheSlider 0.9");
+        TestHost.Run("set SetManage.OutCacheSlider 0.8");
         TestHost.Run("call SetManage.OnClickSetAllMachineTaskValue 1");
-        TestHost.Run("call ForbesManage.OnClickJoinGroup");
-        Assert.Equal("是否确认加入商盟？", Find<MessageBoxDialog>().MessageText.text);
+        TestHost.Run("call SetManage.OnClickSetAllMachineTaskValue 2");
+        Assert.Contains("出料口", Find<MessageBoxDialog>().MessageText.text);
         Assert.Single(UnityEngine.Object.FindObjectsOfType<MessageBoxDialog>());
 
         TestHost.Run("call EventTriggerListener#0.OnPointerClick x");
         Assert.Empty(UnityEngine.Object.FindObjectsOfType<MessageBoxDialog>());
-        Assert.True(Find<ForbesManage>().IsJoinedGroup);
-        Assert.DoesNotContain(Find<FactoryInfoPanel>().roomItemList, r => r.Machine != null && r.Machine.InCacheBoxWaringPCT == 0.9f);
-        Assert.StartsWith("加入商盟成功", Find<SystemNotice>().noticeText.text);
-        Engine.Run(3.5f);
-        Assert.Equal("", Find<SystemNotice>().noticeText.text);
+        Machine machine = Find<FactoryInfoPanel>().roomItemList.Find(r => r.Machine != null).Machine;
+        Assert.Equal(0.8f, machine.OutCacheBoxWaringPCT);
+        Assert.NotEqual(0.9f, machine.InCacheBoxWaringPCT);
 
         TestHost.Run("call ForbesManage.OnClickJoinGroup");
-        Assert.Equal("您已经加入了商盟，无需重复操作！", Find<SystemNotice>().noticeText.text);
+        Assert.Equal("您还未跻身排行榜前十，暂无法加入商盟", Find<SystemNotice>().noticeText.text);
+        Engine.Run(3.5f);
+        Assert.Equal("", Find<SystemNotice>().noticeText.text);
         Assert.Empty(TestHost.Exceptions);
     }
 
