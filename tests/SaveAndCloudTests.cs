@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -23,6 +24,26 @@ public class SaveAndCloudTests
     {
         TestHost.Run($"mouse {p.x} {p.y} down");
         TestHost.Run($"mouse {p.x} {p.y} up");
+    }
+
+    [Fact]
+    public void J72_AutoSaveKeepsPlayingAndSaveAndBackRewritesTheSameFile()
+    {
+        NewGame();
+        TestHost.Run("set SetManage.autoSaveGameSlider 1");
+        Engine.Run(25f);
+        Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
+        string path = PlayerPrefs.GetString("filePath");
+        Assert.Equal(1, JObject.Parse(File.ReadAllText(path))["fileItem"]["fileGameTime"].Value<int>());
+        Assert.Single(MonoSingletonBase<SaveManage>.Instance.FileItemList);
+
+        TestHost.Run("set PropertyManage.Cash 1234");
+        TestHost.Run("call SetManage.OnClickSaveAndBack");
+        Engine.Step();
+        Assert.Equal("MainScene", SceneManager.GetActiveScene().name);
+        Assert.Equal(new[] { path }, Directory.GetFiles(Path.GetDirectoryName(path)));
+        Assert.Equal(1234, JObject.Parse(File.ReadAllText(path))["cash"].Value<float>());
+        Assert.Empty(TestHost.Exceptions);
     }
 
     [Fact]
