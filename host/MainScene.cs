@@ -9,6 +9,10 @@ using UnityEngine.UI;
 /// </summary>
 public static class MainScene
 {
+    /// <summary>The build version the editor sets on DebugManage: the rank list
+    /// (BmobDataControl.SelectGameInfo) counts only rows of 0.1.7008-0.1.7012, this build's and the older ones.</summary>
+    public const string Version = "0.1.7012";
+
     public static void Build()
     {
         GameObject camera = new GameObject("Main Camera");
@@ -28,7 +32,7 @@ public static class MainScene
         Add<MainGamePanel>("MainGamePanel");
         Add<GameManage>("GameManage");
         Add<LanguageSet>("LanguageSet");
-        Add<DebugManage>("DebugManage");
+        Add<DebugManage>("DebugManage").Version = Version;
         Add<TgAdsManage>("TgAdsManage");
         Add<UserAnalysisManage>("UserAnalysisManage").SceneStr = "MainScene";
         Add<AboutManage>("AboutManage");
