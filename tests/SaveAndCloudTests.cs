@@ -53,6 +53,12 @@ public class SaveAndCloudTests
     [Fact]
     public void J2_LoadASavedGameRestoresRoomsStaffCashAndLoan()
     {
+        // with no save yet nothing is loaded and no story is set
+        TestHost.Start();
+        TestHost.Run("call MainGamePanel.OnClickLoadGame");
+        Engine.Step();
+        Assert.Equal((0f, 0), (Property.Cash, Panel.PeopleList.Count));
+
         NewGame();
         RoomItem room = Panel.roomItemList.First(x => x.RoomType == RoomTypeEnum.Empty);
         Vector3 roomPos = room.transform.position;
