@@ -346,7 +346,7 @@ public class TradeDetailManage : MonoSingletonBase<TradeDetailManage>
     }
     /// <summary>
     /// Builds the order from every grid row with a quantity, including rows hidden by the current
-    /// filter. Num is written back into the shared DealItem.
+    /// filter. Num is set on a copy, so the offer keeps its quantity.
     /// </summary>
     public List<DealItem> TryGetCurrDealItems()
     {
@@ -358,7 +358,7 @@ public class TradeDetailManage : MonoSingletonBase<TradeDetailManage>
         {
             if (trans.GetComponent<PrePayItem>() != null && trans.GetComponent<PrePayItem>().CurrNum>0)
             {
-                DealItem dealItem = trans.GetComponent<PrePayItem>().DealItem;
+                DealItem dealItem = CloneHelper.DeepCopyByXmlSeri(trans.GetComponent<PrePayItem>().DealItem);
                 dealItem.Num = trans.GetComponent<PrePayItem>().CurrNum;
 
                 tempItems.Add(dealItem);

@@ -92,6 +92,8 @@ public class TradeAndBankTests
         Run("call TradeDetailManage.OnClickEnsure");
         Assert.Equal("单笔交易数量不能少于200", Notice);
         PrePayItem row = OrderFirstRow(1);
+        int offered = row.DealItem.Num;
+        Run("call PrePayItem#0.OnClickSetNum -100");
         int num = row.CurrNum;
         string item = row.Item.ItemName;
 
@@ -99,6 +101,7 @@ public class TradeAndBankTests
         Run("call TradeDetailManage.OnClickEnsure");
         Assert.Equal("由于资金不足进货订单生成失败！", Notice);
         Assert.True(Detail.IsShowPanel);
+        Assert.Equal(offered, row.DealItem.Num);
 
         Run("set PropertyManage.Cash 5000000");
         float total = row.DealItem.DealPrice * num;
