@@ -135,7 +135,7 @@ public class MenuAndSettingsTests
         Assert.Equal("", debug.logText.text);
         Engine.Run(3.5f);
         Assert.StartsWith("FPS:", debug.fpsText.text);
-        Assert.Equal("版本号:0.1.5008", debug.versionText.text);
+        Assert.Equal("版本号:" + MainScene.Version, debug.versionText.text);
         TestHost.Run("call DebugManage.OnClickClosePanel");
         Assert.False(debug.debugPanelObj.activeSelf);
         Assert.Empty(TestHost.Exceptions);

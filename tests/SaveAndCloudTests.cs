@@ -34,7 +34,9 @@ public class SaveAndCloudTests
     public void J72_AutoSaveKeepsPlayingAndSaveAndBackRewritesTheSameFile()
     {
         NewGame();
+        TestHost.Run("call SetManage.OnClickSetPanel");
         TestHost.Run("set SetManage.autoSaveGameSlider 1");
+        TestHost.Run("call SetManage.OnClickSetPanel");
         Engine.Run(25f);
         Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
         string path = PlayerPrefs.GetString("filePath");
