@@ -24,6 +24,7 @@ public class MenuAndSettingsTests
         Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
         Assert.Equal("异族入侵", Find<StoryModeManage>().CurrStoryMode.storyModeName);
         Assert.Equal(2000000f, Find<PropertyManage>().Cash);
+        Assert.True(Find<TechTreeManage>().IsTechUnlocked("军工制造技术"));
         Assert.Empty(TestHost.Exceptions);
     }
 
