@@ -104,14 +104,18 @@ public class TradeAndBankTests
         Assert.Equal(offered, row.DealItem.Num);
 
         Run("set PropertyManage.Cash 5000000");
-        float total = row.DealItem.DealPrice * num;
+        var rows = Object.FindObjectsOfType<PrePayItem>();
+        foreach (PrePayItem other in rows.Where(r => r != row))
+            other.OnClickSetNum(5000);
+        float total = rows.Sum(r => r.DealItem.DealPrice * r.CurrNum);
         total += total * 0.05f;
         Run("call TradeDetailManage.OnClickEnsure");
         Assert.Equal("进货订单生成成功，运输车已派出！", Notice);
-        Assert.Equal(5000000 - total, Property.Cash, 0);
+        Assert.InRange(Property.Cash, 5000000 - total - 2, 5000000 - total + 2);
         var cart = Get<TransportCart>("TransportCart");
         Assert.Equal(1, cart.TransportCartUse);
         Assert.Equal(num, Units(cart, item));
+        Assert.All(rows, r => Assert.Equal(r.CurrNum, Units(cart, r.Item.ItemName)));
         Run("call CompanyShowItem.OnClick");
         Assert.Contains(Detail.companyText.text, Trade.companyInfoText.text);
 
