@@ -256,7 +256,8 @@ public class TradeAndBankTests
     {
         NewGame();
         var market = Get<MarketManage>("MarketManage");
-        Engine.Run(60);
+        Run("set MarketManage.MarketChangeRate 1");
+        Engine.Run(20);
         Assert.NotEmpty(market.ItemPriceChangeList);
         foreach (ItemPriceChange change in market.ItemPriceChangeList)
         {
