@@ -8,14 +8,16 @@ public class TradeAndBankTests
 {
     static T Get<T>(string reference) where T : Component => (T)HostApp.Find(reference);
     static string Notice => Get<SystemNotice>("SystemNotice").noticeText.text;
-    static readonly List<string> Notices = new List<string>();
-
-    static TradeAndBankTests() =>
-        Application.logMessageReceived += (message, stack, type) => { if (message.StartsWith("【通知】")) Notices.Add(message.Substring(4)); };
     static PropertyManage Property => Get<PropertyManage>("PropertyManage");
     static TradeManage Trade => Get<TradeManage>("TradeManage");
     static TradeDetailManage Detail => Get<TradeDetailManage>("TradeDetailManage");
     static void Run(string command) => TestHost.Run(command);
+
+    /// <summary>Every notice of the current game, in order.</summary>
+    static readonly List<string> Notices = new List<string>();
+
+    static TradeAndBankTests() =>
+        Application.logMessageReceived += (message, stack, type) => { if (message.StartsWith("【通知】")) Notices.Add(message.Substring(4)); };
 
     static void NewGame()
     {
