@@ -176,6 +176,7 @@ public class CacheBox : MonoBehaviour
         {
             MonoSingletonBase<TaskQueueManage>.Instance.TryReportCacheBox(this,CacheBoxType);
         }
+        StartCoroutine(UpdateCoroutine());
     }
 
     void Update()

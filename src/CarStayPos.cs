@@ -194,6 +194,8 @@ public class CarStayPos : MonoBehaviour
                             // and 800 become 15 and 1100.
                             pickingMachine.Radius += 5;
                             pickingMachine.PickWeight += 300;
+                            pickingMachine.ReloadpickRoomItems();
+                            IsInstallPickMachine = IsInstallPickMachine;
 
                             MonoSingletonBase<TransportCartManage>.Instance.TryReSetAllCarStatus();
 
