@@ -62,12 +62,13 @@ public static class HostApp
                         int dot = parts[1].LastIndexOf('.');
                         Component target = Find(parts[1].Substring(0, dot));
                         string arg = parts.Length > 2 ? parts[2] : null;
+                        string[] words = arg == null ? new string[0] : arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
                         MethodInfo method = target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-                            .Where(m => m.Name == parts[1].Substring(dot + 1) && m.GetParameters().Length <= (arg == null ? 0 : 1)
-                                && m.GetParameters().All(p => arg != null))
-                            .OrderByDescending(m => m.GetParameters().Length).FirstOrDefault()
+                            .Where(m => m.Name == parts[1].Substring(dot + 1) && (m.GetParameters().Length <= (arg == null ? 0 : 1)
+                                || m.GetParameters().Length == words.Length))
+                            .OrderByDescending(m => m.GetParameters().Length == words.Length ? 9 : m.GetParameters().Length).FirstOrDefault()
                             ?? throw new ArgumentException("no method " + parts[1]);
-                        object[] args = method.GetParameters().Select(p => Convert(arg, p.ParameterType)).ToArray();
+                        object[] args = method.GetParameters().Select((p, i) => Convert(method.GetParameters().Length > 1 ? words[i] : arg, p.ParameterType)).ToArray();
                         object result = method.Invoke(target, args);
                         Engine.Step();
                         return result == null ? "" : result.ToString();
@@ -86,6 +87,29 @@ public static class HostApp
                         Input.SetMousePosition(new Vector3(Float(xy[1]), Float(xy[2]), 0));
                         if (xy.Length > 3) Input.SetMouseButton(0, xy[3] == "down");
                         Engine.Step();
+                        return "";
+                    }
+                case "key":
+                    {
+                        string[] key = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                        KeyCode code = (KeyCode)Enum.Parse(typeof(KeyCode), key[1]);
+                        Input.SetKey(code, key.Length < 3 || key[2] == "down");
+                        Engine.Step();
+                        if (key.Length < 3)
+                        {
+                            Input.SetKey(code, false);
+                            Engine.Step();
+                        }
+                        return "";
+                    }
+                case "touch":
+                    {
+                        string[] touch = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                        Input.ClearTouches();
+                        TouchPhase phase = (TouchPhase)Enum.Parse(typeof(TouchPhase), touch[3], true);
+                        Input.AddTouch(new Touch { position = new Vector2(Float(touch[1]), Float(touch[2])), phase = phase });
+                        Engine.Step();
+                        if (phase == TouchPhase.Ended) Input.ClearTouches();
                         return "";
                     }
                 case "wait":
@@ -148,7 +172,7 @@ public static class HostApp
         if (type == typeof(string)) return text;
         if (typeof(Component).IsAssignableFrom(type)) return Find(text);
         if (type == typeof(GameObject)) return Find(text).gameObject;
-        if (typeof(UnityEngine.EventSystems.BaseEventData).IsAssignableFrom(type)) return new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
+        if (type == typeof(UnityEngine.EventSystems.PointerEventData)) return new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
         if (type.IsEnum) return Enum.Parse(type, text);
         if (type == typeof(bool)) return text == "1" || text.ToLower() == "true";
         return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
