@@ -63,6 +63,7 @@ public class StaffAndTransportTests
     static string Buy(int units)
     {
         TestHost.Run("call TradeDetailManage.OnLookForCompany 1");
+        ((PrePayItem)HostApp.Find("PrePayItem#0")).DealItem.Num = units;
         TestHost.Run("set PrePayItem#0.itemNumInput " + units);
         TestHost.Run("call PrePayItem#0.OnClickInputNum");
         string item = ((PrePayItem)HostApp.Find("PrePayItem#0")).itemNameText.text;
@@ -334,6 +335,16 @@ public class StaffAndTransportTests
         Engine.Run(60f);
         Assert.Equal(200, Items(Warehouse, item));
         Assert.True(cart == null);
+        Assert.Empty(TestHost.Exceptions);
+    }
+
+    [Fact]
+    public void J31_ACartCarriesTheWholeOrder()
+    {
+        NewGame();
+        string item = Buy(3000);
+        var cart = (TransportCart)HostApp.Find("TransportCart");
+        Assert.Equal(3000, cart.wareHouse.cacheBoxeList.Where(b => b.CurrCacheItems.itemName == item).Sum(b => b.CurrCacheItems.itemNum));
         Assert.Empty(TestHost.Exceptions);
     }
 
