@@ -148,6 +148,7 @@ public static class HostApp
         if (type == typeof(string)) return text;
         if (typeof(Component).IsAssignableFrom(type)) return Find(text);
         if (type == typeof(GameObject)) return Find(text).gameObject;
+        if (typeof(UnityEngine.EventSystems.BaseEventData).IsAssignableFrom(type)) return new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
         if (type.IsEnum) return Enum.Parse(type, text);
         if (type == typeof(bool)) return text == "1" || text.ToLower() == "true";
         return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
