@@ -1588,7 +1588,7 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
                         float addList = (cacheBoxNum - defaultMaterialcash) / 100;
                         totalPrice += addList * pricePretime + addList * (addList - 1) * 10000 / 2;
                     }
-                    totalPrice += _CopyroomItem.Machine.IsInstall ? 0 : 5000;
+                    totalPrice += _CopyroomItem.Machine.IsInstall ? 5000 : 0;
                     float defaultLevel = 1;
                     float machineLevel = _CopyroomItem.Machine.Level;
                     if (machineLevel > defaultLevel)
@@ -1635,7 +1635,7 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
                     totalPrice += _CopyroomItem.TryGetBuyMoney(RoomTypeEnum.Weapon);
                     totalPrice += _CopyroomItem.Weapon.marketValue;
                 }
-                totalPrice += _CopyroomItem.IsInstallSolarPower ? 0 : 50000;
+                totalPrice += _CopyroomItem.IsInstallSolarPower ? 50000 : 0;
                 if (_CopyroomItem.GetComponent<PickingMachine>() != null)
                 {
                     float radius = _CopyroomItem.GetComponent<PickingMachine>().Radius;
