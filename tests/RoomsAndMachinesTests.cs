@@ -86,6 +86,12 @@ public class RoomsAndMachinesTests
         TestHost.Run("call FactoryInfoPanel.OnMoveRoomUp");
         Assert.Equal(new Vector2(4, -7), (Vector2)built.transform.position);
 
+        // a build dropped onto a room is cancelled without a dialog
+        TestHost.Run("call RoomManage.OnPointDown");
+        TestHost.Run("mouse -10 3");
+        TestHost.Run("call RoomManage.OnPointUp");
+        Assert.Null(Object.FindObjectOfType<MessageBoxDialog>());
+
         TestHost.Run("set PropertyManage.Cash 100");
         TestHost.Run("call RoomManage.OnPointDown");
         TestHost.Run("mouse 0 -9");
@@ -324,6 +330,7 @@ public class RoomsAndMachinesTests
         TestHost.Run($"call {m}.SetCacheBoxNum 200");
         Engine.Run(1);
         Assert.Equal("生产物品已满", machine.GetMachineRunStatusStr());
+        Assert.Contains("搬运出炼钢车间 内[钢材]", MonoSingletonBase<TaskQueueManage>.Instance.TryGetTaskInfoStr(machine.belongToRoomObj.GetComponent<RoomItem>()));
         Assert.Equal(200, machine.ProductCacheBoxList[0].CurrCacheItems.itemNum);
         Assert.Empty(TestHost.Exceptions);
     }
