@@ -517,7 +517,7 @@ public class RoomsAndMachinesTests
         Engine.Run(1);
         Assert.Equal("整月工厂用电总费用", property.DealList.Last().DealInfo);
         Assert.Equal(-3.6f, property.DealList.Last().DealTotalPrice, 3);
-        Assert.Contains("月电费已交齐！", Notice());
+        Assert.Contains("月电费已交齐！", Notices);
 
         // a month later, with no money, the bill becomes back pay
         TestHost.Run("set GameTimeManage.GameTime 814.5");
