@@ -1008,9 +1008,8 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
         }
         else if (setRoomType == 4)
         {
-            // This returns the panel's own roomItemList, not a copy. Anything that adds or removes
-            // rooms while a caller loops over the result changes that loop.
-            return this.roomItemList;
+            // A copy, so a caller's loop that destroys rooms (mines) does not skip the next room.
+            return new List<RoomItem>(this.roomItemList);
         }
 
         return chooseRoomList;

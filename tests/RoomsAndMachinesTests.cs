@@ -237,6 +237,32 @@ public class RoomsAndMachinesTests
     }
 
     [Fact]
+    public void J11_DemolishAllRoomsPastAMine()
+    {
+        NewGame();
+        Random.InitState(8);
+        TestHost.Run("call GameEventManage.CreateGameEventItem");
+        Confirm();
+        TestHost.Run("call RoomManage.OnPointDown");
+        TestHost.Run("mouse 0 -5");
+        TestHost.Run("call RoomManage.OnPointUp");
+        Confirm();
+        Engine.Step();
+        RoomItem last = Click(Panel.roomItemList.Last());
+        TestHost.Run("call FactoryInfoPanel.SetRoomUse 1");
+        Confirm();
+        TestHost.Run("set " + Ref<UnityEngine.UI.Toggle>(t => t.name == "ChooseRoomToggle1") + ".isOn 0");
+        TestHost.Run("set " + Ref<UnityEngine.UI.Toggle>(t => t.name == "ChooseRoomToggle4") + ".isOn 1");
+        TestHost.Run("call FactoryInfoPanel.SetAllChooseRoomRemove");
+        Assert.StartsWith("此操作将拆除4个房间", Dialog());
+        Confirm();
+        Engine.Step();
+        Assert.Equal(RoomTypeEnum.Empty, last.RoomType);
+        Assert.DoesNotContain(Panel.roomItemList, r => r.RoomType == RoomTypeEnum.Digging || r.RoomType == RoomTypeEnum.Warehouse || r.RoomType == RoomTypeEnum.Plant);
+        Assert.Empty(TestHost.Exceptions);
+    }
+
+    [Fact]
     public void J12_CopyARoomOntoAnEmptyRoom()
     {
         NewGame();
