@@ -489,6 +489,10 @@ public class Machine : BasePhyEntity {
                 {
                     reduceItemName = reduceItemList[Random.Range(0, reduceItemList.Count)];
                 }
+                else
+                {
+                    reduceItemName = string.Empty;
+                }
 
                 for (int j = 0; j < materialList.Count; j++)
                 {
