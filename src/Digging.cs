@@ -89,7 +89,7 @@ public class Digging : MonoBehaviour {
                 remainStorage = 0;
                 if (belongToRoomObj != null)
                 {
-                    Destroy(belongToRoomObj);
+                    MonoSingletonBase<FactoryInfoPanel>.Instance.DestroyRoom(belongToRoomObj.GetComponent<RoomItem>());
                 }
             }
         }

@@ -500,6 +500,8 @@ public class RoomsAndMachinesTests
         TestHost.Run($"call {d}.Exploit");
         Engine.Step();
         Assert.True(mine == null);
+        Assert.DoesNotContain(Panel.roomItemList, r => r == mine);
+        Assert.DoesNotContain(MonoSingletonBase<TaskQueueManage>.Instance.TaskItemList, t => t.TaskRoomItem == mine);
         Engine.Run(2);
         Assert.Empty(TestHost.Exceptions);
     }
