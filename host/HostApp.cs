@@ -89,6 +89,29 @@ public static class HostApp
                         Engine.Step();
                         return "";
                     }
+                case "key":
+                    {
+                        string[] key = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                        KeyCode code = (KeyCode)Enum.Parse(typeof(KeyCode), key[1]);
+                        Input.SetKey(code, key.Length < 3 || key[2] == "down");
+                        Engine.Step();
+                        if (key.Length < 3)
+                        {
+                            Input.SetKey(code, false);
+                            Engine.Step();
+                        }
+                        return "";
+                    }
+                case "touch":
+                    {
+                        string[] touch = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                        Input.ClearTouches();
+                        TouchPhase phase = (TouchPhase)Enum.Parse(typeof(TouchPhase), touch[3], true);
+                        Input.AddTouch(new Touch { position = new Vector2(Float(touch[1]), Float(touch[2])), phase = phase });
+                        Engine.Step();
+                        if (phase == TouchPhase.Ended) Input.ClearTouches();
+                        return "";
+                    }
                 case "wait":
                     Engine.Run(Float(parts[1]));
                     return "";
