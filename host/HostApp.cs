@@ -146,6 +146,7 @@ public static class HostApp
     static object Convert(string text, Type type)
     {
         if (type == typeof(string)) return text;
+        if (text == "null" && !type.IsValueType) return null;
         if (typeof(Component).IsAssignableFrom(type)) return Find(text);
         if (type == typeof(GameObject)) return Find(text).gameObject;
         if (type.IsEnum) return Enum.Parse(type, text);

@@ -110,7 +110,7 @@ public class ElectricSystemManage : MonoSingletonBase<ElectricSystemManage> {
                 else
                 {
                     MonoSingletonBase<SystemNotice>.Instance.ShowSystemNotice("资金不足，无法支付电费！");
-                    MonoSingletonBase<PropertyManage>.Instance.BackPay += AccumulatedCosts;
+                    MonoSingletonBase<PropertyManage>.Instance.BackPay -= AccumulatedCosts;
                     AccumulatedCosts = 0;
                 }
             }

@@ -163,8 +163,7 @@ public class GameJudge : MonoSingletonBase<GameJudge>
             newDealitem.DealPrice = roomItems[i].BuyPrice / 2f;
             dealItems.Add(newDealitem);
            
-            Destroy(roomItems[i].gameObject);
-            roomItems.Remove(roomItems[i]);
+            MonoSingletonBase<FactoryInfoPanel>.Instance.DestroyRoom(roomItems[i]);
 
             if (waitPayMoney <= TryGetTotalPrice(dealItems))
             {

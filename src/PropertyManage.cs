@@ -533,6 +533,7 @@ public class PropertyManage : MonoSingletonBase<PropertyManage>
         if (info)
         {
             MonoSingletonBase<SystemNotice>.Instance.ShowSystemNotice("拖欠债务处理完成");
+            BackPay = 0;
         }
         else
         {
