@@ -109,9 +109,7 @@ public class AchievementManage : MonoSingletonBase<AchievementManage>
                 }
                 else if (AchievementShowItemList[i].Achievement.achievementType == AchievementTypeEnum.CashOutDay)
                 {
-                    // Unlike cash in, an amount of 0 adds nothing here; only a negative amount
-                    // restarts the count.
-                    if (cash >=0)
+                    if (cash > 0)
                     {
                         AchievementShowItemList[i].AddCurrNum(cash);
                     }

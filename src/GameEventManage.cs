@@ -285,7 +285,7 @@ public class GameEventManage : MonoSingletonBase<GameEventManage>
             MessageBox.Show(showStr, MessageBoxType.Confirm, () =>
             {
                 //确认事件
-                if (isEnsure)
+                if (isEnsure && GameEventItem != null)
                 {
                     if (GameEventItem.gameEventType == GameEventTypeEnum.BalanceProFine
             || GameEventItem.gameEventType == GameEventTypeEnum.BalanceProSubsidy)
