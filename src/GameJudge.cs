@@ -208,7 +208,8 @@ public class GameJudge : MonoSingletonBase<GameJudge>
         // Proceeds are cashed in first so that the back pay and overdue loans below are paid from
         // them.
         MonoSingletonBase<PropertyManage>.Instance.TryCashIn(deal);
-        MonoSingletonBase<PropertyManage>.Instance.PayBackPay();//先返还工资
+        if (MonoSingletonBase<PropertyManage>.Instance.BackPay > 0)
+            MonoSingletonBase<PropertyManage>.Instance.PayBackPay();//先返还工资
 
         //处理贷款
         List<BankLoanShowItem> showItems = MonoSingletonBase<TradeManage>.Instance.BankLoanList;
