@@ -44,7 +44,9 @@ public class EventsAndEnemiesTests
         Assert.NotNull(events.GameEventItem);
         Assert.StartsWith("发生了事件[" + events.TryGetGameEventTypeStr(events.GameEventItem.gameEventType) + "]", Dialog());
         Assert.EndsWith(" 0天", events.gameEventInfoText.text);
-        Assert.NotEmpty(events.TryGetGameEventInfo());
+        TestHost.Run("call TooltipShowItem.OnPointerDown null");
+        Assert.StartsWith("[", TooltipPanel.Instance.toolTipText.text);
+        Assert.True(TooltipPanel.Instance.IsShowPanel);
         Assert.Empty(TestHost.Exceptions);
     }
 
