@@ -31,7 +31,7 @@ public class EventsAndEnemiesTests
     static void Confirm()
     {
         Engine.Step();
-        Assert.Equal("", TestHost.Run("call EventTriggerListener#0.OnPointerClick null"));
+        Assert.Equal("", TestHost.Run("call EventTriggerListener#0.OnPointerClick click"));
     }
 
     [Fact]
@@ -44,7 +44,7 @@ public class EventsAndEnemiesTests
         Assert.NotNull(events.GameEventItem);
         Assert.StartsWith("发生了事件[" + events.TryGetGameEventTypeStr(events.GameEventItem.gameEventType) + "]", Dialog());
         Assert.EndsWith(" 0天", events.gameEventInfoText.text);
-        TestHost.Run("call TooltipShowItem.OnPointerDown null");
+        TestHost.Run("call TooltipShowItem.OnPointerDown click");
         Assert.StartsWith("[", TooltipPanel.Instance.toolTipText.text);
         Assert.True(TooltipPanel.Instance.IsShowPanel);
         Assert.Empty(TestHost.Exceptions);
