@@ -24,6 +24,7 @@ public class MenuAndSettingsTests
         Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
         Assert.Equal("异族入侵", Find<StoryModeManage>().CurrStoryMode.storyModeName);
         Assert.Equal(2000000f, Find<PropertyManage>().Cash);
+        Assert.True(Find<TechTreeManage>().IsTechUnlocked("军工制造技术"));
         Assert.Empty(TestHost.Exceptions);
     }
 
@@ -135,7 +136,7 @@ public class MenuAndSettingsTests
         Assert.Equal("", debug.logText.text);
         Engine.Run(3.5f);
         Assert.StartsWith("FPS:", debug.fpsText.text);
-        Assert.Equal("版本号:0.1.5008", debug.versionText.text);
+        Assert.Equal("版本号:" + MainScene.Version, debug.versionText.text);
         TestHost.Run("call DebugManage.OnClickClosePanel");
         Assert.False(debug.debugPanelObj.activeSelf);
         Assert.Empty(TestHost.Exceptions);
