@@ -44,7 +44,9 @@ public class EventsAndEnemiesTests
         Assert.NotNull(events.GameEventItem);
         Assert.StartsWith("发生了事件[" + events.TryGetGameEventTypeStr(events.GameEventItem.gameEventType) + "]", Dialog());
         Assert.EndsWith(" 0天", events.gameEventInfoText.text);
-        TestHost.Run("call TooltipShowItem.OnPointerDown click");
+        int tip = 0;
+        while (((TooltipShowItem)HostApp.Find("TooltipShowItem#" + tip)).tooltipType != "GameEvent") tip++;
+        TestHost.Run("call TooltipShowItem#" + tip + ".OnPointerDown click");
         Assert.StartsWith("[", TooltipPanel.Instance.toolTipText.text);
         Assert.True(TooltipPanel.Instance.IsShowPanel);
         Assert.Empty(TestHost.Exceptions);
