@@ -248,12 +248,14 @@ public class StaffAndTransportTests
     public void J28_UnpaidWagesBecomeBackPay()
     {
         NewGame();
-        People a = Hire(0, StaffTypeEnum.Hamal);
+        Hire(0, StaffTypeEnum.Hamal);
         Engine.Run(24f);
         TestHost.Run("set PropertyManage.Cash 1");
         TestHost.Run("call PropertyManage.PayCalculation");
         Assert.True(Noticed("资金不足，无法支付全部员工工资！请尽快解决！"));
-        Assert.True(MonoSingletonBase<PropertyManage>.Instance.BackPay > 0);
+        // the back pay exceeds the cash, so the judge sells assets and settles it
+        Assert.True(Noticed("拖欠债务处理完成"));
+        Assert.Equal(0, MonoSingletonBase<PropertyManage>.Instance.BackPay);
         Assert.Empty(TestHost.Exceptions);
     }
 
