@@ -163,8 +163,7 @@ public class GameJudge : MonoSingletonBase<GameJudge>
             newDealitem.DealPrice = roomItems[i].BuyPrice / 2f;
             dealItems.Add(newDealitem);
            
-            Destroy(roomItems[i].gameObject);
-            roomItems.Remove(roomItems[i]);
+            MonoSingletonBase<FactoryInfoPanel>.Instance.DestroyRoom(roomItems[i]);
 
             if (waitPayMoney <= TryGetTotalPrice(dealItems))
             {
@@ -209,7 +208,8 @@ public class GameJudge : MonoSingletonBase<GameJudge>
         // Proceeds are cashed in first so that the back pay and overdue loans below are paid from
         // them.
         MonoSingletonBase<PropertyManage>.Instance.TryCashIn(deal);
-        MonoSingletonBase<PropertyManage>.Instance.PayBackPay();//先返还工资
+        if (MonoSingletonBase<PropertyManage>.Instance.BackPay > 0)
+            MonoSingletonBase<PropertyManage>.Instance.PayBackPay();//先返还工资
 
         //处理贷款
         List<BankLoanShowItem> showItems = MonoSingletonBase<TradeManage>.Instance.BankLoanList;
