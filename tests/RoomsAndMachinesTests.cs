@@ -337,6 +337,20 @@ public class RoomsAndMachinesTests
     }
 
     [Fact]
+    public void J14_ItemTypeFilterShowsOnlyThatTypesMachines()
+    {
+        NewGame();
+        Click(Room(0));
+        TestHost.Run("call FactoryInfoPanel.SetRoomUse 2");
+        BuildOptionManage build = MonoSingletonBase<BuildOptionManage>.Instance;
+        ItemTypeButton wood = build.allBtnGridTrans.GetComponentsInChildren<ItemTypeButton>().Single(b => b.itemTypeNameText.text == "木类");
+        wood.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        OptionItem[] options = build.machineGridTrans.GetComponentsInChildren<OptionItem>(true);
+        Assert.Equal(new[] { "锯木机" }, options.Where(o => o.gameObject.activeSelf).Select(o => o.Machine.ItemName));
+        Assert.Empty(TestHost.Exceptions);
+    }
+
+    [Fact]
     public void J15_ProduceGoods()
     {
         NewGame();
