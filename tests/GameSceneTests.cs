@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -14,5 +15,13 @@ public class GameSceneTests
         Assert.Empty(GameScene.Missing);
         Engine.Run(24f);
         Assert.Empty(TestHost.Exceptions);
+        string[] managers = Engine.SceneObjects().SelectMany(go => go.GetComponents<MonoBehaviour>())
+            .Select(c => c.GetType().Name).Where(n => n.EndsWith("Manage")).Distinct().ToArray();
+        Assert.True(managers.Length > 30);
+        foreach (string manager in managers)
+        {
+            Assert.StartsWith(manager, TestHost.Run("list " + manager));
+            Assert.DoesNotContain("error:", TestHost.Run("show " + manager));
+        }
     }
 }
