@@ -15,6 +15,7 @@ public static class TestHost
     public static void Start(string dataPath = null)
     {
         Engine.Reset();
+        UnityEngine.Random.InitState(1);
         Exceptions.Clear();
         if (!listening)
         {
