@@ -57,7 +57,7 @@ public class TransportCart : MonoBehaviour
 
     void Start()
     {
-        IsAllowCheck = false;
+        IsAllowCheck = IsReStar && IsAllowCheck;
         //新订单
         if (!IsReStar)
         {

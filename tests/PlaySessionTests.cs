@@ -1,0 +1,31 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Faults found by playing whole sessions, where parts meet.</summary>
+public class PlaySessionTests
+{
+    static TransportCart Cart => Engine.SceneObjects().SelectMany(g => g.GetComponents<TransportCart>()).Single();
+
+    [Fact]
+    public void ACartParkedAtSaveStaysParkedAfterLoad()
+    {
+        TestHost.Start();
+        TestHost.Run("call MainGamePanel.OnClickNewGame");
+        Engine.Step();
+        TestHost.Run("call TradeDetailManage.OnLookForCompany 1");
+        TestHost.Run("call PrePayItem#0.OnClickSetNum 5000");
+        TestHost.Run("call TradeDetailManage.OnClickEnsure");
+        Engine.Run(14f);
+        Assert.Equal(1, Cart.CarStatus);
+        Vector3 parked = Cart.transform.position;
+        TestHost.Run("call SetManage.OnClickSaveAndBack");
+        Engine.Step();
+        TestHost.Run("call MainGamePanel.OnClickLoadGame");
+        Engine.Step();
+        Engine.Run(2f);
+        Assert.Equal(1, Cart.CarStatus);
+        Assert.Equal(parked, Cart.transform.position);
+        Assert.Empty(TestHost.Exceptions);
+    }
+}
