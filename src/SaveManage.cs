@@ -414,6 +414,16 @@ public class SaveManage : MonoSingletonBase<SaveManage>
 
         // 拖欠费用最后恢复：资金不足时会触发资产抵债判定
         propertyManage.BackPay = data.backPay;
+
+        // 机器启动时置为运行，停机/故障状态在其后一帧恢复
+        yield return null;
+        for (int i = 0; i < roomItems.Count; i++)
+        {
+            if (roomItems[i] != null && roomItems[i].Machine != null && data.roomItemList[i].machine != null)
+            {
+                roomItems[i].Machine.MachineRunStatus = data.roomItemList[i].machine.machineRunStatus;
+            }
+        }
     }
 
     /// <summary>
@@ -434,7 +444,6 @@ public class SaveManage : MonoSingletonBase<SaveManage>
             SetCacheBoxs(roomItem.Machine.ProductCacheBoxList, saveMachine.productCacheBoxList);
             roomItem.Machine.IsRuning = saveMachine.isRuning;
             roomItem.Machine.Timer = saveMachine.timer;
-            roomItem.Machine.MachineRunStatus = saveMachine.machineRunStatus;
             roomItem.Machine.InCacheBoxWaringPCT = saveMachine.inCacheBoxWaringPCT;
             roomItem.Machine.OutCacheBoxWaringPCT = saveMachine.outCacheBoxWaringPCT;
             roomItem.Machine.IsInstall = saveMachine.isInstall;

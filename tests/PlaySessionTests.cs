@@ -5,6 +5,7 @@ using Xunit;
 /// <summary>Faults found by playing whole sessions, where parts meet.</summary>
 public class PlaySessionTests
 {
+    static RoomItem Plant => MonoSingletonBase<FactoryInfoPanel>.Instance.roomItemList.First(r => r.RoomType == RoomTypeEnum.Plant);
     static TransportCart Cart => Engine.SceneObjects().SelectMany(g => g.GetComponents<TransportCart>()).Single();
 
     [Fact]
@@ -26,6 +27,26 @@ public class PlaySessionTests
         Engine.Run(2f);
         Assert.Equal(1, Cart.CarStatus);
         Assert.Equal(parked, Cart.transform.position);
+        Assert.Empty(TestHost.Exceptions);
+    }
+
+    [Fact]
+    public void AStoppedMachineStaysStoppedAfterLoad()
+    {
+        TestHost.Start();
+        TestHost.Run("call MainGamePanel.OnClickNewGame");
+        Engine.Step();
+        Vector3 p = Plant.transform.position;
+        TestHost.Run($"mouse {p.x} {p.y} down");
+        TestHost.Run($"mouse {p.x} {p.y} up");
+        TestHost.Run("call FactoryInfoPanel.OnClickStopMachine");
+        Assert.Equal(MachineRunStatusEnum.Stop, Plant.Machine.MachineRunStatus);
+        TestHost.Run("call SetManage.OnClickSaveAndBack");
+        Engine.Step();
+        TestHost.Run("call MainGamePanel.OnClickLoadGame");
+        Engine.Step();
+        Engine.Run(2f);
+        Assert.Equal(MachineRunStatusEnum.Stop, Plant.Machine.MachineRunStatus);
         Assert.Empty(TestHost.Exceptions);
     }
 }
