@@ -28,6 +28,7 @@ public class SaveManage : MonoSingletonBase<SaveManage>
         public float exploitationLicenseDay;
         public int lastExplodeDay;
         public int peopleInsurance;
+        public float accumulatedCosts;
         public List<Deal> dealList;
         public List<CashStatistics> cashStatisticsList;
         public List<Investment> investmentList;
@@ -159,6 +160,7 @@ public class SaveManage : MonoSingletonBase<SaveManage>
         data.exploitationLicenseDay = propertyManage.ExploitationLicenseDay;
         data.lastExplodeDay = propertyManage.LastExplodeDay;
         data.peopleInsurance = propertyManage.PeopleInsurance;
+        data.accumulatedCosts = MonoSingletonBase<ElectricSystemManage>.Instance.AccumulatedCosts;
         data.dealList = propertyManage.DealList;
         data.cashStatisticsList = propertyManage.CashStatisticsList;
         data.investmentList = propertyManage.InvestmentList;
@@ -384,6 +386,7 @@ public class SaveManage : MonoSingletonBase<SaveManage>
         propertyManage.ExploitationLicenseDay = data.exploitationLicenseDay;
         propertyManage.LastExplodeDay = data.lastExplodeDay;
         propertyManage.PeopleInsurance = data.peopleInsurance;
+        MonoSingletonBase<ElectricSystemManage>.Instance.AccumulatedCosts = data.accumulatedCosts;
         propertyManage.Cash = data.cash;
 
         foreach (SaveOrder saveOrder in data.orderList)

@@ -49,4 +49,22 @@ public class PlaySessionTests
         Assert.Equal(MachineRunStatusEnum.Stop, Plant.Machine.MachineRunStatus);
         Assert.Empty(TestHost.Exceptions);
     }
+
+    [Fact]
+    public void TheMonthsPowerCostSurvivesSaveAndLoad()
+    {
+        TestHost.Start();
+        TestHost.Run("call MainGamePanel.OnClickNewGame");
+        Engine.Step();
+        Engine.Run(30f);
+        float costs = MonoSingletonBase<ElectricSystemManage>.Instance.AccumulatedCosts;
+        Assert.True(costs < 0);
+        TestHost.Run("call SetManage.OnClickSaveAndBack");
+        Engine.Step();
+        TestHost.Run("call MainGamePanel.OnClickLoadGame");
+        Engine.Step();
+        Engine.Step();
+        Assert.Equal(costs, MonoSingletonBase<ElectricSystemManage>.Instance.AccumulatedCosts, 0);
+        Assert.Empty(TestHost.Exceptions);
+    }
 }
