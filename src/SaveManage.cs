@@ -28,6 +28,7 @@ public class SaveManage : MonoSingletonBase<SaveManage>
         public float exploitationLicenseDay;
         public int lastExplodeDay;
         public int peopleInsurance;
+        public float accumulatedCosts;
         public List<Deal> dealList;
         public List<CashStatistics> cashStatisticsList;
         public List<Investment> investmentList;
@@ -159,6 +160,7 @@ public class SaveManage : MonoSingletonBase<SaveManage>
         data.exploitationLicenseDay = propertyManage.ExploitationLicenseDay;
         data.lastExplodeDay = propertyManage.LastExplodeDay;
         data.peopleInsurance = propertyManage.PeopleInsurance;
+        data.accumulatedCosts = MonoSingletonBase<ElectricSystemManage>.Instance.AccumulatedCosts;
         data.dealList = propertyManage.DealList;
         data.cashStatisticsList = propertyManage.CashStatisticsList;
         data.investmentList = propertyManage.InvestmentList;
@@ -384,6 +386,7 @@ public class SaveManage : MonoSingletonBase<SaveManage>
         propertyManage.ExploitationLicenseDay = data.exploitationLicenseDay;
         propertyManage.LastExplodeDay = data.lastExplodeDay;
         propertyManage.PeopleInsurance = data.peopleInsurance;
+        MonoSingletonBase<ElectricSystemManage>.Instance.AccumulatedCosts = data.accumulatedCosts;
         propertyManage.Cash = data.cash;
 
         foreach (SaveOrder saveOrder in data.orderList)
@@ -414,6 +417,16 @@ public class SaveManage : MonoSingletonBase<SaveManage>
 
         // 拖欠费用最后恢复：资金不足时会触发资产抵债判定
         propertyManage.BackPay = data.backPay;
+
+        // 机器启动时置为运行，停机/故障状态在其后一帧恢复
+        yield return null;
+        for (int i = 0; i < roomItems.Count; i++)
+        {
+            if (roomItems[i] != null && roomItems[i].Machine != null && data.roomItemList[i].machine != null)
+            {
+                roomItems[i].Machine.MachineRunStatus = data.roomItemList[i].machine.machineRunStatus;
+            }
+        }
     }
 
     /// <summary>
@@ -434,7 +447,6 @@ public class SaveManage : MonoSingletonBase<SaveManage>
             SetCacheBoxs(roomItem.Machine.ProductCacheBoxList, saveMachine.productCacheBoxList);
             roomItem.Machine.IsRuning = saveMachine.isRuning;
             roomItem.Machine.Timer = saveMachine.timer;
-            roomItem.Machine.MachineRunStatus = saveMachine.machineRunStatus;
             roomItem.Machine.InCacheBoxWaringPCT = saveMachine.inCacheBoxWaringPCT;
             roomItem.Machine.OutCacheBoxWaringPCT = saveMachine.outCacheBoxWaringPCT;
             roomItem.Machine.IsInstall = saveMachine.isInstall;
