@@ -25,10 +25,6 @@ public class ItemStatisticManage : MonoSingletonBase<ItemStatisticManage>
     /// 本统计周期内各物品的产出（正）与消耗（负）
     /// </summary>
     private Dictionary<string, int> currHandlingCapacities = new Dictionary<string, int>();
-    /// <summary>
-    /// 上一统计周期内各物品的产出与消耗
-    /// </summary>
-    private Dictionary<string, int> itemHandlingCapacities = new Dictionary<string, int>();
 
     public float RefreshTime
     {
@@ -47,8 +43,7 @@ public class ItemStatisticManage : MonoSingletonBase<ItemStatisticManage>
         if (timer > RefreshTime)
         {
             timer = 0;
-            itemHandlingCapacities = currHandlingCapacities;
-            currHandlingCapacities = new Dictionary<string, int>();
+            currHandlingCapacities.Clear();
             TryUpdatePollution();
         }
     }

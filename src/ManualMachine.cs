@@ -22,17 +22,8 @@ public class ManualMachine : BasePhyEntity
 
     private float refreshTimer;
 
-    public float MachineAddition
-    {
-        get { return machineAddition; }
-        set { machineAddition = value; }
-    }
-
-    public float PeopleAddition
-    {
-        get { return peopleAddition; }
-        set { peopleAddition = value; }
-    }
+    public float MachineAddition { get => machineAddition; }
+    public float PeopleAddition { get => peopleAddition; }
 
     /// <summary>
     /// 研究员领取本研究所的研究任务后到达实验台时设置，离开时置空

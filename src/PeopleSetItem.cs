@@ -42,9 +42,4 @@ public class PeopleSetItem : SetPeopleWorkItem
         WorkTimeList = People.WorkTimeList;
         base.OnReSetWorkTimeShow();
     }
-
-    public void OnClickPeopleItem()
-    {
-        MonoSingletonBase<FactoryInfoPanel>.Instance.OnClickPeople(People);
-    }
 }

@@ -37,12 +37,6 @@ public class PeopleSetWorkManage : MonoSingletonBase<PeopleSetWorkManage>
         singlePeopleWorkItem.OnReSetWorkTimeShow();
     }
 
-    public void ClosePanel()
-    {
-        editPeople = null;
-        setWorkPanel.SetActive(false);
-    }
-
     public void TrySetSingleWorkTime(List<int> workTimeList)
     {
         if (editPeople != null)
