@@ -8,13 +8,13 @@ using UnityEngine;
 public class Tech
 {
     [SerializeField] private string techName;
-    public string TechName { get => techName; set => techName = value; }
+    public string TechName { get => techName; }
     [SerializeField] private string techDescribe;
-    public string TechDescribe { get => techDescribe; set => techDescribe = value; }
+    public string TechDescribe { get => techDescribe; }
     //研究总工作量
     [SerializeField] private float workload;
-    public float Workload { get => workload; set => workload = value; }
+    public float Workload { get => workload; }
     //前置科技名
     [SerializeField] private List<string> preTechList = new List<string>();
-    public List<string> PreTechList { get => preTechList; set => preTechList = value; }
+    public List<string> PreTechList { get => preTechList; }
 }
