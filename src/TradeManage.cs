@@ -30,8 +30,6 @@ public class TradeManage : MonoSingletonBase<TradeManage>
     public List<string> companyNameTails = new List<string> { "贸易公司", "实业公司", "集团", "商行" };
     public List<string> companyTypes = new List<string> { "生产", "服务", "矿" };
     public List<string> bankNameHeads = new List<string> { "工商", "建设", "农业", "招商", "兴业" };
-    public List<string> peopleSurnames = new List<string> { "王", "李", "张", "刘", "陈", "杨", "赵", "黄" };
-    public List<string> peopleGivenNames = new List<string> { "伟", "芳", "强", "敏", "磊", "静", "军", "洋" };
 
     //爆炸伤害
     public float explodeRadius = 3f;
@@ -77,11 +75,6 @@ public class TradeManage : MonoSingletonBase<TradeManage>
         return openPanelIndex == index;
     }
 
-    public void OnClickOpenPanel(int index)
-    {
-        OnClickTab(index);
-    }
-
     public void OnClickTab(int index)
     {
         MonoSingletonBase<SoundManage>.Instance.PlayOnceSound(SoundManage.SoundTypeEnum.Click);
@@ -95,16 +88,6 @@ public class TradeManage : MonoSingletonBase<TradeManage>
             marketShowItemList[i].ShowHaveNum();
         }
         ShowCashStatistics();
-    }
-
-    public void OnClosePanel()
-    {
-        MonoSingletonBase<SoundManage>.Instance.PlayOnceSound(SoundManage.SoundTypeEnum.Click);
-        openPanelIndex = -1;
-        for (int i = 0; i < tabBtns.Length; i++)
-        {
-            tabBtns[i].GetComponent<TradeTabButton>().IsShowPanel = false;
-        }
     }
 
     #endregion
@@ -441,7 +424,7 @@ public class TradeManage : MonoSingletonBase<TradeManage>
     public PeopleClass TryCreateRandomPeople()
     {
         PeopleClass people = new PeopleClass();
-        people.PersonName = TryGetRandomStr(peopleSurnames) + TryGetRandomStr(peopleGivenNames);
+        people.PersonName = BaseTools.CreateRandomStr(2);
         StaffTypeEnum[] staffTypes = { StaffTypeEnum.Hamal, StaffTypeEnum.Technician, StaffTypeEnum.Researchers };
         people.StaffType = staffTypes[Random.Range(0, staffTypes.Length)];
         people.ClothesColor = new Color(Random.value, Random.value, Random.value, 1f);
