@@ -7,18 +7,10 @@ using Xunit;
 
 public class EventsAndEnemiesTests
 {
-    static readonly List<string> Logs = new List<string>();
-
-    static EventsAndEnemiesTests()
-    {
-        Application.logMessageReceived += (message, stack, type) => Logs.Add(message);
-    }
-
     /// <summary>Starts a new game, in the story mode of the n-th menu item when given.</summary>
     static void NewGame(int storyItem = -1)
     {
         TestHost.Start();
-        Logs.Clear();
         if (storyItem >= 0)
             TestHost.Run("call StoryModeItem#" + storyItem + ".OnClickStoryModeItem");
         TestHost.Run("call MainGamePanel.OnClickNewGame");
@@ -31,7 +23,7 @@ public class EventsAndEnemiesTests
     static void Confirm()
     {
         Engine.Step();
-        Assert.Equal("", TestHost.Run("call EventTriggerListener#0.OnPointerClick click"));
+        Assert.Equal("", TestHost.Confirm());
     }
 
     [Fact]
@@ -85,7 +77,7 @@ public class EventsAndEnemiesTests
         } while (!Dialog().Contains("行政决定罚款") && ++tries < 60);
         TestHost.Run("set PropertyManage.Cash 0");
         Confirm();
-        Assert.Contains("【通知】资金不足！无法支付行政罚款", Logs);
+        Assert.Contains("【通知】资金不足！无法支付行政罚款", TestHost.Logs);
         Assert.Equal(0, PropertyManage.Instance.Cash);
         Assert.Empty(TestHost.Exceptions);
     }
@@ -107,10 +99,10 @@ public class EventsAndEnemiesTests
         TestHost.Run("set PropertyManage.Cash 0");
         TestHost.Run("set GameTimeManage.GameTime 71");
         Engine.Run(2); // day 04: the power bill
-        Assert.Contains("【通知】资金不足，无法支付电费！", Logs);
+        Assert.Contains("【通知】资金不足，无法支付电费！", TestHost.Logs);
         Assert.StartsWith("检查到您无力支付当前贷款或员工工资，法院判处资产抵债！", Dialog());
         Assert.Contains(PropertyManage.Instance.DealList, d => d.DealInfo == "资产抵债" && d.DealItems.Any(x => x.Item == "铁矿" && x.Num == 400));
-        Assert.Contains("【通知】拖欠债务处理完成", Logs);
+        Assert.Contains("【通知】拖欠债务处理完成", TestHost.Logs);
         Assert.Equal(0, PropertyManage.Instance.BackPay);
         Assert.True(PropertyManage.Instance.Cash > 0);
         Assert.Empty(TestHost.Exceptions);
@@ -127,7 +119,7 @@ public class EventsAndEnemiesTests
         Engine.Run(2);
         Assert.Empty(TradeManage.Instance.BankLoanList);
         Assert.Contains(PropertyManage.Instance.DealList, d => d.DealInfo == "资产抵债");
-        Assert.DoesNotContain(Logs, l => l.Contains("无法支付拖欠费用"));
+        Assert.DoesNotContain(TestHost.Logs, l => l.Contains("无法支付拖欠费用"));
         Assert.Equal(0, GameJudge.Instance.GameStatus);
         Assert.Empty(TestHost.Exceptions);
     }
@@ -230,10 +222,10 @@ public class EventsAndEnemiesTests
         ClickEmptyRoom();
         Option("重型机炮").OnClick();
         Confirm();
-        Assert.Contains("【通知】资金不足！无法建设重型机炮", Logs);
+        Assert.Contains("【通知】资金不足！无法建设重型机炮", TestHost.Logs);
         NewGame();
         ClickEmptyRoom();
-        Assert.Contains("【通知】仅【异族入侵】故事模式可用", Logs);
+        Assert.Contains("【通知】仅【异族入侵】故事模式可用", TestHost.Logs);
         Assert.False(WeaponManage.Instance.IsShowPanel);
         Assert.Empty(TestHost.Exceptions);
     }

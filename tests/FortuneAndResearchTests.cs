@@ -10,15 +10,6 @@ public class FortuneAndResearchTests
     static PropertyManage Property => Get<PropertyManage>("PropertyManage");
     static ForbesManage Forbes => Get<ForbesManage>("ForbesManage");
 
-    static void NewGame()
-    {
-        TestHost.Start();
-        TestHost.Run("call MainGamePanel.OnClickNewGame");
-        Engine.Step();
-    }
-
-    /// <summary>Presses the confirm button of the open dialog.</summary>
-    static void Confirm() => TestHost.Run("call EventTriggerListener#0.OnPointerClick click");
 
     /// <summary>Sets the clock to the last hours before the given day of January and runs past midnight.</summary>
     static void RunToDay(int day)
@@ -30,7 +21,7 @@ public class FortuneAndResearchTests
     [Fact]
     public void J50_RichListRanksRowsAndReplacesBankruptRivals()
     {
-        NewGame();
+        TestHost.NewGame();
         var rows = Forbes.ForbesShowItemList;
         Assert.Equal(rows.OrderByDescending(r => r.AllProperty), rows);
         Assert.True(Forbes.ForbesNO > 10);
@@ -43,7 +34,7 @@ public class FortuneAndResearchTests
         var weakest = Get<ForbesShowItem>("ForbesShowItem#14");
         string name = weakest.CompanyName;
         TestHost.Run("call ForbesShowItem#14.OnPurchaseCompany");
-        Confirm();
+        TestHost.Confirm();
         Assert.Single(Property.InvestmentList);
         RunToDay(32);
         Assert.NotEqual(name, weakest.CompanyName);
@@ -56,23 +47,23 @@ public class FortuneAndResearchTests
     [Fact]
     public void J51_InvestInRivalCompany()
     {
-        NewGame();
+        TestHost.NewGame();
         TestHost.Run("call ForbesShowItem#0.OnPurchaseCompany");
-        Confirm();
+        TestHost.Confirm();
         Assert.Equal("资金不足，无法收购", Notice);
         TestHost.Run("set PropertyManage.Cash 300000000");
         var rival = Get<ForbesShowItem>("ForbesShowItem#1");
         float value = rival.AllProperty;
         TestHost.Run("call ForbesShowItem#1.OnPurchaseCompany");
-        Confirm();
+        TestHost.Confirm();
         Assert.True(rival.IsPurchased);
         Assert.Equal(value * 0.2f, Property.InvestmentList[0].monthBaseReturn);
         Assert.Equal(300000000 - value * 2, Property.Cash, 0);
         TestHost.Run("call ForbesShowItem#1.OnAddInvestment");
-        Confirm();
+        TestHost.Confirm();
         Assert.Equal(value * 1.2f, rival.AllProperty, 0);
         TestHost.Run("call ForbesShowItem#1.OnDecision");
-        Confirm();
+        TestHost.Confirm();
         Assert.True(rival.IsAddInvestment && rival.IsDecisioned);
         Assert.Empty(TestHost.Exceptions);
     }
@@ -80,7 +71,7 @@ public class FortuneAndResearchTests
     [Fact]
     public void J52_ShopInvestmentsAndFameBuysPayOffOnDay10()
     {
-        NewGame();
+        TestHost.NewGame();
         TestHost.Run("call ShopManage.OnClickOpenPanel");
         TestHost.Run("call ShopManage.OnClickTab 0");
         var shopPanel = Get<ShopManage>("ShopManage").shopPanel.transform;
@@ -88,14 +79,14 @@ public class FortuneAndResearchTests
         TestHost.Run("call ShopItem#0.OnClickBuyShopItem");
         Assert.StartsWith("名望值不足", Notice);
         TestHost.Run("call ShopItem#2.OnClickBuyShopItem");
-        Confirm();
+        TestHost.Confirm();
         Assert.Equal("投资连锁超市已购入", Notice);
         Assert.Equal(4500000, Property.Cash);
         TestHost.Run("set PropertyManage.Fame 2");
         TestHost.Run("call ShopItem#0.OnClickBuyShopItem");
-        Confirm();
+        TestHost.Confirm();
         TestHost.Run("call ShopItem#1.OnClickBuyShopItem");
-        Confirm();
+        TestHost.Confirm();
         Assert.Equal(500, Get<TradeDetailManage>("TradeDetailManage").DealMaxNum);
         Assert.Equal(60, Property.ExploitationLicenseDay);
         Assert.Equal(0, Property.Fame);
@@ -104,7 +95,7 @@ public class FortuneAndResearchTests
         Assert.Equal(1, Property.Fame);
         TestHost.Run("set PropertyManage.Cash 1000000");
         TestHost.Run("call ShopItem#3.OnClickBuyShopItem");
-        Confirm();
+        TestHost.Confirm();
         Assert.Equal("资金不足，无法投资", Notice);
         Assert.Empty(TestHost.Exceptions);
     }
@@ -112,12 +103,12 @@ public class FortuneAndResearchTests
     [Fact]
     public void J53_JoinAllianceOnlyInTheTopTen()
     {
-        NewGame();
+        TestHost.NewGame();
         TestHost.Run("call ForbesManage.OnClickJoinGroup");
         Assert.Equal("您还未跻身排行榜前十，暂无法加入商盟", Notice);
         TestHost.Run("set PropertyManage.Cash 200000000");
         TestHost.Run("call ForbesManage.OnClickJoinGroup");
-        Confirm();
+        TestHost.Confirm();
         Assert.True(Forbes.IsJoinedGroup);
         Assert.Equal("已经加入商盟", Forbes.joinInfoText.text);
         TestHost.Run("set PropertyManage.Cash 1000");
@@ -128,18 +119,18 @@ public class FortuneAndResearchTests
     [Fact]
     public void J54_DonateForFame()
     {
-        NewGame();
+        TestHost.NewGame();
         TestHost.Run("set ForbesManage.DonationInput 50000");
         TestHost.Run("call ForbesManage.OnClickDonation");
         Assert.Equal("最低捐款10万！", Notice);
         TestHost.Run("set ForbesManage.DonationInput 350000");
         TestHost.Run("call ForbesManage.OnClickDonation");
-        Confirm();
+        TestHost.Confirm();
         Assert.Equal(3, Property.Fame);
         Assert.Equal(4700000, Property.Cash);
         TestHost.Run("set ForbesManage.DonationInput 100000000");
         TestHost.Run("call ForbesManage.OnClickDonation");
-        Confirm();
+        TestHost.Confirm();
         Assert.Equal("虽然资金不足！但还是要感谢你的爱心", Notice);
         Assert.Equal(3, Property.Fame);
         Assert.Empty(TestHost.Exceptions);
@@ -148,9 +139,9 @@ public class FortuneAndResearchTests
     [Fact]
     public void J55_RegisterAndCancelTrademark()
     {
-        NewGame();
+        TestHost.NewGame();
         TestHost.Run("call BrandManage.CreateBrandShowItem 金牛 木板");
-        Confirm();
+        TestHost.Confirm();
         var brand = Get<BrandShowItem>("BrandShowItem").BrandItem;
         Assert.Equal(4850000, Property.Cash);
         Assert.Equal(0, brand.Popularity);
@@ -158,11 +149,11 @@ public class FortuneAndResearchTests
         TestHost.Run("call BrandManage.CreateBrandShowItem 银牛 木板");
         Assert.Equal("已经此物品已经拥有商标", Notice);
         TestHost.Run("call BrandShowItem.OnClickDeleteBrand");
-        Confirm();
+        TestHost.Confirm();
         Assert.Empty(Get<BrandManage>("BrandManage").BrandItemList);
         TestHost.Run("set PropertyManage.Cash 100000");
         TestHost.Run("call BrandManage.CreateBrandShowItem 金牛 面包");
-        Confirm();
+        TestHost.Confirm();
         Assert.Equal("资金不足！无法注册商标", Notice);
         Assert.Empty(TestHost.Exceptions);
     }
@@ -170,21 +161,21 @@ public class FortuneAndResearchTests
     [Fact]
     public void J56_AdvertiseAndImproveBrand()
     {
-        NewGame();
+        TestHost.NewGame();
         TestHost.Run("call BrandManage.CreateBrandShowItem 金牛 木板");
-        Confirm();
+        TestHost.Confirm();
         TestHost.Run("call BrandShowItem.OnClickThis");
         TestHost.Run("call BrandManage.OnClickBrandPublicity 2");
-        Confirm();
+        TestHost.Confirm();
         TestHost.Run("call BrandManage.OnClickBrandQuality 1");
-        Confirm();
+        TestHost.Confirm();
         var brand = Get<BrandShowItem>("BrandShowItem").BrandItem;
         Assert.True(brand.Popularity > 0 && brand.Quality > 50);
         Assert.True(Property.Cash < 4850000);
         Assert.True(Get<BrandManage>("BrandManage").TryGetBradeItemPriceRate("木板") > 1);
         TestHost.Run("set PropertyManage.Cash 5000");
         TestHost.Run("call BrandManage.OnClickBrandPublicity 0");
-        Confirm();
+        TestHost.Confirm();
         Assert.Equal("资金不足！无法进行宣传", Notice);
         Assert.Empty(TestHost.Exceptions);
     }
@@ -192,13 +183,13 @@ public class FortuneAndResearchTests
     [Fact]
     public void J57_AutoMaintainTheSelectedBrand()
     {
-        NewGame();
+        TestHost.NewGame();
         TestHost.Run("call BrandManage.OnClickEnsureModify");
         Assert.Equal("请选中商标后设置！！", Notice);
         TestHost.Run("call BrandManage.CreateBrandShowItem 金牛 木板");
-        Confirm();
+        TestHost.Confirm();
         TestHost.Run("call BrandManage.CreateBrandShowItem 银牛 面包");
-        Confirm();
+        TestHost.Confirm();
         TestHost.Run("call BrandShowItem#0.OnClickThis");
         Engine.Run(24);
         TestHost.Run("set BrandManage.isAutoMaintainToggle 1");
@@ -220,7 +211,7 @@ public class FortuneAndResearchTests
     [Fact]
     public void J58_ResearchPatentWithBlueprints()
     {
-        NewGame();
+        TestHost.NewGame();
         TestHost.Run("call PatentShowItem#0.OnClickTech");
         Assert.Equal("蓝图不足，请凑齐蓝图后再研究", Notice);
         TestHost.Run("call TechTreeItem#0.OnClickItem");
@@ -243,7 +234,7 @@ public class FortuneAndResearchTests
     [Fact]
     public void J59_CollectBlueprints()
     {
-        NewGame();
+        TestHost.NewGame();
         TestHost.Run("call PatentManage.CreatePatentItemType GangTie");
         Assert.Equal("获得蓝图:高强度钢材专利", Notice);
         TestHost.Run("call PatentManage.CreateSpecialPatentBluePrint 13");
@@ -256,7 +247,7 @@ public class FortuneAndResearchTests
     [Fact]
     public void J60_PatentBonusesAndMonthlyIncome()
     {
-        NewGame();
+        TestHost.NewGame();
         foreach (var (blueprint, row) in new[] { ("CreatePatentItemType GangTie", 0), ("CreateSpecialPatentBluePrint 13", 4), ("CreateSpecialPatentBluePrint 14", 5) })
         {
             TestHost.Run("call PatentManage." + blueprint);
@@ -276,7 +267,7 @@ public class FortuneAndResearchTests
     [Fact]
     public void J61_ChooseStartAndStopResearch()
     {
-        NewGame();
+        TestHost.NewGame();
         var tech = Get<TechTreeManage>("TechTreeManage");
         TestHost.Run("call TechTreeItem#4.OnClickItem");
         TestHost.Run("call TechTreeManage.OnStartResearch");
@@ -299,7 +290,7 @@ public class FortuneAndResearchTests
     [Fact]
     public void J62_LabsAdvanceResearchThatUnlocksMachines()
     {
-        NewGame();
+        TestHost.NewGame();
         var bakery = Object.FindObjectsOfType<OptionItem>().First(o => o.Machine.ItemName == "面包机");
         Assert.False(bakery.IsUsable);
         TestHost.Run("call TechTreeItem#1.OnClickItem");
@@ -308,7 +299,7 @@ public class FortuneAndResearchTests
         Assert.Equal("啊哦,加载未完成，已重新加载 请重试", Notice);
         TestHost.Run("call FactoryInfoPanel.OnClickRommItem RoomItem#0");
         TestHost.Run("call FactoryInfoPanel.SetRoomUse 4");
-        Confirm();
+        TestHost.Confirm();
         Engine.Run(24);
         var item = Get<TechTreeItem>("TechTreeItem#1");
         Assert.True(item.CurrWorkload > 24 * 0.1f * 1.25f);

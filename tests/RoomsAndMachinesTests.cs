@@ -8,29 +8,16 @@ public class RoomsAndMachinesTests
 {
     static void NewGame()
     {
-        TestHost.Start();
-        TestHost.Run("call MainGamePanel.OnClickNewGame");
-        Engine.Step();
+        TestHost.NewGame();
         Engine.Run(0.5f);
-        Notices.Clear();
-    }
-
-    /// <summary>Every system notice since the game started (a newer one replaces the shown text).</summary>
-    static readonly List<string> Notices = new List<string>();
-
-    static RoomsAndMachinesTests()
-    {
-        Application.logMessageReceived += (message, stack, type) =>
-        {
-            if (message.StartsWith("【通知】")) Notices.Add(message.Substring(4));
-        };
+        TestHost.Notices.Clear();
     }
 
     /// <summary>Presses the open dialog's confirm button.</summary>
     static void Confirm()
     {
         Assert.Equal("ConfirmButton", HostApp.Find("EventTriggerListener#0").name);
-        Assert.Equal("", TestHost.Run("call EventTriggerListener#0.OnPointerClick click"));
+        Assert.Equal("", TestHost.Confirm());
     }
 
     static string Notice() => MonoSingletonBase<SystemNotice>.Instance.noticeText.text;
@@ -559,14 +546,14 @@ public class RoomsAndMachinesTests
         Engine.Run(1);
         Assert.Equal("整月工厂用电总费用", property.DealList.Last().DealInfo);
         Assert.Equal(-3.6f, property.DealList.Last().DealTotalPrice, 3);
-        Assert.Contains("月电费已交齐！", Notices);
+        Assert.Contains("月电费已交齐！", TestHost.Notices);
 
         // a month later, with no money, the bill becomes back pay
         TestHost.Run("set GameTimeManage.GameTime 814.5");
         Engine.Run(1);
         TestHost.Run("set PropertyManage.Cash 1");
         Engine.Run(1);
-        Assert.Contains("资金不足，无法支付电费！", Notices);
+        Assert.Contains("资金不足，无法支付电费！", TestHost.Notices);
         Deal backPay = property.DealList.Last();
         Assert.Equal("拖欠费用（员工工资或用电费用）", backPay.DealInfo);
         Assert.Equal(-7.2f, backPay.DealTotalPrice, 3);

@@ -12,14 +12,6 @@ using Xunit;
 /// <summary>Jobs J2, J72, J74-J77: save and load, the online rank list, cloud records, notices, analytics and ads.</summary>
 public class SaveAndCloudTests
 {
-    static void NewGame()
-    {
-        TestHost.Start();
-        TestHost.Run("call MainGamePanel.OnClickNewGame");
-        Engine.Step();
-    }
-
-    static void Confirm() => TestHost.Run("call EventTriggerListener#0.OnPointerClick click");
     static FactoryInfoPanel Panel => MonoSingletonBase<FactoryInfoPanel>.Instance;
     static PropertyManage Property => MonoSingletonBase<PropertyManage>.Instance;
     static TradeManage Trade => MonoSingletonBase<TradeManage>.Instance;
@@ -33,7 +25,7 @@ public class SaveAndCloudTests
     [Fact]
     public void J72_AutoSaveKeepsPlayingAndSaveAndBackRewritesTheSameFile()
     {
-        NewGame();
+        TestHost.NewGame();
         TestHost.Run("call SetManage.OnClickSetPanel");
         TestHost.Run("set SetManage.autoSaveGameSlider 1");
         TestHost.Run("call SetManage.OnClickSetPanel");
@@ -61,12 +53,12 @@ public class SaveAndCloudTests
         Engine.Step();
         Assert.Equal((0f, 0), (Property.Cash, Panel.PeopleList.Count));
 
-        NewGame();
+        TestHost.NewGame();
         RoomItem room = Panel.roomItemList.First(x => x.RoomType == RoomTypeEnum.Empty);
         Vector3 roomPos = room.transform.position;
         Click(roomPos);
         TestHost.Run("call FactoryInfoPanel.SetRoomUse 1");
-        Confirm();
+        TestHost.Confirm();
         Assert.Equal(RoomTypeEnum.Warehouse, room.RoomType);
         TestHost.Run("call AppointPeopleItem#0.OnClick");
         TestHost.Run("call BankItem#0.OnClick");

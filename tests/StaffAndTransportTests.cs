@@ -7,29 +7,14 @@ using Xunit;
 /// <summary>Jobs J23-J35: staff, tasks and transport, warehouses and pickers.</summary>
 public class StaffAndTransportTests
 {
-    static readonly List<string> Logs = new List<string>();
-
-    static StaffAndTransportTests()
-    {
-        Application.logMessageReceived += (message, stack, type) => Logs.Add(message);
-    }
-
-    static void NewGame()
-    {
-        TestHost.Start();
-        Logs.Clear();
-        TestHost.Run("call MainGamePanel.OnClickNewGame");
-        Engine.Step();
-    }
-
     /// <summary>Presses the open dialog's confirm button.</summary>
     static void Confirm()
     {
         Assert.Equal("ConfirmButton", HostApp.Find("EventTriggerListener#0").name);
-        TestHost.Run("call EventTriggerListener#0.OnPointerClick click");
+        TestHost.Confirm();
     }
 
-    static bool Noticed(string text) => Logs.Contains("【通知】" + text);
+    static bool Noticed(string text) => TestHost.Logs.Contains("【通知】" + text);
     static float Cash => MonoSingletonBase<PropertyManage>.Instance.Cash;
     static FactoryInfoPanel Panel => MonoSingletonBase<FactoryInfoPanel>.Instance;
     static TaskQueueManage Tasks => MonoSingletonBase<TaskQueueManage>.Instance;
@@ -74,7 +59,7 @@ public class StaffAndTransportTests
     [Fact]
     public void J23_HireAnApplicant()
     {
-        NewGame();
+        TestHost.NewGame();
         var row = (AppointPeopleItem)HostApp.Find("AppointPeopleItem#0");
         string name = row.PeopleClass.PersonName;
         TestHost.Run("call AppointPeopleItem#0.OnClick");
@@ -82,7 +67,7 @@ public class StaffAndTransportTests
         Assert.Equal(name, people.PeopleClass.PersonName);
         Assert.Same(people, Assert.Single(All<PeopleSetItem>()).People);
         Assert.Equal(1, row.CurrState);
-        Assert.Contains(Logs, l => l.StartsWith("【通知】成功雇佣") && l.EndsWith(name));
+        Assert.Contains(TestHost.Logs, l => l.StartsWith("【通知】成功雇佣") && l.EndsWith(name));
 
         TestHost.Run("call TgAdsManage.PlayStaffVidioAds");
         Assert.True(Noticed("啊哦,加载未完成，已重新加载 请重试"));
@@ -97,7 +82,7 @@ public class StaffAndTransportTests
     [Fact]
     public void J24_InspectAndFilterStaff()
     {
-        NewGame();
+        TestHost.NewGame();
         People porter = Hire(0, StaffTypeEnum.Hamal);
         People technician = Hire(1, StaffTypeEnum.Technician);
         TestHost.Run("call People#0.OnClickPeople");
@@ -121,7 +106,7 @@ public class StaffAndTransportTests
     [Fact]
     public void J25_FireAStaffMember()
     {
-        NewGame();
+        TestHost.NewGame();
         People people = Hire(0, StaffTypeEnum.Hamal);
         Hire(1, StaffTypeEnum.Hamal);
         TestHost.Run("call People#0.OnClickPeople");
@@ -150,7 +135,7 @@ public class StaffAndTransportTests
     [Fact]
     public void J26_SetStaffWorkingHours()
     {
-        NewGame();
+        TestHost.NewGame();
         People first = Hire(0, StaffTypeEnum.Hamal);
         People second = Hire(1, StaffTypeEnum.Hamal);
         TestHost.Run("call People#0.OnClickPeople");
@@ -182,7 +167,7 @@ public class StaffAndTransportTests
     [Fact]
     public void J27_PorterFillsAMachineFromTheWarehouse()
     {
-        NewGame();
+        TestHost.NewGame();
         Assert.Equal(400, Items(Warehouse, "铁矿"));
         Assert.Equal(0, Items(Plant, "铁矿"));
         People porter = Hire(0, StaffTypeEnum.Hamal, true);
@@ -196,7 +181,7 @@ public class StaffAndTransportTests
     [Fact]
     public void J27_TechnicianReturnsABrokenMachineToRunning()
     {
-        NewGame();
+        TestHost.NewGame();
         Machine machine = Plant.Machine;
         machine.MachineRunStatus = MachineRunStatusEnum.Error;
         Plant.Hp = 40;
@@ -213,7 +198,7 @@ public class StaffAndTransportTests
     [Fact]
     public void J27_StaffSleepInADormBedOutsideWorkHours()
     {
-        NewGame();
+        TestHost.NewGame();
         RoomItem room = Click((RoomItem)HostApp.Find("RoomItem#0"));
         TestHost.Run("call FactoryInfoPanel.SetRoomUse 3");
         Confirm();
@@ -231,7 +216,7 @@ public class StaffAndTransportTests
     [Fact]
     public void J28_PayWagesOnDay05()
     {
-        NewGame();
+        TestHost.NewGame();
         People a = Hire(0, StaffTypeEnum.Hamal);
         People b = Hire(1, StaffTypeEnum.Technician);
         Engine.Run(24f * 3);
@@ -247,7 +232,7 @@ public class StaffAndTransportTests
     [Fact]
     public void J28_UnpaidWagesBecomeBackPay()
     {
-        NewGame();
+        TestHost.NewGame();
         Hire(0, StaffTypeEnum.Hamal);
         Engine.Run(24f);
         TestHost.Run("set PropertyManage.Cash 1");
@@ -262,7 +247,7 @@ public class StaffAndTransportTests
     [Fact]
     public void J29_QueueWorkAsTasks()
     {
-        NewGame();
+        TestHost.NewGame();
         Engine.Run(4f);
         CacheBox ironBox = Plant.Machine.MaterialCacheBoxList.First(b => b.CurrCacheItems.itemName == "铁矿");
         TaskItem carry = Assert.Single(Tasks.TaskItemList, t => t.TaskCacheBox == ironBox);
@@ -289,7 +274,7 @@ public class StaffAndTransportTests
     [Fact]
     public void J30_HandOutTasksAndChooseBoxes()
     {
-        NewGame();
+        TestHost.NewGame();
         People porter = Hire(0, StaffTypeEnum.Hamal);
         People technician = Hire(1, StaffTypeEnum.Technician);
         Engine.Run(4f);
@@ -318,7 +303,7 @@ public class StaffAndTransportTests
     [Fact]
     public void J31_ACartDeliversAnOrderAndLeaves()
     {
-        NewGame();
+        TestHost.NewGame();
         People porter = Hire(0, StaffTypeEnum.Hamal, true);
         porter.PeopleClass.CarryOneTime = 500;
         porter.PeopleClass.CarryingWeight = 5000;
@@ -343,7 +328,7 @@ public class StaffAndTransportTests
     [Fact]
     public void J31_ACartCarriesTheWholeOrder()
     {
-        NewGame();
+        TestHost.NewGame();
         string item = Buy(3000);
         var cart = (TransportCart)HostApp.Find("TransportCart");
         Assert.Equal(3000, cart.wareHouse.cacheBoxeList.Where(b => b.CurrCacheItems.itemName == item).Sum(b => b.CurrCacheItems.itemNum));
@@ -353,7 +338,7 @@ public class StaffAndTransportTests
     [Fact]
     public void J32_SetWhatAWarehouseMayHold()
     {
-        NewGame();
+        TestHost.NewGame();
         Click(Warehouse);
         TestHost.Run("call FactoryInfoPanel.OnSetCacheAllowList");
         Assert.True(MonoSingletonBase<SetCacheAllowManage>.Instance.IsShowPanel);
@@ -383,7 +368,7 @@ public class StaffAndTransportTests
     [Fact]
     public void J33_InstallUpgradeAndPauseARoomPicker()
     {
-        NewGame();
+        TestHost.NewGame();
         Click(Plant);
         TestHost.Run("call FactoryInfoPanel.SetRoomInstallPickMachine");
         Assert.True(Noticed("未解锁科技【自动分拣技术】不能安装设备！"));
@@ -414,7 +399,7 @@ public class StaffAndTransportTests
     [Fact]
     public void J34_UnlockALoadingBayAndFitItsPicker()
     {
-        NewGame();
+        TestHost.NewGame();
         var bay = (CarStayPos)HostApp.Find("CarStayPos#1");
         Assert.True(bay.IsLocked);
         TestHost.Run("call CarStayPos#1.OnClickCarStay");
@@ -450,7 +435,7 @@ public class StaffAndTransportTests
     [Fact]
     public void J35_PickersMoveGoodsBetweenRoomsInTheirRadius()
     {
-        NewGame();
+        TestHost.NewGame();
         TestHost.Run("set PropertyManage.Cash 20000000");
         All<TechTreeItem>().First(t => t.Tech.TechName == "自动分拣技术").IsUnLocked = true;
         Click(Plant);

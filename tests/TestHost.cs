@@ -10,6 +10,10 @@ using Xunit;
 public static class TestHost
 {
     public static readonly List<string> Exceptions = new List<string>();
+    /// <summary>Every line the game logged since the menu was built.</summary>
+    public static readonly List<string> Logs = new List<string>();
+    /// <summary>Every system notice since the menu was built (a newer one replaces the shown text).</summary>
+    public static readonly List<string> Notices = new List<string>();
     static bool listening;
 
     public static void Start(string dataPath = null)
@@ -23,11 +27,26 @@ public static class TestHost
             Application.logMessageReceived += (message, stack, type) =>
             {
                 if (type == LogType.Exception) Exceptions.Add(message + "\n" + stack);
+                Logs.Add(message);
+                if (message.StartsWith("【通知】")) Notices.Add(message.Substring(4));
             };
         }
         dataPath ??= Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         HostApp.Start(dataPath);
+        Logs.Clear();
+        Notices.Clear();
     }
 
     public static string Run(string command) => HostApp.Execute(command);
+
+    /// <summary>Starts the host and clicks the menu's new game.</summary>
+    public static void NewGame()
+    {
+        Start();
+        Run("call MainGamePanel.OnClickNewGame");
+        Engine.Step();
+    }
+
+    /// <summary>Presses the open dialog's confirm button.</summary>
+    public static string Confirm() => Run("call EventTriggerListener#0.OnPointerClick click");
 }

@@ -13,22 +13,6 @@ public class TradeAndBankTests
     static TradeDetailManage Detail => Get<TradeDetailManage>("TradeDetailManage");
     static void Run(string command) => TestHost.Run(command);
 
-    /// <summary>Every notice of the current game, in order.</summary>
-    static readonly List<string> Notices = new List<string>();
-
-    static TradeAndBankTests() =>
-        Application.logMessageReceived += (message, stack, type) => { if (message.StartsWith("【通知】")) Notices.Add(message.Substring(4)); };
-
-    static void NewGame()
-    {
-        TestHost.Start();
-        Notices.Clear();
-        Run("call MainGamePanel.OnClickNewGame");
-        Engine.Step();
-    }
-
-    /// <summary>Presses the confirm button of the open dialog.</summary>
-    static void Confirm() => Run("call EventTriggerListener#0.OnPointerClick click");
 
     /// <summary>Moves the clock to the last hours before the given day and runs past midnight.</summary>
     static void RunToDay(int day)
@@ -58,7 +42,7 @@ public class TradeAndBankTests
     [Fact]
     public void J36_LookForSupplierAndFillOrder()
     {
-        NewGame();
+        TestHost.NewGame();
         PrePayItem row = OrderFirstRow(1);
         Assert.True(Detail.IsShowPanel);
         Assert.Equal("采购单", Detail.detailTitleText.text);
@@ -89,7 +73,7 @@ public class TradeAndBankTests
     [Fact]
     public void J37_ConfirmBuyOrderPaysAndSendsLoadedCart()
     {
-        NewGame();
+        TestHost.NewGame();
         Run("call TradeDetailManage.OnLookForCompany 1");
         Run("call TradeDetailManage.OnClickEnsure");
         Assert.Equal("单笔交易数量不能少于200", Notice);
@@ -130,7 +114,7 @@ public class TradeAndBankTests
     [Fact]
     public void J38_TakeTradeOpportunity()
     {
-        NewGame();
+        TestHost.NewGame();
         var offer = Get<AppointOrderShowItem>("AppointOrderShowItem#0");
         Assert.Equal(0, offer.CurrState);
         DealItem line = offer.DealSupplyItems[0];
@@ -158,7 +142,7 @@ public class TradeAndBankTests
     [Fact]
     public void J39_DeliveredSaleIsPaidInFull()
     {
-        NewGame();
+        TestHost.NewGame();
         OrderFirstRow(2);
         Run("call TradeDetailManage.OnClickEnsure");
         OrderShowItem order = Assert.Single(Trade.OrderList);
@@ -172,7 +156,7 @@ public class TradeAndBankTests
         Assert.Equal(OrderShowItem.orderStatusEnum.Finish, order.OrderStatus);
         Assert.Equal(total, order.OrderDeal.DealTotalPrice);
         Assert.Contains(order.OrderDeal, Property.DealList);
-        Assert.Contains("【财务】入账" + total.ToString("F0"), Notices);
+        Assert.Contains("【财务】入账" + total.ToString("F0"), TestHost.Notices);
         Assert.Empty(Get<TransportCartManage>("TransportCartManage").GetCurrTransportCarts());
         Assert.Empty(TestHost.Exceptions);
     }
@@ -180,9 +164,9 @@ public class TradeAndBankTests
     [Fact]
     public void J39_LateSalePaysTwoThirdsAndAbandonCostsTenPercent()
     {
-        NewGame();
+        TestHost.NewGame();
         Run("call CarStayPos#1.OnClickCarStay");
-        Confirm();
+        TestHost.Confirm();
         OrderFirstRow(2);
         Run("call TradeDetailManage.OnClickEnsure");
         OrderFirstRow(2);
@@ -198,20 +182,20 @@ public class TradeAndBankTests
         for (int i = 0; i < 45 && lateCart.CarStatus != 2; i++)
             Engine.Run(1);
         Run("call OrderShowItem#0.OnClickAbandonOrder");
-        Confirm();
+        TestHost.Confirm();
         Assert.Equal("运输车已经开往采购单位，不可取消", Notice);
         Engine.Run(30);
         Assert.Equal(OrderShowItem.orderStatusEnum.Finish, late.OrderStatus);
         Assert.Equal(full * 2f / 3f, late.OrderDeal.DealTotalPrice);
-        Assert.Contains("【财务】入账" + (full * 2f / 3f).ToString("F0"), Notices);
+        Assert.Contains("【财务】入账" + (full * 2f / 3f).ToString("F0"), TestHost.Notices);
 
         Run("set PropertyManage.Cash 0");
         Run("call OrderShowItem#1.OnClickAbandonOrder");
-        Confirm();
+        TestHost.Confirm();
         Assert.Equal("无法支付违约金 取消订单失败", Notice);
         Run("set PropertyManage.Cash 1000000");
         Run("call OrderShowItem#1.OnClickAbandonOrder");
-        Confirm();
+        TestHost.Confirm();
         Assert.Equal("订单已经取消", Notice);
         Assert.Equal(OrderShowItem.orderStatusEnum.Discontinue, dropped.OrderStatus);
         Assert.Equal(1000000 - dropped.OrderDeal.DealTotalPrice * 0.1f, Property.Cash, 0);
@@ -221,9 +205,9 @@ public class TradeAndBankTests
     [Fact]
     public void J40_RecurringOrderRunsPausesAndChecksPriceWindow()
     {
-        NewGame();
+        TestHost.NewGame();
         Run("call CarStayPos#1.OnClickCarStay");
-        Confirm();
+        TestHost.Confirm();
         PrePayItem row = OrderFirstRow(1);
         string item = row.Item.ItemName;
         Run("set TradeDetailManage.isCreateRegularOrderToggle 1");
@@ -232,7 +216,7 @@ public class TradeAndBankTests
         var regular = Get<RegularOrdersShowItem>("RegularOrdersShowItem");
         Assert.Equal("买", regular.tradeTypeText.text);
         Engine.Run(26);
-        Assert.Contains("【定期贸易】进货订单生成成功，运输车已派出！", Notices);
+        Assert.Contains("【定期贸易】进货订单生成成功，运输车已派出！", TestHost.Notices);
         Assert.Equal(2, Get<TransportCartManage>("TransportCartManage").GetCurrTransportCarts().Count);
 
         Run("call RegularOrdersShowItem.OnClickItem");
@@ -244,19 +228,19 @@ public class TradeAndBankTests
         detail.OnCheckPriceInput(detail.startPriceInput);
         Run("call RegularOrdersShowItem.OnClickButton");
         Assert.Equal("暂停", regular.orderStatusText.text);
-        Notices.Clear();
+        TestHost.Notices.Clear();
         Engine.Run(24);
-        Assert.DoesNotContain(Notices, n => n.StartsWith("【定期贸易】"));
+        Assert.DoesNotContain(TestHost.Notices, n => n.StartsWith("【定期贸易】"));
         Run("call RegularOrdersShowItem.OnClickButton");
         Engine.Run(24);
-        Assert.Contains("【定期贸易】失败！贸易订单有物品价格不在设定区间", Notices);
+        Assert.Contains("【定期贸易】失败！贸易订单有物品价格不在设定区间", TestHost.Notices);
         Assert.Empty(TestHost.Exceptions);
     }
 
     [Fact]
     public void J41_MarketPricesDriftWithinTheirRange()
     {
-        NewGame();
+        TestHost.NewGame();
         var market = Get<MarketManage>("MarketManage");
         Run("set MarketManage.MarketChangeRate 1");
         Engine.Run(20);
@@ -273,7 +257,7 @@ public class TradeAndBankTests
     [Fact]
     public void J42_ItemPriceHistoryShowsOneBarPerPrice()
     {
-        NewGame();
+        TestHost.NewGame();
         Engine.Run(60);
         var market = Get<MarketManage>("MarketManage");
         int i = 0;
@@ -293,7 +277,7 @@ public class TradeAndBankTests
     [Fact]
     public void J43_BuyAndSellShares()
     {
-        NewGame();
+        TestHost.NewGame();
         Engine.Run(10);
         Run("call StockManage.OnClickOpenPanel");
         Run("call StockItem#0.OnClickStockItem");
@@ -303,13 +287,13 @@ public class TradeAndBankTests
         Assert.Equal("最低买入股数目100", Notice);
         Run("set StockManage.tradeNumInput 1000000");
         Run("call StockManage.OnEnsureIn");
-        Confirm();
+        TestHost.Confirm();
         Assert.Equal("资金不足，无法购入股票", Notice);
         Run("set StockManage.tradeNumInput 1000");
         float cash = Property.Cash;
         float price = stock.CurrStockPrice;
         Run("call StockManage.OnEnsureIn");
-        Confirm();
+        TestHost.Confirm();
         Assert.Equal("成功购入1000股股票 次日方可对这次交易的股票进行操作！", Notice);
         Assert.Equal(cash - 1000 * price, Property.Cash, 0);
         Assert.Equal(1000, stock.CurrHaveLockNum);
@@ -320,7 +304,7 @@ public class TradeAndBankTests
         cash = Property.Cash;
         price = stock.CurrStockPrice;
         Run("call StockManage.OnnsureOut");
-        Confirm();
+        TestHost.Confirm();
         Assert.Equal("成功卖出1000股股票!", Notice);
         Assert.Equal(cash + 1000 * price, Property.Cash, 0);
         Assert.Equal(0, stock.CurrHaveNum + stock.CurrHaveLockNum);
@@ -332,7 +316,7 @@ public class TradeAndBankTests
     [Fact]
     public void J44_StockPricesMoveInTradingHoursAndCloseDaily()
     {
-        NewGame();
+        TestHost.NewGame();
         var stock = Get<StockItem>("StockItem#0");
         Engine.Run(23);
         Assert.Equal(9, stock.StockHourChangeList.Count);
@@ -345,7 +329,7 @@ public class TradeAndBankTests
     [Fact]
     public void J45_TakeCompanyPublic()
     {
-        NewGame();
+        TestHost.NewGame();
         var forbes = Get<ForbesManage>("ForbesManage");
         Run("call ForbesManage.OnClickBeList");
         Assert.Equal("总资产不满足上市标准：5000万", Notice);
@@ -371,7 +355,7 @@ public class TradeAndBankTests
         float cash = Property.Cash;
         Run("set ForbesManage.beListInput " + pay);
         Run("call ForbesManage.OnClickBeList");
-        Confirm();
+        TestHost.Confirm();
         var stocks = Get<StockManage>("StockManage").StockItemList;
         if (forbes.IsBeListed)
         {
@@ -390,7 +374,7 @@ public class TradeAndBankTests
     [Fact]
     public void J46_TakeBankLoan()
     {
-        NewGame();
+        TestHost.NewGame();
         var offer = Get<BankItem>("BankItem#0");
         BankLoan loan = offer.Bankloan;
         Assert.Equal("预计还款" + loan.TryGetPrePayMoney().ToString("F2"), offer.predictPayMoneyText.text);
@@ -410,12 +394,12 @@ public class TradeAndBankTests
     [Fact]
     public void J47_PaymentsUseCashThenBankAndAreRecorded()
     {
-        NewGame();
+        TestHost.NewGame();
         Run("call BankItem#0.OnClick");
         float loan = Trade.BankLoanList[0].Bankloan.Money;
         Run("set ForbesManage.BankInput " + (int)(5000000 + loan - 1000));
         Run("call ForbesManage.OnClickBankIn");
-        Confirm();
+        TestHost.Confirm();
         PrePayItem row = OrderFirstRow(1);
         float total = row.DealItem.DealPrice * row.CurrNum;
         total += total * 0.05f;
@@ -437,7 +421,7 @@ public class TradeAndBankTests
     [Fact]
     public void J48_RepayLoanWithInterest()
     {
-        NewGame();
+        TestHost.NewGame();
         Run("call BankItem#0.OnClick");
         BankLoanShowItem row = Trade.BankLoanList[0];
         BankLoan loan = row.Bankloan;
@@ -460,13 +444,13 @@ public class TradeAndBankTests
     [Fact]
     public void J48_OverdueLoanGoesToCourt()
     {
-        NewGame();
+        TestHost.NewGame();
         Run("call BankItem#0.OnClick");
         BankLoanShowItem row = Trade.BankLoanList[0];
         Run("set PropertyManage.Cash 0");
         RunToDay(row.Bankloan.Day + 3);
         Assert.Equal(BankLoanShowItem.bankLoanStatusEnum.Timeout, row.BankLoanStatus);
-        Assert.Contains("贷款已到期限 没有偿还能力！法院将判处", Notices);
+        Assert.Contains("贷款已到期限 没有偿还能力！法院将判处", TestHost.Notices);
         var judge = Get<GameJudge>("GameJudge");
         Assert.Empty(Get<FactoryInfoPanel>("FactoryInfoPanel").roomItemList);
         Assert.Equal(2, judge.GameStatus);
@@ -477,27 +461,27 @@ public class TradeAndBankTests
     [Fact]
     public void J49_DepositEarnInterestAndWithdraw()
     {
-        NewGame();
+        TestHost.NewGame();
         Run("set ForbesManage.BankInput 9000000");
         Run("call ForbesManage.OnClickBankIn");
-        Confirm();
+        TestHost.Confirm();
         Assert.Equal("资金不足", Notice);
         Run("set ForbesManage.BankInput 1000000");
         Run("call ForbesManage.OnClickBankIn");
-        Confirm();
+        TestHost.Confirm();
         Assert.Equal(4000000, Property.Cash);
         Assert.Equal(1000000, Property.BankBalance);
         Engine.Run(24);
         Assert.Equal(1000500, Property.BankBalance);
-        Assert.Contains("存入银行利息500已经结算", Notices);
+        Assert.Contains("存入银行利息500已经结算", TestHost.Notices);
         float cash = Property.Cash;
         Run("set ForbesManage.BankInput 2000000");
         Run("call ForbesManage.OnClickBankOut");
-        Confirm();
+        TestHost.Confirm();
         Assert.Equal("银行余额不足！", Notice);
         Run("set ForbesManage.BankInput 500000");
         Run("call ForbesManage.OnClickBankOut");
-        Confirm();
+        TestHost.Confirm();
         Assert.Equal("取款成功", Notice);
         Assert.Equal(cash + 500000, Property.Cash);
         Assert.Equal("500500", Get<ForbesManage>("ForbesManage").bankBalanceText.text);
