@@ -55,4 +55,13 @@ public class ManualMachine : BasePhyEntity
             MonoSingletonBase<TechTreeManage>.Instance.SetTechCurrWorkload(0.10f * addition);
         }
     }
+
+    void OnDestroy()
+    {
+        // 拆除实验室时带走它的研究任务
+        if (MonoSingletonBase<TaskQueueManage>.Instance != null && transform.parent != null)
+        {
+            MonoSingletonBase<TaskQueueManage>.Instance.TryRemoveSpecialTask(transform.parent.GetComponent<RoomItem>(), TaskItem.taskItemTypeEnum.Research);
+        }
+    }
 }

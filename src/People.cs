@@ -503,7 +503,7 @@ public class People : MonoBehaviour
     }
 
     /// <summary>
-    /// 开采：挖到矿箱满、矿空、下班或有维修任务为止
+    /// 开采：挖到矿箱满、矿空、暂停开采、下班或有维修任务为止
     /// </summary>
     private IEnumerator Exploit(TaskItem task)
     {
@@ -511,13 +511,13 @@ public class People : MonoBehaviour
         yield return MoveTo(roomItem.transform.position);
         while (roomItem != null && TaskItem == task && roomItem.Digging != null)
         {
-            yield return Work(3);
-            if (roomItem == null || TaskItem != task || !roomItem.Digging.Exploit())
+            yield return Work(3, () => TaskItem == task && IsWorkTime() && task.TaskPriority >= 0);
+            if (roomItem == null || TaskItem != task || !IsWorkTime() || task.TaskPriority < 0 || !roomItem.Digging.Exploit())
             {
                 break;
             }
             WorkNum++;
-            if (!IsWorkTime() || IsFired || MonoSingletonBase<TaskQueueManage>.Instance.TryCheckIsHaveTask(TaskItem.taskItemTypeEnum.RepairMachine))
+            if (IsFired || MonoSingletonBase<TaskQueueManage>.Instance.TryCheckIsHaveTask(TaskItem.taskItemTypeEnum.RepairMachine))
             {
                 break;
             }
@@ -544,7 +544,7 @@ public class People : MonoBehaviour
         SetOperateMachine(manualMachine);
         while (roomItem != null && TaskItem == task && IsWorkTime() && !IsFired)
         {
-            yield return Work(10);
+            yield return Work(10, () => TaskItem == task && IsWorkTime() && !IsFired);
             WorkNum++;
         }
         SetOperateMachine(null);
@@ -568,12 +568,18 @@ public class People : MonoBehaviour
     }
 
     /// <summary>
-    /// 工作一段时间（受效率影响），期间积累疲劳
+    /// 工作一段时间（受效率影响），期间积累疲劳；isGoOn 不再成立时提前停下
     /// </summary>
-    private IEnumerator Work(float seconds)
+    private IEnumerator Work(float seconds, System.Func<bool> isGoOn = null)
     {
-        yield return new WaitForSeconds(seconds / GetEffectWorkRate());
-        PeopleClass.Fatige = Mathf.Min(100, PeopleClass.Fatige + seconds);
+        float needTime = seconds / GetEffectWorkRate();
+        float workTime = 0;
+        while (workTime < needTime && (isGoOn == null || isGoOn()))
+        {
+            yield return null;
+            workTime += Time.deltaTime;
+        }
+        PeopleClass.Fatige = Mathf.Min(100, PeopleClass.Fatige + seconds * workTime / needTime);
     }
 
     private void FinishTask(TaskItem task)

@@ -483,8 +483,13 @@ public class RoomsAndMachinesTests
         Assert.Equal("True", TestHost.Run($"call {d}.Exploit"));
         Assert.Equal(30, digging.OutCacheBox.CurrCacheItems.itemNum);
         Assert.Equal(remain - 30, digging.RemainStorage);
+        ((AppointPeopleItem)HostApp.Find("AppointPeopleItem#0")).PeopleClass.StaffType = StaffTypeEnum.Technician;
+        TestHost.Run("call AppointPeopleItem#0.OnClick");
+        Panel.PeopleList.Last().WorkTimeList = Enumerable.Range(0, 24).ToList();
         Engine.Run(11);
         Assert.Contains(MonoSingletonBase<TaskQueueManage>.Instance.TaskItemList, t => t.TaskRoomItem == mine && t.TaskItemType == TaskItem.taskItemTypeEnum.Exploit);
+        Engine.Run(8);
+        Assert.True(digging.OutCacheBox.CurrCacheItems.itemNum > 30);
 
         TestHost.Run("call DiggingShowManage.OnOpenPanel");
         var row = (DiggingShowItem)HostApp.Find("DiggingShowItem");
@@ -492,6 +497,9 @@ public class RoomsAndMachinesTests
         TestHost.Run("call DiggingShowItem.OnClickSetStatus");
         Assert.StartsWith("暂停开采", row.diggingStatusText.text);
         Assert.Equal(-1, mine.TaskPriority);
+        float mined = digging.OutCacheBox.CurrCacheItems.itemNum;
+        Engine.Run(4);
+        Assert.Equal(mined, digging.OutCacheBox.CurrCacheItems.itemNum);
 
         // a full box refuses, an exhausted mine goes away
         digging.OutCacheBox.CurrCacheItems.itemNum = 1980;

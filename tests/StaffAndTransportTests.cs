@@ -214,6 +214,23 @@ public class StaffAndTransportTests
     }
 
     [Fact]
+    public void J27_ResearcherLeavesTheLabWhenTheShiftEnds()
+    {
+        TestHost.NewGame();
+        RoomItem room = Click((RoomItem)HostApp.Find("RoomItem#0"));
+        TestHost.Run("call FactoryInfoPanel.SetRoomUse 4");
+        Confirm();
+        People researcher = Hire(0, StaffTypeEnum.Researchers);
+        researcher.WorkTimeList = Enumerable.Range(0, 8).ToList();
+        Engine.Run(7.5f);
+        Assert.Same(researcher, room.GetComponentInChildren<ManualMachine>().OperatePeople);
+        Engine.Run(2f);
+        Assert.Null(researcher.TaskItem);
+        Assert.NotEqual(PeopleStatusEnum.OnWork, researcher.PeopleStatus);
+        Assert.Empty(TestHost.Exceptions);
+    }
+
+    [Fact]
     public void J28_PayWagesOnDay05()
     {
         TestHost.NewGame();
@@ -268,6 +285,18 @@ public class StaffAndTransportTests
         Assert.False(Tasks.IsShowPanel);
         Tasks.TryRemoveTask(Plant);
         Assert.DoesNotContain(Tasks.TaskItemList, t => t.TaskRoomItem == Plant);
+
+        // a demolished lab takes its research task with it
+        RoomItem lab = Click((RoomItem)HostApp.Find("RoomItem#0"));
+        TestHost.Run("call FactoryInfoPanel.SetRoomUse 4");
+        Confirm();
+        Engine.Run(1.5f);
+        Assert.Single(Tasks.TaskItemList, t => t.TaskRoomItem == lab && t.TaskItemType == TaskItem.taskItemTypeEnum.Research);
+        Click(lab);
+        TestHost.Run("call FactoryInfoPanel.RemoveRoom");
+        Confirm();
+        Engine.Run(1.5f);
+        Assert.DoesNotContain(Tasks.TaskItemList, t => t.TaskRoomItem == lab);
         Assert.Empty(TestHost.Exceptions);
     }
 
