@@ -227,6 +227,8 @@ public class StoryModeManage : MonoSingletonBase<StoryModeManage>
 
     System.Collections.IEnumerator InitStoryMode(StoryMode storyMode)
     {
+        // 资金先于其它Start应用（首批贸易机会按资金生成），Start完成后再设一次以更新排行榜
+        MonoSingletonBase<PropertyManage>.Instance.Cash = storyMode.storyInitMoney;
         yield return null;
         MonoSingletonBase<PropertyManage>.Instance.Cash = storyMode.storyInitMoney;
         MonoSingletonBase<MarketManage>.Instance.MarketChangeRate = storyMode.storyMarketChangeTime;

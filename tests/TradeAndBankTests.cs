@@ -118,6 +118,7 @@ public class TradeAndBankTests
         var offer = Get<AppointOrderShowItem>("AppointOrderShowItem#0");
         Assert.Equal(0, offer.CurrState);
         DealItem line = offer.DealSupplyItems[0];
+        Assert.InRange(line.Num, 5000, 14999);
         string company = offer.Company.CompanyName;
         Run("call AppointOrderShowItem#0.OnClick");
         Assert.Equal(company, Detail.companyText.text);
