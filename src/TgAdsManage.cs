@@ -50,7 +50,7 @@ public class TgAdsManage : MonoSingletonBase<TgAdsManage>
             };
 
              TGSDK.Initialize("YOUR_TGSDK_APP_ID");
-            PreLoadAds();
+            PreloadAd();
 
 
         }

@@ -181,6 +181,7 @@ public class SaveAndCloudTests
         TestHost.Run("call UserAnalysisManage.EndLevel 富二代的娱乐人生 1");
         TestHost.Run("call MainGamePanel.OnClickNewGame");
         Engine.Step();
+        Assert.Contains("[TGSDK-Unity]  PreloadAdFailedCallback : no ad available", TestHost.Logs);
 
         var log = new List<string>();
         Application.LogCallback listen = (message, stack, type) => log.Add(message);
@@ -189,7 +190,8 @@ public class SaveAndCloudTests
         Together.TGSDK.SetAdReadyForTest("YOUR_WELCOME_AD_SCENE_ID", true);
         TestHost.Run("call TgAdsManage.PlayWelcomeAds");
         Application.logMessageReceived -= listen;
-        Assert.Equal(new[] { "准备加载欢迎广告", "加载失败", "准备加载欢迎广告", "加载完成" }, log);
+        Assert.Equal(new[] { "准备加载欢迎广告", "加载失败", "准备加载欢迎广告", "[TGSDK-Unity]  AdShow : YOUR_WELCOME_AD_SCENE_ID SuccessCallback : ",
+            "[TGSDK-Unity]  AdClose : YOUR_WELCOME_AD_SCENE_ID Callback :  Award : True", "加载完成" }, log);
         Assert.False(Together.TGSDK.CouldShowAd("YOUR_WELCOME_AD_SCENE_ID"));
         Assert.Empty(TestHost.Exceptions);
     }
