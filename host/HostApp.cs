@@ -108,6 +108,7 @@ public static class HostApp
                         Input.ClearTouches();
                         TouchPhase phase = (TouchPhase)Enum.Parse(typeof(TouchPhase), touch[3], true);
                         Input.AddTouch(new Touch { position = new Vector2(Float(touch[1]), Float(touch[2])), phase = phase });
+                        if (touch.Length > 6) Input.AddTouch(new Touch { fingerId = 1, position = new Vector2(Float(touch[4]), Float(touch[5])), phase = (TouchPhase)Enum.Parse(typeof(TouchPhase), touch[6], true) });
                         Engine.Step();
                         if (phase == TouchPhase.Ended) Input.ClearTouches();
                         return "";

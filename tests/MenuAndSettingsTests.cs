@@ -112,6 +112,10 @@ public class MenuAndSettingsTests
 
         TestHost.Run("set MapCamera.mapSizeSlider 40");
         Assert.Equal(40f, Camera.main.orthographicSize);
+        TestHost.Run("touch 0 0 began 10 0 began");
+        TestHost.Run("touch 0 0 moved 20 0 moved");
+        TestHost.Run("touch 0 0 ended 20 0 ended");
+        Assert.Equal(39f, Camera.main.orthographicSize);
 
         TestHost.Run("call MapCamera.ClickToFollow RoomItem#0");
         TestHost.Run("call MapCamera.ClickToFollow RoomItem#0");
