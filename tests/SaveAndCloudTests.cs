@@ -176,8 +176,6 @@ public class SaveAndCloudTests
     {
         TestHost.Start();
         Assert.NotEqual("", Sql.GetUserAnalysisUserId());
-        TestHost.Run("call UserAnalysisManage.SetCompleteLevel 富二代的娱乐人生 1");
-        TestHost.Run("call UserAnalysisManage.EndLevel 富二代的娱乐人生 1");
         TestHost.Run("call MainGamePanel.OnClickNewGame");
         Engine.Step();
         Assert.Contains("[TGSDK-Unity]  PreloadAdFailedCallback : no ad available", TestHost.Logs);
