@@ -351,7 +351,9 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
             // Out-of-range priorities are clamped first. Example: priority 12 shows as index 10
             // and -3 shows as index 0.
             roomTaskProDropdown.value = proNum + 1;
-
+            roomContectText.text = string.Empty;
+            roomInfoText.text = string.Empty;
+            roomPickMachineText.text = string.Empty;
 
             if (_roomItem.RoomType == RoomTypeEnum.Locked)
             {
@@ -363,7 +365,6 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
                 SetBtnShow(dismantleButton, "拆除", false);
                 SetBtnShow(buildLabBtn, "建设研究所", false);
                 SetBtnShow(giveUpCarOrderButton, "放弃出货订单", false);
-                roomContectText.text = string.Empty;
 
             }
             else if (_roomItem.RoomType == RoomTypeEnum.Empty)
@@ -376,7 +377,6 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
                 SetBtnShow(buildLabBtn, "建设研究所(" + _roomItem.BuildLabPrice + ")", true);
                 SetBtnShow(dismantleButton, "拆除", false);
                 SetBtnShow(giveUpCarOrderButton, "放弃出货订单", false);
-                roomContectText.text = string.Empty;
 
             }
             else

@@ -132,6 +132,7 @@ public class RoomsAndMachinesTests
         Assert.False(Panel.buildWareHouseBtn.enabled);
         Click(Room(0));
         Assert.Equal("空房间", Panel.roomTypeText.text);
+        Assert.Equal(("", ""), (Panel.roomInfoText.text, Panel.roomPickMachineText.text));
         Assert.True(Panel.buildWareHouseBtn.enabled);
         Assert.Empty(TestHost.Exceptions);
     }
