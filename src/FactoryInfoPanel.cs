@@ -736,7 +736,7 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
                     alldealItems.AddRange(_dealItems);
                 }
             }
-            if (alldealItems != null && alldealItems.Count > 0)
+            if (removeNum > 0)
             {
                 float totalPrice = TryGetTotalPrice(alldealItems);
                 MessageBox.Show("此操作将拆除" + removeNum + "个房间，共返还金钱" + totalPrice.ToString("F0") + " 是否确定移除房间？", MessageBoxType.ConfirmCancel, () =>

@@ -217,6 +217,15 @@ public class RoomsAndMachinesTests
         Assert.Equal(RoomTypeEnum.Empty, warehouse.RoomType);
         Assert.True(Cash > 5000000 + 10000);
 
+        // a dorm has nothing to refund, yet it is asked for and demolished
+        RoomItem dorm = Click(Room(0));
+        TestHost.Run("call FactoryInfoPanel.SetRoomUse 3");
+        Confirm();
+        TestHost.Run("call FactoryInfoPanel.SetAllChooseRoomRemove");
+        Assert.StartsWith("此操作将拆除1个房间，共返还金钱0 ", Dialog());
+        Confirm();
+        Assert.Equal(RoomTypeEnum.Empty, dorm.RoomType);
+
         // an empty room is refused without a dialog
         Click(plant);
         TestHost.Run("call FactoryInfoPanel.RemoveRoom");
