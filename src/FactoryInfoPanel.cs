@@ -1431,7 +1431,7 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
                 TryReSetPickMachine();
                 MonoSingletonBase<TransportCartManage>.Instance.TryReSetCarStayPickMachine();
             }
-            else if (useType == 2)//设置为设备
+            else if (useType == 2 && roomItemObj.GetComponent<RoomItem>().RoomType == RoomTypeEnum.Empty)//设置为设备
             {
                 // Uses 2 and 5 only open a build menu, so the refresh below still shows the room
                 // as it was.

@@ -330,6 +330,9 @@ public class RoomsAndMachinesTests
         Assert.Equal("原木", room.Machine.MaterialCacheBoxList.Single().CurrCacheItems.itemName);
         Assert.Equal("木板", room.Machine.ProductCacheBoxList.Single().CurrCacheItems.itemName);
         Assert.Equal(5000000 - 10000, Cash);
+        // the room is no longer empty: no build menu, so no second machine is bought for it
+        TestHost.Run("call FactoryInfoPanel.SetRoomUse 2");
+        Assert.False(MonoSingletonBase<BuildOptionManage>.Instance.IsShowPanel);
         Assert.Empty(TestHost.Exceptions);
     }
 
