@@ -247,6 +247,7 @@ public class GameJudge : MonoSingletonBase<GameJudge>
         //删除存档
         string path = PlayerPrefs.GetString("filePath");
         BaseTools.DeleteFile(path);
+        PlayerPrefs.DeleteKey("filePath");
         MonoSingletonBase<SaveManage>.Instance.BackMain();
     }
 }

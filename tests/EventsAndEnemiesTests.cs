@@ -140,6 +140,9 @@ public class EventsAndEnemiesTests
         Engine.Step();
         Assert.False(File.Exists(save));
         Assert.Equal("MainScene", SceneManager.GetActiveScene().name);
+        // 'load game' now finds no save, as before the first one
+        TestHost.Run("call MainGamePanel.OnClickLoadGame");
+        Engine.Step();
         Assert.Empty(TestHost.Exceptions);
     }
 
