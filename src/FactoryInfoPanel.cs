@@ -351,7 +351,9 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
             // Out-of-range priorities are clamped first. Example: priority 12 shows as index 10
             // and -3 shows as index 0.
             roomTaskProDropdown.value = proNum + 1;
-
+            roomContectText.text = string.Empty;
+            roomInfoText.text = string.Empty;
+            roomPickMachineText.text = string.Empty;
 
             if (_roomItem.RoomType == RoomTypeEnum.Locked)
             {
@@ -363,7 +365,6 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
                 SetBtnShow(dismantleButton, "拆除", false);
                 SetBtnShow(buildLabBtn, "建设研究所", false);
                 SetBtnShow(giveUpCarOrderButton, "放弃出货订单", false);
-                roomContectText.text = string.Empty;
 
             }
             else if (_roomItem.RoomType == RoomTypeEnum.Empty)
@@ -376,7 +377,6 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
                 SetBtnShow(buildLabBtn, "建设研究所(" + _roomItem.BuildLabPrice + ")", true);
                 SetBtnShow(dismantleButton, "拆除", false);
                 SetBtnShow(giveUpCarOrderButton, "放弃出货订单", false);
-                roomContectText.text = string.Empty;
 
             }
             else
@@ -736,7 +736,7 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
                     alldealItems.AddRange(_dealItems);
                 }
             }
-            if (alldealItems != null && alldealItems.Count > 0)
+            if (removeNum > 0)
             {
                 float totalPrice = TryGetTotalPrice(alldealItems);
                 MessageBox.Show("此操作将拆除" + removeNum + "个房间，共返还金钱" + totalPrice.ToString("F0") + " 是否确定移除房间？", MessageBoxType.ConfirmCancel, () =>
@@ -1431,7 +1431,7 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
                 TryReSetPickMachine();
                 MonoSingletonBase<TransportCartManage>.Instance.TryReSetCarStayPickMachine();
             }
-            else if (useType == 2)//设置为设备
+            else if (useType == 2 && roomItemObj.GetComponent<RoomItem>().RoomType == RoomTypeEnum.Empty)//设置为设备
             {
                 // Uses 2 and 5 only open a build menu, so the refresh below still shows the room
                 // as it was.

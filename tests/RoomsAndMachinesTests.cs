@@ -132,6 +132,7 @@ public class RoomsAndMachinesTests
         Assert.False(Panel.buildWareHouseBtn.enabled);
         Click(Room(0));
         Assert.Equal("空房间", Panel.roomTypeText.text);
+        Assert.Equal(("", ""), (Panel.roomInfoText.text, Panel.roomPickMachineText.text));
         Assert.True(Panel.buildWareHouseBtn.enabled);
         Assert.Empty(TestHost.Exceptions);
     }
@@ -215,6 +216,15 @@ public class RoomsAndMachinesTests
         Confirm();
         Assert.Equal(RoomTypeEnum.Empty, warehouse.RoomType);
         Assert.True(Cash > 5000000 + 10000);
+
+        // a dorm has nothing to refund, yet it is asked for and demolished
+        RoomItem dorm = Click(Room(0));
+        TestHost.Run("call FactoryInfoPanel.SetRoomUse 3");
+        Confirm();
+        TestHost.Run("call FactoryInfoPanel.SetAllChooseRoomRemove");
+        Assert.StartsWith("此操作将拆除1个房间，共返还金钱0 ", Dialog());
+        Confirm();
+        Assert.Equal(RoomTypeEnum.Empty, dorm.RoomType);
 
         // an empty room is refused without a dialog
         Click(plant);
@@ -320,6 +330,9 @@ public class RoomsAndMachinesTests
         Assert.Equal("原木", room.Machine.MaterialCacheBoxList.Single().CurrCacheItems.itemName);
         Assert.Equal("木板", room.Machine.ProductCacheBoxList.Single().CurrCacheItems.itemName);
         Assert.Equal(5000000 - 10000, Cash);
+        // the room is no longer empty: no build menu, so no second machine is bought for it
+        TestHost.Run("call FactoryInfoPanel.SetRoomUse 2");
+        Assert.False(MonoSingletonBase<BuildOptionManage>.Instance.IsShowPanel);
         Assert.Empty(TestHost.Exceptions);
     }
 
