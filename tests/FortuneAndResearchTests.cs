@@ -25,15 +25,18 @@ public class FortuneAndResearchTests
         var rows = Forbes.ForbesShowItemList;
         Assert.Equal(rows.OrderByDescending(r => r.AllProperty), rows);
         Assert.True(Forbes.ForbesNO > 10);
+        // ten rivals: the row just below the tenth (12,000,000) is the last row
+        TestHost.Run("set PropertyManage.Cash 11999000");
+        Assert.Equal("第11名", Forbes.forbesNOText.text);
         TestHost.Run("set PropertyManage.Cash 200000000");
         Assert.Equal("第1名", Forbes.forbesNOText.text);
         Assert.Equal(1f, Forbes.ForbesShowItemList[0].fillImg.fillAmount);
         Assert.True(Forbes.ForbesShowItemList[1].fillImg.fillAmount < 1f);
 
-        TestHost.Run("set ForbesShowItem#14.AllProperty 900000");
-        var weakest = Get<ForbesShowItem>("ForbesShowItem#14");
+        TestHost.Run("set ForbesShowItem#10.AllProperty 900000");
+        var weakest = Get<ForbesShowItem>("ForbesShowItem#10");
         string name = weakest.CompanyName;
-        TestHost.Run("call ForbesShowItem#14.OnPurchaseCompany");
+        TestHost.Run("call ForbesShowItem#10.OnPurchaseCompany");
         TestHost.Confirm();
         Assert.Single(Property.InvestmentList);
         RunToDay(32);
@@ -104,6 +107,7 @@ public class FortuneAndResearchTests
     public void J53_JoinAllianceOnlyInTheTopTen()
     {
         TestHost.NewGame();
+        TestHost.Run("set PropertyManage.Cash 7500000");
         TestHost.Run("call ForbesManage.OnClickJoinGroup");
         Assert.Equal("您还未跻身排行榜前十，暂无法加入商盟", Notice);
         TestHost.Run("set PropertyManage.Cash 200000000");
