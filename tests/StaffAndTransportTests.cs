@@ -449,21 +449,15 @@ public class StaffAndTransportTests
         Engine.Run(21f);
         Assert.True(Items(Warehouse, "铁矿") < 400);
 
-        // a warehouse next to bay 1 and a bay picker unload a parked cart
-        TestHost.Run("call RoomManage.OnPointDown");
-        TestHost.Run("mouse -12 -11");
-        TestHost.Run("call RoomManage.OnPointUp");
-        Confirm();
-        Engine.Step();
-        RoomItem store = Click(Panel.roomItemList.Last());
-        TestHost.Run("call FactoryInfoPanel.SetRoomUse 1");
-        Confirm();
+        // bay 1's picker at its starting radius unloads a parked cart into the starting rooms
+        TestHost.Run("call FactoryInfoPanel.SetRoomPickMachineStatus 0");
         TestHost.Run("call CarStayPos#0.OnClickInstallPickMachine");
         Confirm();
         string item = Buy(200);
+        float stock = Items(Warehouse, item) + Items(Plant, item);
         var cart = (TransportCart)HostApp.Find("TransportCart");
         Engine.Run(40f);
-        Assert.Equal(200, Items(store, item));
+        Assert.Equal(stock + 200, Items(Warehouse, item) + Items(Plant, item));
         Assert.Equal(0, cart.wareHouse.cacheBoxeList.Sum(b => b.CurrCacheItems.itemNum));
         Assert.Empty(TestHost.Exceptions);
     }
