@@ -105,6 +105,14 @@ public class EventsAndEnemiesTests
         Assert.Contains("【通知】拖欠债务处理完成", TestHost.Logs);
         Assert.Equal(0, PropertyManage.Instance.BackPay);
         Assert.True(PropertyManage.Instance.Cash > 0);
+
+        // a lab is listed by name at half what building it cost
+        TestHost.Run("call FactoryInfoPanel.OnClickRommItem RoomItem#0");
+        TestHost.Run("call FactoryInfoPanel.SetRoomUse 4");
+        Confirm();
+        TestHost.Run("set PropertyManage.Cash 0");
+        TestHost.Run("set PropertyManage.BackPay 8000");
+        Assert.Contains(PropertyManage.Instance.DealList, d => d.DealInfo == "资产抵债" && d.DealItems.Any(x => x.Item == "实验台" && x.DealPrice == 1500));
         Assert.Empty(TestHost.Exceptions);
     }
 
