@@ -24,15 +24,6 @@ public class RoomsAndMachinesTests
     static float Cash => MonoSingletonBase<PropertyManage>.Instance.Cash;
     static FactoryInfoPanel Panel => MonoSingletonBase<FactoryInfoPanel>.Instance;
 
-    /// <summary>Clicks a room on the map (press and release over it).</summary>
-    static RoomItem Click(RoomItem room)
-    {
-        Vector3 p = room.transform.position;
-        TestHost.Run($"mouse {p.x} {p.y} down");
-        TestHost.Run($"mouse {p.x} {p.y} up");
-        return room;
-    }
-
     static RoomItem Room(int n) => (RoomItem)HostApp.Find("RoomItem#" + n);
     static RoomItem Story(RoomTypeEnum type) => Panel.roomItemList.First(r => r.RoomType == type);
     static string Dialog() => MonoSingletonBase<MessageBoxDialog>.Instance.MessageText.text;
@@ -63,7 +54,7 @@ public class RoomsAndMachinesTests
         Assert.Equal(5000000 - 3000, Cash);
 
         // move it by dragging; a drop onto another room is refused and the room goes back
-        Click(built);
+        TestHost.Click(built);
         TestHost.Run("call FactoryInfoPanel.OnMoveRoomDown");
         TestHost.Run("mouse 4 -7");
         TestHost.Run("call FactoryInfoPanel.OnMoveRoomUp");
@@ -100,7 +91,7 @@ public class RoomsAndMachinesTests
         Assert.False(land.landObj.activeSelf);
         Assert.Equal("土地购买成功！ ", Notice());
 
-        RoomItem locked = Click(Room(2));
+        RoomItem locked = TestHost.Click(Room(2));
         Assert.Equal(RoomTypeEnum.Locked, locked.RoomType);
         TestHost.Run("call FactoryInfoPanel.BuyRoom");
         Assert.Equal(RoomTypeEnum.Empty, locked.RoomType);
@@ -111,7 +102,7 @@ public class RoomsAndMachinesTests
         TestHost.Run("call Land#1.OnClickUnLock");
         Confirm();
         Assert.Equal("资金不足！无法购买土地", Notice());
-        Click(Room(3));
+        TestHost.Click(Room(3));
         TestHost.Run("call FactoryInfoPanel.BuyRoom");
         Assert.Equal("资金不足！无法购买房产", Notice());
         Assert.Equal(RoomTypeEnum.Locked, Room(3).RoomType);
@@ -123,14 +114,14 @@ public class RoomsAndMachinesTests
     {
         NewGame();
         RoomItem warehouse = Panel.roomItemList.First(r => r.RoomType == RoomTypeEnum.Warehouse);
-        Click(warehouse);
+        TestHost.Click(warehouse);
         Assert.True(Panel.IsShowPanel);
         Assert.Equal("仓库", Panel.roomTypeText.text);
         Assert.Equal("仓库", Panel.roomContectText.text);
         Assert.Equal("未安装全自动拣货机", Panel.roomPickMachineText.text);
         Assert.True(Panel.dismantleButton.enabled);
         Assert.False(Panel.buildWareHouseBtn.enabled);
-        Click(Room(0));
+        TestHost.Click(Room(0));
         Assert.Equal("空房间", Panel.roomTypeText.text);
         Assert.Equal(("", ""), (Panel.roomInfoText.text, Panel.roomPickMachineText.text));
         Assert.True(Panel.buildWareHouseBtn.enabled);
@@ -141,7 +132,7 @@ public class RoomsAndMachinesTests
     public void J9_GiveAnEmptyRoomAUse()
     {
         NewGame();
-        RoomItem room = Click(Room(0));
+        RoomItem room = TestHost.Click(Room(0));
         TestHost.Run("call FactoryInfoPanel.SetRoomUse 4");
         Assert.Equal("是否使用3000建设 科研中心", Dialog());
         Confirm();
@@ -149,7 +140,7 @@ public class RoomsAndMachinesTests
         Assert.NotNull(room.GetComponentInChildren<ManualMachine>());
         Assert.Equal(5000000 - 3000, Cash);
 
-        RoomItem other = Click(Room(1));
+        RoomItem other = TestHost.Click(Room(1));
         TestHost.Run("set PropertyManage.Cash 100");
         TestHost.Run("call FactoryInfoPanel.SetRoomUse 1");
         Confirm();
@@ -162,7 +153,7 @@ public class RoomsAndMachinesTests
     public void J10_UpgradeStorageSpaceAndDormBeds()
     {
         NewGame();
-        RoomItem warehouse = Click(Story(RoomTypeEnum.Warehouse));
+        RoomItem warehouse = TestHost.Click(Story(RoomTypeEnum.Warehouse));
         TestHost.Run("call FactoryInfoPanel.SetRoomCacheSpace");
         Confirm();
         Assert.All(warehouse.WareHouse.cacheBoxeList, b => Assert.Equal(600, b.Accommodation));
@@ -176,10 +167,10 @@ public class RoomsAndMachinesTests
         Confirm();
         Assert.All(warehouse.WareHouse.cacheBoxeList, b => Assert.Equal(800, b.Accommodation));
 
-        RoomItem dorm = Click(Room(0));
+        RoomItem dorm = TestHost.Click(Room(0));
         TestHost.Run("call FactoryInfoPanel.SetRoomUse 3");
         Confirm();
-        Click(dorm);
+        TestHost.Click(dorm);
         TestHost.Run("call FactoryInfoPanel.SetRoomCacheSpace");
         Confirm();
         Assert.Equal(10, dorm.Dorm.PeopleMax);
@@ -188,7 +179,7 @@ public class RoomsAndMachinesTests
         TestHost.Run("call FactoryInfoPanel.SetRoomCacheSpace");
         Assert.Equal("宿舍床位已到达上限！人再多就要挤死了", Notice());
 
-        Click(warehouse);
+        TestHost.Click(warehouse);
         TestHost.Run("set PropertyManage.Cash 100");
         TestHost.Run("call FactoryInfoPanel.SetRoomCacheSpace");
         Confirm();
@@ -201,7 +192,7 @@ public class RoomsAndMachinesTests
     public void J11_DemolishRooms()
     {
         NewGame();
-        RoomItem plant = Click(Story(RoomTypeEnum.Plant));
+        RoomItem plant = TestHost.Click(Story(RoomTypeEnum.Plant));
         TestHost.Run("call FactoryInfoPanel.RemoveRoom");
         Assert.StartsWith("是否确认拆除建筑？", Dialog());
         Confirm();
@@ -210,7 +201,7 @@ public class RoomsAndMachinesTests
         Assert.Equal("国度地产", MonoSingletonBase<PropertyManage>.Instance.DealList.Last().DealCompany.CompanyName);
 
         // bulk: the selected room (first toggle); its stock is refunded at half value
-        RoomItem warehouse = Click(Story(RoomTypeEnum.Warehouse));
+        RoomItem warehouse = TestHost.Click(Story(RoomTypeEnum.Warehouse));
         TestHost.Run("call FactoryInfoPanel.SetAllChooseRoomRemove");
         Assert.StartsWith("此操作将拆除1个房间", Dialog());
         Confirm();
@@ -218,7 +209,7 @@ public class RoomsAndMachinesTests
         Assert.True(Cash > 5000000 + 10000);
 
         // a dorm has nothing to refund, yet it is asked for and demolished
-        RoomItem dorm = Click(Room(0));
+        RoomItem dorm = TestHost.Click(Room(0));
         TestHost.Run("call FactoryInfoPanel.SetRoomUse 3");
         Confirm();
         TestHost.Run("call FactoryInfoPanel.SetAllChooseRoomRemove");
@@ -227,7 +218,7 @@ public class RoomsAndMachinesTests
         Assert.Equal(RoomTypeEnum.Empty, dorm.RoomType);
 
         // an empty room is refused without a dialog
-        Click(plant);
+        TestHost.Click(plant);
         TestHost.Run("call FactoryInfoPanel.RemoveRoom");
         Assert.Null(Object.FindObjectOfType<MessageBoxDialog>());
         Assert.Empty(TestHost.Exceptions);
@@ -245,7 +236,7 @@ public class RoomsAndMachinesTests
         TestHost.Run("call RoomManage.OnPointUp");
         Confirm();
         Engine.Step();
-        RoomItem last = Click(Panel.roomItemList.Last());
+        RoomItem last = TestHost.Click(Panel.roomItemList.Last());
         TestHost.Run("call FactoryInfoPanel.SetRoomUse 1");
         Confirm();
         TestHost.Run("set " + Ref<UnityEngine.UI.Toggle>(t => t.name == "ChooseRoomToggle1") + ".isOn 0");
@@ -263,12 +254,12 @@ public class RoomsAndMachinesTests
     public void J12_CopyARoomOntoAnEmptyRoom()
     {
         NewGame();
-        RoomItem warehouse = Click(Story(RoomTypeEnum.Warehouse));
+        RoomItem warehouse = TestHost.Click(Story(RoomTypeEnum.Warehouse));
         TestHost.Run("call FactoryInfoPanel.SetRoomCacheSpace");
         Confirm();
         TestHost.Run("call FactoryInfoPanel.OnClickCopyRoom");
         Confirm();
-        RoomItem target = Click(Room(0));
+        RoomItem target = TestHost.Click(Room(0));
         TestHost.Run("call FactoryInfoPanel.OnClickPasteRoom");
         // build price and one +100 step; no solar panel to copy
         Assert.Equal("是否确定花费12000粘贴已复制的房间？", Dialog());
@@ -278,7 +269,7 @@ public class RoomsAndMachinesTests
         Assert.Equal(600, target.WareHouse.cacheBoxeList[0].Accommodation);
         Assert.Equal(5000000 - 10000 - 12000, Cash);
 
-        Click(Room(1));
+        TestHost.Click(Room(1));
         TestHost.Run("set PropertyManage.Cash 100");
         TestHost.Run("call FactoryInfoPanel.OnClickPasteRoom");
         Confirm();
@@ -293,7 +284,7 @@ public class RoomsAndMachinesTests
         NewGame();
         RoomItem plant = Story(RoomTypeEnum.Plant);
         Engine.Run(2);
-        Click(plant);
+        TestHost.Click(plant);
         TestHost.Run("set FactoryInfoPanel.roomTaskProDropdown 0");
         Assert.Equal(-1, plant.TaskPriority);
         Assert.Contains("(暂停任务)", MonoSingletonBase<TaskQueueManage>.Instance.TryGetTaskInfoStr(plant));
@@ -316,7 +307,7 @@ public class RoomsAndMachinesTests
     public void J14_PutAMachineInARoom()
     {
         NewGame();
-        RoomItem room = Click(Room(0));
+        RoomItem room = TestHost.Click(Room(0));
         TestHost.Run("call FactoryInfoPanel.SetRoomUse 2");
         Assert.True(MonoSingletonBase<BuildOptionManage>.Instance.IsShowPanel);
         TestHost.Run("call " + Ref<OptionItem>(o => o.Machine.ItemName == "面包机") + ".OnClick");
@@ -340,7 +331,7 @@ public class RoomsAndMachinesTests
     public void J14_ItemTypeFilterShowsOnlyThatTypesMachines()
     {
         NewGame();
-        Click(Room(0));
+        TestHost.Click(Room(0));
         TestHost.Run("call FactoryInfoPanel.SetRoomUse 2");
         BuildOptionManage build = MonoSingletonBase<BuildOptionManage>.Instance;
         ItemTypeButton wood = build.allBtnGridTrans.GetComponentsInChildren<ItemTypeButton>().Single(b => b.itemTypeNameText.text == "木类");
@@ -496,9 +487,7 @@ public class RoomsAndMachinesTests
         Assert.Equal("True", TestHost.Run($"call {d}.Exploit"));
         Assert.Equal(30, digging.OutCacheBox.CurrCacheItems.itemNum);
         Assert.Equal(remain - 30, digging.RemainStorage);
-        ((AppointPeopleItem)HostApp.Find("AppointPeopleItem#0")).PeopleClass.StaffType = StaffTypeEnum.Technician;
-        TestHost.Run("call AppointPeopleItem#0.OnClick");
-        Panel.PeopleList.Last().WorkTimeList = Enumerable.Range(0, 24).ToList();
+        StaffAndTransportTests.Hire(0, StaffTypeEnum.Technician, true);
         Engine.Run(11);
         Assert.Contains(MonoSingletonBase<TaskQueueManage>.Instance.TaskItemList, t => t.TaskRoomItem == mine && t.TaskItemType == TaskItem.taskItemTypeEnum.Exploit);
         Engine.Run(8);
@@ -532,7 +521,7 @@ public class RoomsAndMachinesTests
     public void J21_InstallSolarPanels()
     {
         NewGame();
-        RoomItem room = Click(Room(0));
+        RoomItem room = TestHost.Click(Room(0));
         TestHost.Run("call FactoryInfoPanel.OnClickInstallSolarPower");
         Assert.Equal("未解锁科技【太阳能利用】不能安装太阳能！", Notice());
         TestHost.Run("call TechTreeManage.SetUnLockTech 太阳能利用");
@@ -545,7 +534,7 @@ public class RoomsAndMachinesTests
         Engine.Run(1);
         Assert.Equal(20, MonoSingletonBase<ElectricSystemManage>.Instance.AllHourGeneratedEnergy);
 
-        Click(Room(1));
+        TestHost.Click(Room(1));
         TestHost.Run("set PropertyManage.Cash 100");
         TestHost.Run("call FactoryInfoPanel.OnClickInstallSolarPower");
         Confirm();

@@ -16,12 +16,6 @@ public class SaveAndCloudTests
     static PropertyManage Property => MonoSingletonBase<PropertyManage>.Instance;
     static TradeManage Trade => MonoSingletonBase<TradeManage>.Instance;
 
-    static void Click(Vector3 p)
-    {
-        TestHost.Run($"mouse {p.x} {p.y} down");
-        TestHost.Run($"mouse {p.x} {p.y} up");
-    }
-
     [Fact]
     public void J72_AutoSaveKeepsPlayingAndSaveAndBackRewritesTheSameFile()
     {
@@ -55,8 +49,7 @@ public class SaveAndCloudTests
 
         TestHost.NewGame();
         RoomItem room = Panel.roomItemList.First(x => x.RoomType == RoomTypeEnum.Empty);
-        Vector3 roomPos = room.transform.position;
-        Click(roomPos);
+        TestHost.Click(room);
         TestHost.Run("call FactoryInfoPanel.SetRoomUse 1");
         TestHost.Confirm();
         Assert.Equal(RoomTypeEnum.Warehouse, room.RoomType);

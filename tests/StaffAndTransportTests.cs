@@ -22,16 +22,8 @@ public class StaffAndTransportTests
     static RoomItem Plant => Panel.roomItemList.First(r => r.RoomType == RoomTypeEnum.Plant);
     static List<T> All<T>() where T : Component => Engine.SceneObjects().SelectMany(g => g.GetComponents<T>()).ToList();
 
-    static RoomItem Click(RoomItem room)
-    {
-        Vector3 p = room.transform.position;
-        TestHost.Run($"mouse {p.x} {p.y} down");
-        TestHost.Run($"mouse {p.x} {p.y} up");
-        return room;
-    }
-
     /// <summary>Hires the applicant of row n, whose trade is chosen first.</summary>
-    static People Hire(int row, StaffTypeEnum type, bool allDay = false)
+    internal static People Hire(int row, StaffTypeEnum type, bool allDay = false)
     {
         ((AppointPeopleItem)HostApp.Find("AppointPeopleItem#" + row)).PeopleClass.StaffType = type;
         TestHost.Run("call AppointPeopleItem#" + row + ".OnClick");
@@ -199,7 +191,7 @@ public class StaffAndTransportTests
     public void J27_StaffSleepInADormBedOutsideWorkHours()
     {
         TestHost.NewGame();
-        RoomItem room = Click((RoomItem)HostApp.Find("RoomItem#0"));
+        RoomItem room = TestHost.Click((RoomItem)HostApp.Find("RoomItem#0"));
         TestHost.Run("call FactoryInfoPanel.SetRoomUse 3");
         Confirm();
         Assert.Equal(RoomTypeEnum.Dorm, room.RoomType);
@@ -217,7 +209,7 @@ public class StaffAndTransportTests
     public void J27_ResearcherLeavesTheLabWhenTheShiftEnds()
     {
         TestHost.NewGame();
-        RoomItem room = Click((RoomItem)HostApp.Find("RoomItem#0"));
+        RoomItem room = TestHost.Click((RoomItem)HostApp.Find("RoomItem#0"));
         TestHost.Run("call FactoryInfoPanel.SetRoomUse 4");
         Confirm();
         People researcher = Hire(0, StaffTypeEnum.Researchers);
@@ -287,12 +279,12 @@ public class StaffAndTransportTests
         Assert.DoesNotContain(Tasks.TaskItemList, t => t.TaskRoomItem == Plant);
 
         // a demolished lab takes its research task with it
-        RoomItem lab = Click((RoomItem)HostApp.Find("RoomItem#0"));
+        RoomItem lab = TestHost.Click((RoomItem)HostApp.Find("RoomItem#0"));
         TestHost.Run("call FactoryInfoPanel.SetRoomUse 4");
         Confirm();
         Engine.Run(1.5f);
         Assert.Single(Tasks.TaskItemList, t => t.TaskRoomItem == lab && t.TaskItemType == TaskItem.taskItemTypeEnum.Research);
-        Click(lab);
+        TestHost.Click(lab);
         TestHost.Run("call FactoryInfoPanel.RemoveRoom");
         Confirm();
         Engine.Run(1.5f);
@@ -368,7 +360,7 @@ public class StaffAndTransportTests
     public void J32_SetWhatAWarehouseMayHold()
     {
         TestHost.NewGame();
-        Click(Warehouse);
+        TestHost.Click(Warehouse);
         TestHost.Run("call FactoryInfoPanel.OnSetCacheAllowList");
         Assert.True(MonoSingletonBase<SetCacheAllowManage>.Instance.IsShowPanel);
         All<SetCacheAllowShowItem>().First(r => r.Item.ItemName == "铁矿").OnClickItem();
@@ -398,7 +390,7 @@ public class StaffAndTransportTests
     public void J33_InstallUpgradeAndPauseARoomPicker()
     {
         TestHost.NewGame();
-        Click(Plant);
+        TestHost.Click(Plant);
         TestHost.Run("call FactoryInfoPanel.SetRoomInstallPickMachine");
         Assert.True(Noticed("未解锁科技【自动分拣技术】不能安装设备！"));
         All<TechTreeItem>().First(t => t.Tech.TechName == "自动分拣技术").IsUnLocked = true;
@@ -417,7 +409,7 @@ public class StaffAndTransportTests
         Assert.Equal(0, picker.RunStatus);
 
         TestHost.Run("set PropertyManage.Cash 100");
-        Click(Warehouse);
+        TestHost.Click(Warehouse);
         TestHost.Run("call FactoryInfoPanel.SetRoomInstallPickMachine");
         Confirm();
         Assert.True(Noticed("资金不足！无法安装全自动拣货机"));
@@ -467,7 +459,7 @@ public class StaffAndTransportTests
         TestHost.NewGame();
         TestHost.Run("set PropertyManage.Cash 20000000");
         All<TechTreeItem>().First(t => t.Tech.TechName == "自动分拣技术").IsUnLocked = true;
-        Click(Plant);
+        TestHost.Click(Plant);
         TestHost.Run("call FactoryInfoPanel.SetRoomInstallPickMachine");
         Confirm();
         TestHost.Run("call FactoryInfoPanel.SetRoomPickMachineStatus 0");

@@ -47,6 +47,15 @@ public static class TestHost
         Engine.Step();
     }
 
+    /// <summary>Clicks a room on the map (press and release over it).</summary>
+    public static RoomItem Click(RoomItem room)
+    {
+        Vector3 p = room.transform.position;
+        Run($"mouse {p.x} {p.y} down");
+        Run($"mouse {p.x} {p.y} up");
+        return room;
+    }
+
     /// <summary>Presses the open dialog's confirm button.</summary>
     public static string Confirm() => Run("call EventTriggerListener#0.OnPointerClick click");
 }
