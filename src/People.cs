@@ -508,11 +508,12 @@ public class People : MonoBehaviour
     private IEnumerator Exploit(TaskItem task)
     {
         RoomItem roomItem = task.TaskRoomItem;
+        System.Func<bool> isGoOn = () => TaskItem == task && IsWorkTime() && task.TaskPriority >= 0;
         yield return MoveTo(roomItem.transform.position);
         while (roomItem != null && TaskItem == task && roomItem.Digging != null)
         {
-            yield return Work(3, () => TaskItem == task && IsWorkTime() && task.TaskPriority >= 0);
-            if (roomItem == null || TaskItem != task || !IsWorkTime() || task.TaskPriority < 0 || !roomItem.Digging.Exploit())
+            yield return Work(3, isGoOn);
+            if (roomItem == null || !isGoOn() || !roomItem.Digging.Exploit())
             {
                 break;
             }
@@ -542,9 +543,10 @@ public class People : MonoBehaviour
             yield break;
         }
         SetOperateMachine(manualMachine);
-        while (roomItem != null && TaskItem == task && IsWorkTime() && !IsFired)
+        System.Func<bool> isGoOn = () => TaskItem == task && IsWorkTime() && !IsFired;
+        while (roomItem != null && isGoOn())
         {
-            yield return Work(10, () => TaskItem == task && IsWorkTime() && !IsFired);
+            yield return Work(10, isGoOn);
             WorkNum++;
         }
         SetOperateMachine(null);
