@@ -311,12 +311,12 @@ public class People : MonoBehaviour
     }
 
     /// <summary>
-    /// 本次能搬运的数量（受单次数量和负重限制）
+    /// 本次能搬运的数量（整数件，受单次数量和负重限制）
     /// </summary>
     private float TryGetCarryNum(string itemName, float needNum)
     {
         float weight = MonoSingletonBase<ItemManage>.Instance.TryGetItemWeight(itemName);
-        return Mathf.Min(PeopleClass.CarryOneTime * TryGetLevelEffectValue(3), PeopleClass.CarryingWeight * TryGetLevelEffectValue(2) / weight, needNum);
+        return Mathf.Min(Mathf.Floor(Mathf.Min(PeopleClass.CarryOneTime * TryGetLevelEffectValue(3), PeopleClass.CarryingWeight * TryGetLevelEffectValue(2) / weight)), needNum);
     }
 
     /// <summary>

@@ -163,6 +163,36 @@ public class TradeAndBankTests
     }
 
     [Fact]
+    public void J39_PortersFillASaleCartWithWholeUnits()
+    {
+        TestHost.NewGame();
+        People porter = StaffAndTransportTests.Hire(0, StaffTypeEnum.Hamal, true);
+        porter.PeopleClass.CarryOneTime = 30.560574f;
+        Run("call TradeDetailManage.OnLookForCompany 2");
+        Run("set PrePayItem#0.itemNumInput 100");
+        Run("call PrePayItem#0.OnClickInputNum");
+        string item = Get<PrePayItem>("PrePayItem#0").itemNameText.text;
+        Run("call TradeDetailManage.OnClickEnsure");
+        OrderShowItem order = Assert.Single(Trade.OrderList);
+        RoomItem warehouse = Object.FindObjectsOfType<RoomItem>().First(r => r.RoomType == RoomTypeEnum.Warehouse);
+        CacheBox stock = warehouse.GetComponentsInChildren<CacheBox>().First(b => b.CurrCacheItems.itemName == "");
+        stock.CurrCacheItems.itemName = item;
+        stock.CurrCacheItems.itemNum = 100;
+        float total = order.OrderDeal.DealTotalPrice;
+        var cart = Get<TransportCart>("TransportCart");
+        for (int i = 0; i < 150 && cart != null; i++)
+        {
+            float loaded = cart.wareHouse.cacheBoxeList.Sum(b => b.CurrCacheItems.itemNum);
+            Assert.Equal(Mathf.Floor(loaded), loaded);
+            Engine.Run(1);
+        }
+        Assert.Equal(OrderShowItem.orderStatusEnum.Finish, order.OrderStatus);
+        Assert.Contains("【财务】入账" + total.ToString("F0"), TestHost.Notices);
+        Assert.Equal(0, stock.CurrCacheItems.itemNum);
+        Assert.Empty(TestHost.Exceptions);
+    }
+
+    [Fact]
     public void J39_LateSalePaysTwoThirdsAndAbandonCostsTenPercent()
     {
         TestHost.NewGame();
