@@ -18,7 +18,7 @@ public class StaffAndTransportTests
     static float Cash => MonoSingletonBase<PropertyManage>.Instance.Cash;
     static FactoryInfoPanel Panel => MonoSingletonBase<FactoryInfoPanel>.Instance;
     static TaskQueueManage Tasks => MonoSingletonBase<TaskQueueManage>.Instance;
-    static RoomItem Warehouse => Panel.roomItemList.First(r => r.RoomType == RoomTypeEnum.Warehouse);
+    internal static RoomItem Warehouse => Panel.roomItemList.First(r => r.RoomType == RoomTypeEnum.Warehouse);
     static RoomItem Plant => Panel.roomItemList.First(r => r.RoomType == RoomTypeEnum.Plant);
     static List<T> All<T>() where T : Component => Engine.SceneObjects().SelectMany(g => g.GetComponents<T>()).ToList();
 

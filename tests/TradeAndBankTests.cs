@@ -174,8 +174,7 @@ public class TradeAndBankTests
         string item = Get<PrePayItem>("PrePayItem#0").itemNameText.text;
         Run("call TradeDetailManage.OnClickEnsure");
         OrderShowItem order = Assert.Single(Trade.OrderList);
-        RoomItem warehouse = Object.FindObjectsOfType<RoomItem>().First(r => r.RoomType == RoomTypeEnum.Warehouse);
-        CacheBox stock = warehouse.GetComponentsInChildren<CacheBox>().First(b => b.CurrCacheItems.itemName == "");
+        CacheBox stock = StaffAndTransportTests.Warehouse.GetComponentsInChildren<CacheBox>().First(b => b.CurrCacheItems.itemName == "");
         stock.CurrCacheItems.itemName = item;
         stock.CurrCacheItems.itemNum = 100;
         float total = order.OrderDeal.DealTotalPrice;
