@@ -256,7 +256,7 @@ public class BmobDataControl : MonoSingletonBase<BmobDataControl> {
         if(version!=string.Empty)
         {
             print("检查版本");
-            bQuery.WhereContainedIn("Version", new string[] { "0.1.7008", "0.1.7009", "0.1.7010", "0.1.7011", "0.1.7012"});
+            bQuery.WhereContainedIn("Version", new string[] { "0.1.7008", "0.1.7009", "0.1.7010", "0.1.7011", "0.1.7012", version});
         }       
         Bmob.Find<GameInfo>("GameInfo",
             bQuery, delegate (QueryCallbackData<GameInfo> resp, BmobException exception) {
@@ -353,7 +353,7 @@ public class BmobDataControl : MonoSingletonBase<BmobDataControl> {
     public bool UploadGameInfo(string userId, string userName,string modeName, double gameTime,  double coin,string version)
     {
 
-        SelectGameInfo(userId, string.Empty, modeName, 10," ", delegate (List<GameInfo> gameInfoList)
+        SelectGameInfo(userId, string.Empty, modeName, 10,version, delegate (List<GameInfo> gameInfoList)
          {
              print("上传数据检查"+gameInfoList.Count+"版本"+version);
              if (gameInfoList.Count > 0)

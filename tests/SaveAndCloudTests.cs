@@ -123,6 +123,10 @@ public class SaveAndCloudTests
         Assert.Equal(6000000, Rows<GameInfo>("GameInfo").Single().Coin.Get());
         Cloud.UploadGameInfo("u1", "老板", Mode, 20, 7000000, DebugManage.Instance.Version);
         Assert.Equal(new[] { 7000000.0, 20 }, Rows<GameInfo>("GameInfo").Select(x => new[] { x.Coin.Get(), x.GameTime.Get() }).Single());
+        // a version outside the rank list's finds its own row too, so a second upload updates it
+        Cloud.UploadGameInfo("u3", "旧版", Mode, 5, 100, "0.1.5008");
+        Cloud.UploadGameInfo("u3", "旧版", Mode, 6, 200, "0.1.5008");
+        Assert.Equal(200, Rows<GameInfo>("GameInfo").Single(x => x.UserId == "u3").Coin.Get());
 
         Cloud.UploadScore("老板", "local", 1, 50, 3.5);
         Cloud.UploadScore("老板", "local", 1, 40, 2);
