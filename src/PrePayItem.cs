@@ -113,9 +113,9 @@ public class PrePayItem : MonoBehaviour {
     {
         if (itemNumInput.text != string.Empty)
         {
-            // Convert.ToInt32 throws on non-numeric text or values outside the int range. Empty
-            // text is skipped.
-            int cNum = System.Convert.ToInt32(itemNumInput.text);
+            // Empty text is skipped. A lone minus counts as 0 and a number past the int range as the
+            // most, which the setter then clamps.
+            int cNum = BaseTools.GetIntConvert(itemNumInput.text, itemNumInput.text.StartsWith("-") ? 0 : int.MaxValue);
             CurrNum = cNum;
         }
     }

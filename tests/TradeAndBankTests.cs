@@ -57,6 +57,19 @@ public class TradeAndBankTests
     }
 
     [Fact]
+    public void J36_TypedQuantityOutOfRangeIsClamped()
+    {
+        TestHost.NewGame();
+        PrePayItem row = OrderFirstRow(1);
+        Run("set PrePayItem#0.itemNumInput -");
+        Assert.Equal("", TestHost.Run("call PrePayItem#0.OnClickInputNum"));
+        Assert.Equal(0, row.CurrNum);
+        Run("set PrePayItem#0.itemNumInput 99999999999");
+        Assert.Equal("", TestHost.Run("call PrePayItem#0.OnClickInputNum"));
+        Assert.Equal(row.DealItem.Num, row.CurrNum);
+    }
+
+    [Fact]
     public void J36_TradeBanStoryRefusesSalesSearch()
     {
         TestHost.Start();
