@@ -505,11 +505,11 @@ public class PropertyManage : MonoSingletonBase<PropertyManage>
             }
             else
             {
-                // On failure the whole month's pay is assigned to BackPay, replacing any earlier
-                // amount, and the setter runs the game-over check.
+                // On failure the whole month's pay is added to BackPay, and the setter runs the
+                // game-over check.
                 MonoSingletonBase<SystemNotice>.Instance.ShowSystemNotice("资金不足，无法支付全部员工工资！请尽快解决！");
                 //加入拖欠工资
-                BackPay = totalPay;
+                BackPay += totalPay;
             }
         }
     }

@@ -254,6 +254,24 @@ public class StaffAndTransportTests
     }
 
     [Fact]
+    public void J28_UnpaidWagesAddToEarlierBackPay()
+    {
+        TestHost.NewGame();
+        Hire(0, StaffTypeEnum.Hamal);
+        Engine.Run(24f);
+        TestHost.Run("set PropertyManage.Cash 100000");
+        float before = Cash;
+        TestHost.Run("call PropertyManage.PayCalculation");
+        float wages = before - Cash;
+        // 1 owed from before, within the cash, so nothing is judged until the wages go unpaid
+        TestHost.Run("set PropertyManage.Cash 1");
+        TestHost.Run("set PropertyManage.BackPay 1");
+        TestHost.Run("call PropertyManage.PayCalculation");
+        Deal settled = MonoSingletonBase<PropertyManage>.Instance.DealList.Last(d => d.DealCompany.CompanyName == "债务处理中心");
+        Assert.Equal(-(wages + 1), settled.DealTotalPrice, 0);
+    }
+
+    [Fact]
     public void J29_QueueWorkAsTasks()
     {
         TestHost.NewGame();
