@@ -232,11 +232,11 @@ public class BrandManage : MonoSingletonBase<BrandManage> {
     /// </summary>
     public void AutoMaintainBrand(BrandShowItem _brandShowItem,int publicityType,int qualityType)
     {
-        // Runs from BrandShowItem.SetAddBrandDay with no dialog, and charges twice GetPrice in a
-        // single deal.
-        float publicityRate = GetItemPublicityRate(_brandShowItem.BrandItem.Item, publicityType + 1);
-        float qualityRate = GetItemQualityRate(_brandShowItem.BrandItem.Item, qualityType + 1);
-        float itemPrice = GetPrice()*2;
+        // Runs from BrandShowItem.SetAddBrandDay with no dialog. As in the preview, only an option
+        // with a dropdown index above 0 takes effect, and each one adds GetPrice to a single deal.
+        float publicityRate = publicityType > 0 ? GetItemPublicityRate(_brandShowItem.BrandItem.Item, publicityType + 1) : 0;
+        float qualityRate = qualityType > 0 ? GetItemQualityRate(_brandShowItem.BrandItem.Item, qualityType + 1) : 0;
+        float itemPrice = GetPrice() * ((publicityType > 0 ? 1 : 0) + (qualityType > 0 ? 1 : 0));
         Deal deal = new Deal();
         deal.DealDate = MonoSingletonBase<GameTimeManage>.Instance.TryGetGameDateTimeStr();
         deal.DealId = deal.DealDate;
@@ -244,7 +244,7 @@ public class BrandManage : MonoSingletonBase<BrandManage> {
         deal.DealType = 2;
         deal.DealCompany = new Company();
         deal.DealCompany.CompanyName = "文娱代缴费中心";
-        bool isPay = MonoSingletonBase<PropertyManage>.Instance.TryCashOut(deal);
+        bool isPay = itemPrice == 0 || MonoSingletonBase<PropertyManage>.Instance.TryCashOut(deal);
         if (isPay)
         {
             float temp = (100 - _brandShowItem.BrandItem.Popularity) * 0.2f * publicityRate;

@@ -209,6 +209,13 @@ public class FortuneAndResearchTests
         Engine.Run(48);
         Assert.True(brands[0].BrandItem.Popularity > 0);
         Assert.True(Property.Cash < cash);
+
+        // with no quality option, upkeep leaves the quality to fall
+        TestHost.Run("set BrandManage.qualityDropdown 0");
+        TestHost.Run("call BrandManage.OnClickEnsureModify");
+        float quality = brands[0].BrandItem.Quality;
+        Engine.Run(48);
+        Assert.True(brands[0].BrandItem.Quality < quality);
         Assert.Empty(TestHost.Exceptions);
     }
 
