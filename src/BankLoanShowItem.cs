@@ -80,6 +80,14 @@ public class BankLoanShowItem : MonoBehaviour
         // Self-assignment runs the setter's side effects for the initial status.
         BankLoanStatus = BankLoanStatus;
     }
+    void OnDestroy()
+    {
+        // The clock may already be gone during scene teardown.
+        if (MonoSingletonBase<GameTimeManage>.Instance != null)
+        {
+            MonoSingletonBase<GameTimeManage>.Instance.OnGameDayChange -= OnGameDayChange;
+        }
+    }
     void OnGameDayChange(float day,string dayStr)
     {
         SetShow();

@@ -271,10 +271,8 @@ public class BrandManage : MonoSingletonBase<BrandManage> {
             brandShowItem.BrandItem.IsAutoMaintain = isAutoMaintainToggle.isOn;
             brandShowItem.BrandItem.MaintainPopularityType = publicityDropdown.value;
             brandShowItem.BrandItem.MaintainQualityType = qualityDropdown.value;
-            int intervalInt = 1;
-            // int.TryParse writes 0 on failure, replacing the preset 1. A non-numeric entry
-            // therefore stores 0, and because Day >= 0 always holds, upkeep then runs every day.
-            int.TryParse(autoMaintainIntervalInput.text, out intervalInt);
+            // An empty or non-numeric entry keeps the default interval of 1.
+            int intervalInt = BaseTools.GetIntConvert(autoMaintainIntervalInput.text, 1);
             brandShowItem.BrandItem.AutoMaintainInterval = intervalInt;
             brandShowItem.SetShow();
             MonoSingletonBase<SystemNotice>.Instance.ShowSystemNotice(brandShowItem.BrandItem.BrandName+"商标自动维护设置成功");

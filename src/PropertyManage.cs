@@ -416,15 +416,15 @@ public class PropertyManage : MonoSingletonBase<PropertyManage>
     }
 
     /// <summary>
-    /// Removes indices tempCount-30 down to 0, oldest first, e.g. 31 entries lose indices 1 and 0,
-    /// leaving 29.
+    /// Removes indices tempCount-31 down to 0, oldest first, e.g. 31 entries lose index 0, leaving
+    /// 30.
     /// </summary>
     private void CheckCashStatisticsDelete()
     {
         if (CashStatisticsList.Count > 30)
         {
             int tempCount = CashStatisticsList.Count;
-            for (int i = tempCount - 30; i >= 0; i--)
+            for (int i = tempCount - 31; i >= 0; i--)
             {
                 CashStatisticsList.RemoveAt(i); 
             }
@@ -432,14 +432,14 @@ public class PropertyManage : MonoSingletonBase<PropertyManage>
     }
 
     /// <summary>
-    /// Same trim as the statistics, e.g. 41 deals lose indices 1 and 0, leaving 39.
+    /// Same trim as the statistics, e.g. 41 deals lose index 0, leaving 40.
     /// </summary>
     private void CheckDealDelete()
     {
         if (DealList.Count > 40)
         {
             int tempCount = DealList.Count;
-            for (int i = tempCount - 40; i >= 0; i--)
+            for (int i = tempCount - 41; i >= 0; i--)
             {
                 DealList.RemoveAt(i);
             }

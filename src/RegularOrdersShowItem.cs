@@ -123,10 +123,15 @@ public class RegularOrdersShowItem : MonoBehaviour
 
     private void OnDestroy()
     {
+        // The clock may already be gone during scene teardown.
+        if (MonoSingletonBase<GameTimeManage>.Instance != null)
+        {
+            MonoSingletonBase<GameTimeManage>.Instance.OnGameDayChange -= Instance_OnGameDayChange;
+            MonoSingletonBase<GameTimeManage>.Instance.OnGameTimeChange -= Instance_OnGameTimeChange;
+        }
     }
     /// <summary>
-    /// The row stays subscribed to both clock events for as long as the GameTimeManage instance
-    /// raises them.
+    /// The row is subscribed to both clock events from Start until it is destroyed.
     /// </summary>
     private void Start()
     {
@@ -280,7 +285,7 @@ public class RegularOrdersShowItem : MonoBehaviour
 
         if (dealItems != null && dealItems.Count > 0)
         {
-            ItemTypeEnum lastType = ItemTypeEnum.NengYuan;
+            ItemTypeEnum? lastType = null;
             float lastRate = 1;
             for (int i = 0; i < dealItems.Count; i++)
             {
@@ -323,7 +328,7 @@ public class RegularOrdersShowItem : MonoBehaviour
                 {
 
                     price *= MonoSingletonBase<BrandManage>.Instance.TryGetBradeItemPriceRate(dealItems[i].Item);
-                    ItemTypeEnum lastType = ItemTypeEnum.NengYuan;
+                    ItemTypeEnum? lastType = null;
                     float lastRate = 1;
                     Item itemTemp = MonoSingletonBase<ItemManage>.Instance.TryGetItem(dealItems[i].Item);
                     if (itemTemp.ItemType != lastType)

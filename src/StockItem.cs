@@ -188,7 +188,7 @@ public class StockItem : MonoBehaviour
         if (StockDayChangeList.Count > 30)
         {
             int allCount = StockDayChangeList.Count;
-            for (int i = allCount - 40; i >= 0; i--)
+            for (int i = allCount - 31; i >= 0; i--)
             {
                 StockDayChangeList.RemoveAt(i);
             }

@@ -238,7 +238,7 @@ public class TradeDetailManage : MonoSingletonBase<TradeDetailManage>
 
         // The tech rate is fetched again only when the item type differs from the previous item's
         // type, so consecutive items of one type share one lookup.
-        ItemTypeEnum lastItemType = ItemTypeEnum.NengYuan;
+        ItemTypeEnum? lastItemType = null;
         float techRate = 1;
 
         for (int i = 0; i < MonoSingletonBase<GameManage>.Instance.itemClassList.Count; i++)
