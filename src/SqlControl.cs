@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Mono.Data.Sqlite;
 using System.Data;
+using System.Globalization;
 using System.IO;
 /// <summary>
 /// Keeps one SQLite file in persistentDataPath. On Awake it makes sure every table in the schema
@@ -287,9 +288,11 @@ public class SqlControl : MonoSingletonBase<SqlControl>
             // key, operation and value are joined with no spaces, so text values must arrive
             // already quoted. For example, UserId, "=", "'ab'" gives UserId='ab'.
             SqliteDataReader reader = sql.ExecuteQuery("select * from " + tableName + " where " + key + operation + value);
+            bool hasRows = reader.HasRows;
+            reader.Close();
             // If a row matches, it is updated in place. Otherwise one full row is inserted from
             // the defaults, with the requested values laid over them.
-            if (reader.HasRows)
+            if (hasRows)
             {
                 sql.UpdateValues(tableName, updateCol, updateColValue, key, operation, value);
             }
@@ -309,8 +312,8 @@ public class SqlControl : MonoSingletonBase<SqlControl>
                         {
                             if (columns[i] == updateCol[j])
                             {
-                                //判断是否是增加操作？
-                                if (updateColValue[j].Contains("+") || updateColValue[j].Contains("-"))
+                                //判断是否是增加操作？ Quoted text is a plain value, never one.
+                                if (!updateColValue[j].StartsWith("'") && (updateColValue[j].Contains("+") || updateColValue[j].Contains("-")))
                                 {
                                     string[] value1 = updateColValue[j].Split('+');
 
@@ -433,10 +436,11 @@ public class SqlControl : MonoSingletonBase<SqlControl>
         // With key "1", operation "=" and value "1", any row matches, so the insert happens only
         // when the table is empty.
         SqliteDataReader reader = sql.ReadTable(tableName, new string[] { key }, new string[] { key }, new string[] { operation }, new string[] { value });
-
+        bool hasRows = reader.HasRows;
+        reader.Close();
 
         //如果没有数据，添加数据
-        if (!reader.HasRows)
+        if (!hasRows)
         {
             InsertData(tableName, updateCol, updateColValue);
         }
@@ -485,10 +489,10 @@ public class SqlControl : MonoSingletonBase<SqlControl>
         {
             sqliteDataReader.Read();
             string result = sqliteDataReader["UserId"].ToString();
-
+            sqliteDataReader.Close();
             return result;
         }
-
+        sqliteDataReader.Close();
         return "admin";
     }
 
@@ -502,10 +506,10 @@ public class SqlControl : MonoSingletonBase<SqlControl>
         {
             sqliteDataReader.Read();
             string result = sqliteDataReader["UserName"].ToString();
-
+            sqliteDataReader.Close();
             return result;
         }
-
+        sqliteDataReader.Close();
         return "admin";
     }
 
@@ -530,11 +534,11 @@ public class SqlControl : MonoSingletonBase<SqlControl>
         , int chooseRoomType, float autoSaveGameDay, float inCacheTaskValue, float outCacheTaskValue, int isCreateItem, int SetFps)
     {
         // The condition 1=1 matches every row, so this table holds a single settings row. Decimal
-        // values are formatted to fixed places, for example 0.5 becomes "0.50" with F2.
+        // values are formatted to fixed places with a point, for example 0.5 becomes "0.50" with F2.
         UpdateData("GameSet", new string[] {"MasterVolume", "BgmVolume", "EffectVolume", "ItemStaRefreshTime", "AutoSaveGameDay", "ChooseRoomType",
             "InCacheTaskValue","OutCacheTaskValue","IsCreateItem","SetFPS" }
-        , new string[] {masterVolume.ToString(), bgmVolume.ToString(),effectVolume.ToString(),itemStaRefreshTime.ToString("F1"),autoSaveGameDay.ToString(),chooseRoomType.ToString()
-        , inCacheTaskValue.ToString("F2"),outCacheTaskValue.ToString("F2"),isCreateItem.ToString(),SetFps.ToString("F0") }
+        , new string[] {masterVolume.ToString(), bgmVolume.ToString(),effectVolume.ToString(),itemStaRefreshTime.ToString("F1", CultureInfo.InvariantCulture),autoSaveGameDay.ToString(CultureInfo.InvariantCulture),chooseRoomType.ToString()
+        , inCacheTaskValue.ToString("F2", CultureInfo.InvariantCulture),outCacheTaskValue.ToString("F2", CultureInfo.InvariantCulture),isCreateItem.ToString(),SetFps.ToString("F0") }
         , "1", "=", "1");
     }
 

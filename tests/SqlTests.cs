@@ -1,4 +1,5 @@
 using System.Data;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -46,6 +47,12 @@ public class SqlTests
         Assert.Equal("50", gameSet.Rows[0]["MasterVolume"].ToString());
         Assert.Equal("0.75", gameSet.Rows[0]["OutCacheTaskValue"].ToString());
         Assert.Equal("45", gameSet.Rows[0]["SetFPS"].ToString());
+
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try { sqlControl.SaveGameSet(50, 40, 30, 5, 1, 20, 0.25f, 0.5f, 1, 45); }
+        finally { CultureInfo.CurrentCulture = culture; }
+        Assert.Equal("0.5", sqlControl.GetGameSet().Rows[0]["OutCacheTaskValue"].ToString());
     }
 
     [Fact]
@@ -60,5 +67,17 @@ public class SqlTests
         Assert.Equal(16, userId.Length);
         Assert.Equal(userId, sqlControl.GetUserAnalysisUserId());
         Assert.Equal("O'Neil", sqlControl.GetUserAnalysisUserName());
+    }
+
+    [Fact]
+    public void UserNameWithASignIsStoredWholeForANewUserId()
+    {
+        File.WriteAllBytes(NewDataFolder(), new byte[0]);
+        SqlControl sqlControl = StartSqlControl();
+
+        sqlControl.SaveUserAnalysisUserId("A-1+B", "0123456789abcdef");
+
+        Assert.Equal("0123456789abcdef", sqlControl.GetUserAnalysisUserId());
+        Assert.Equal("A-1+B", sqlControl.GetUserAnalysisUserName());
     }
 }
