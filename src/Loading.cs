@@ -58,7 +58,7 @@ public class Loading : MonoSingletonBase<Loading>
 
     private void Update()
     {
-        if (IsShowPanel)
+        if (IsShowPanel && operation != null)
         {
 
             targetValue = operation.progress;      //设置当前进度 

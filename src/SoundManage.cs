@@ -176,9 +176,9 @@ public class SoundManage : MonoSingletonBase<SoundManage>
     }
     public void LoadSoundPrefs()
     {
-        // A missing key reads as 0, so on first launch every channel lands at -80 dB.
-        MasterVolume = PlayerPrefs.GetFloat("MasterSound");
-        BgmVolume = PlayerPrefs.GetFloat("BgmSound");
-        EffectVolume = PlayerPrefs.GetFloat("EffectSound");
+        // A missing key reads as 100, the settings' default, so the first launch is not silent.
+        MasterVolume = PlayerPrefs.GetFloat("MasterSound", 100);
+        BgmVolume = PlayerPrefs.GetFloat("BgmSound", 100);
+        EffectVolume = PlayerPrefs.GetFloat("EffectSound", 100);
     }
 }

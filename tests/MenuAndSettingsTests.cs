@@ -39,6 +39,8 @@ public class MenuAndSettingsTests
         TestHost.Run("call ExitGamePanel.OnClickBackBtn");
         Assert.False(exit.ExitGamePanelObj.activeSelf);
 
+        Find<Loading>().StartLoading(string.Empty);
+        Engine.Step();
         TestHost.Run("call Loading.StartLoading GameScene");
         Engine.Run(3f);
         Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
@@ -58,6 +60,8 @@ public class MenuAndSettingsTests
     {
         string data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         TestHost.Start(data);
+        TestHost.Run("call SoundManage.LoadSoundPrefs");
+        Assert.Equal(100f, Find<SoundManage>().MasterVolume);
         TestHost.Run("call SetManage.OnClickSetPanel");
         TestHost.Run("set SetManage.masterSlider 40");
         TestHost.Run("set SetManage.autoSaveGameSlider 5");
