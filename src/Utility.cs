@@ -19,17 +19,34 @@ public class CloneHelper
     public CloneHelper()
 	{
 	}
-    public static T DeepCopy<T>(T obj)
+    /// <param name="copies">the copies made so far, by original, so a shared or cyclic reference is copied once</param>
+    public static T DeepCopy<T>(T obj, Dictionary<object, object> copies = null)
     {
-        if(obj is string || obj.GetType().IsValueType )
+        if(obj == null || obj is string || obj.GetType().IsValueType )
         {
             return obj;
         }
+        copies = copies ?? new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
+        if (copies.ContainsKey(obj))
+        {
+            return (T)copies[obj];
+        }
+        if (obj is Array source)
+        {
+            Array array = (Array)source.Clone();
+            copies[obj] = array;
+            for (int i = 0; i < array.Length; i++)
+            {
+                array.SetValue(DeepCopy(array.GetValue(i), copies), i);
+            }
+            return (T)(object)array;
+        }
         object retval = Activator.CreateInstance(obj.GetType());
-        FieldInfo[] fields = obj.GetType().GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
+        copies[obj] = retval;
+        FieldInfo[] fields = obj.GetType().GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
         foreach( FieldInfo field in fields )
         {
-            try { field.SetValue(retval,DeepCopy<object>(field.GetValue(obj))); }
+            try { field.SetValue(retval,DeepCopy<object>(field.GetValue(obj), copies)); }
             catch {}
         }
         return (T)retval;
@@ -50,21 +67,31 @@ public class CloneHelper
         return (T)retval;
     }
 
-    public static object Clone(object obj)
+    public static object Clone(object obj, Dictionary<object, object> copies = null)
     {
+        copies = copies ?? new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
+        if (copies.ContainsKey(obj))
+        {
+            return copies[obj];
+        }
+        if (obj is Array)
+        {
+            return DeepCopy(obj, copies);
+        }
         Type type = obj.GetType();
         object ret = Activator.CreateInstance(type);
-        Copy(ret,obj,type);
+        Copy(ret,obj,type,copies);
         return ret;
     }
 
     public static void Copy<T>(T dst,T src)
     {
-        Copy(dst,src,typeof(T));
+        Copy(dst,src,typeof(T),new Dictionary<object, object>(ReferenceEqualityComparer.Instance));
     }
 
-    static void Copy(object dst, object src, Type type)
+    static void Copy(object dst, object src, Type type, Dictionary<object, object> copies)
     {
+        copies[src] = dst;
         if (type.IsGenericType)
         {
             if (type.GetInterface("IList") != null)
@@ -73,14 +100,14 @@ public class CloneHelper
                 System.Collections.IList dstList = dst as System.Collections.IList;
                 foreach (var item in srcList)
                 {
-                    Type t = item.GetType();
-                    if (t.IsPrimitive || t.IsValueType || t == typeof(string))
+                    Type t = item != null ? item.GetType() : null;
+                    if (t == null || t.IsPrimitive || t.IsValueType || t == typeof(string))
                     {
                         dstList.Add(item);
                     }
                     else
                     {
-                        dstList.Add(Clone(item));
+                        dstList.Add(Clone(item, copies));
                     }
                 }
                 return;
@@ -103,18 +130,18 @@ public class CloneHelper
                         }
                         else
                         {
-                            dstDic.Add(key, Clone(val));
+                            dstDic.Add(key, Clone(val, copies));
                         }
                     }
                     else
                     {
                         if (valIsSimple)
                         {
-                            dstDic.Add(Clone(key), val);
+                            dstDic.Add(Clone(key, copies), val);
                         }
                         else
                         {
-                            dstDic.Add(Clone(key), Clone(val));
+                            dstDic.Add(Clone(key, copies), Clone(val, copies));
                         }
 
                     }
@@ -122,7 +149,7 @@ public class CloneHelper
                 return;
             }
         }
-        FieldInfo[] fields = type.GetFields();
+        FieldInfo[] fields = type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
         foreach (var item in fields)
         {
             if (item.IsStatic)
@@ -133,7 +160,7 @@ public class CloneHelper
             }else{
                 object v = item.GetValue(src);
                 if(v != null){
-                    item.SetValue(dst,Clone(v));
+                    item.SetValue(dst,Clone(v, copies));
                 }
             }
         }
