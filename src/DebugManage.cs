@@ -146,6 +146,11 @@ public class DebugManage : MonoBehaviour
         }
     }
 
+    private void OnDestroy()
+    {
+        Application.logMessageReceived -= HandleLog;
+    }
+
     /// <summary>
     /// 自己定义的log类调用函数
     /// </summary>
