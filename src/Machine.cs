@@ -422,7 +422,7 @@ public class Machine : BasePhyEntity {
                     int j = 0;
                     for (; j < materialList.Count; j++)
                     {
-                        if (materialList[i].itemName == MaterialCacheBoxList[i].CurrCacheItems.itemName && materialList[i].itemNum <= MaterialCacheBoxList[i].CurrCacheItems.itemNum)
+                        if (materialList[j].itemName == MaterialCacheBoxList[i].CurrCacheItems.itemName && materialList[j].itemNum <= MaterialCacheBoxList[i].CurrCacheItems.itemNum)
                         {
                             break;
                         }
@@ -450,7 +450,7 @@ public class Machine : BasePhyEntity {
                     int j = 0;
                     for (; j < productList.Count; j++)
                     {
-                        if (productList[i].itemName == productCacheBoxList[i].CurrCacheItems.itemName && productList[i].itemNum + productCacheBoxList[i].CurrCacheItems.itemNum <= productCacheBoxList[i].Accommodation)
+                        if (productList[j].itemName == productCacheBoxList[i].CurrCacheItems.itemName && productList[j].itemNum + productCacheBoxList[i].CurrCacheItems.itemNum <= productCacheBoxList[i].Accommodation)
                         {
                             break;
                         }
@@ -662,8 +662,8 @@ public class Machine : BasePhyEntity {
     }
     public float GetProductionSchedule()
     {
-        // Elapsed time divided by the base productionRate.
-        return Timer / productionRate;
+        // Elapsed time divided by the level-scaled cycle length that Playing uses.
+        return Timer / (productionRate * productionRateAddition);
     }
     public string GetMachineRunStatusStr()
     {

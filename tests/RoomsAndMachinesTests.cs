@@ -363,6 +363,12 @@ public class RoomsAndMachinesTests
         Assert.Equal("生产物品已满", machine.GetMachineRunStatusStr());
         Assert.Contains("搬运出炼钢车间 内[钢材]", MonoSingletonBase<TaskQueueManage>.Instance.TryGetTaskInfoStr(machine.belongToRoomObj.GetComponent<RoomItem>()));
         Assert.Equal(200, machine.ProductCacheBoxList[0].CurrCacheItems.itemNum);
+
+        // boxes in another order than the recipe still feed it
+        machine.MaterialCacheBoxList.Reverse();
+        TestHost.Run($"call {m}.SetCacheBoxNum 20");
+        Engine.Run(1);
+        Assert.Equal(MachineRunStatusEnum.Runing, machine.MachineRunStatus);
         Assert.Empty(TestHost.Exceptions);
     }
 
