@@ -320,10 +320,9 @@ public class MapCamera : MonoSingletonBase<MapCamera>
                 // This keeps the camera's own z. For example, a target at (3,4,0) with the camera
                 // at z -10 gives (3,4,-10).
                 Vector3 newPos = followObjPos + new Vector3(0, 0, -followObjPos.z + transform.position.z);
-                // The step is followSpeed × deltaTime, about 0.17 at 10 and 60 fps. Slerp clamps
-                // steps above 1, so at low frame rates the camera snaps. Slerp also curves the
-                // path around the world origin instead of moving in a straight line.
-                this.transform.position = Vector3.Slerp(this.transform.position, newPos, followSpeed * Time.deltaTime);
+                // The step is followSpeed × deltaTime, about 0.17 at 10 and 60 fps. Lerp clamps
+                // steps above 1, so at low frame rates the camera snaps.
+                this.transform.position = Vector3.Lerp(this.transform.position, newPos, followSpeed * Time.deltaTime);
             }
         }
     }
@@ -334,7 +333,7 @@ public class MapCamera : MonoSingletonBase<MapCamera>
     /// <param name="forcePos"></param>
     public void ForceItem(Vector3 forcePos)
     {
-        this.transform.position = forcePos;
+        this.transform.position = new Vector3(forcePos.x, forcePos.y, transform.position.z);
     }
 
     /// <summary>
@@ -439,7 +438,7 @@ public class MapCamera : MonoSingletonBase<MapCamera>
                         // finger's world displacement. For example, 0.5 units right with a ratio
                         // of 100 puts the target 50 units left, and each frame covers 5% of the
                         // remaining gap.
-                        transform.position = (Vector2)Vector3.Lerp(transform.position, CurrCameraPos - mouseMoveRatio * (SingleTouchCurrDis - SingleTouchBeginDis), 0.05f);
+                        transform.position = Vector3.Lerp(transform.position, CurrCameraPos - mouseMoveRatio * (SingleTouchCurrDis - SingleTouchBeginDis), 0.05f);
 
 
                     }
@@ -451,6 +450,11 @@ public class MapCamera : MonoSingletonBase<MapCamera>
             // Pinch zoom sits outside the drag check, so it still works while drag is off.
             if (Input.touchCount > 1)
             {
+                // A new pinch measures from where its fingers land.
+                if (Input.GetTouch(0).phase == TouchPhase.Began || Input.GetTouch(1).phase == TouchPhase.Began)
+                {
+                    DoubleTouchLastDis = Vector2.Distance(Input.GetTouch(0).position, Input.GetTouch(1).position);
+                }
                 if (Input.GetTouch(0).phase == TouchPhase.Moved || Input.GetTouch(1).phase == TouchPhase.Moved)
                 {
                     Touch m_Touch0 = Input.GetTouch(0);
@@ -459,7 +463,6 @@ public class MapCamera : MonoSingletonBase<MapCamera>
                     DoubleTouchCurrDis = Vector2.Distance(m_Touch0.position, m_Touch1.position);
                     // Only the sign is used. Each moving frame steps the size by touchZoomRate,
                     // and spreading the fingers shrinks the size, which zooms in.
-                    // DoubleTouchLastDis carries over between pinches.
                     float distance = DoubleTouchCurrDis - DoubleTouchLastDis;
                     float cameraSize = Camera.main.orthographicSize;
                     cameraSize += distance > 0 ? -touchZoomRate : touchZoomRate;

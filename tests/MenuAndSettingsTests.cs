@@ -109,6 +109,7 @@ public class MenuAndSettingsTests
         Engine.Run(3f);
         TestHost.Run("touch 0.1 0 ended");
         Assert.InRange(camera.position.x, -10.1f, -9.5f);
+        Assert.Equal(-10f, camera.position.z);
 
         TestHost.Run("set MapCamera.mapSizeSlider 40");
         Assert.Equal(40f, Camera.main.orthographicSize);
@@ -116,6 +117,11 @@ public class MenuAndSettingsTests
         TestHost.Run("touch 0 0 moved 20 0 moved");
         TestHost.Run("touch 0 0 ended 20 0 ended");
         Assert.Equal(39f, Camera.main.orthographicSize);
+
+        TestHost.Run("call FactoryInfoPanel.OnClickRommItem RoomItem#0");
+        TestHost.Run("call FactoryInfoPanel.OnForceRoom");
+        Assert.Equal((Vector2)HostApp.Find("RoomItem#0").transform.position, (Vector2)camera.position);
+        Assert.Equal(-10f, camera.position.z);
 
         TestHost.Run("call MapCamera.ClickToFollow RoomItem#0");
         TestHost.Run("call MapCamera.ClickToFollow RoomItem#0");
