@@ -379,7 +379,7 @@ public class TechTreeManage : MonoSingletonBase<TechTreeManage>
         {
             if (trans.GetComponent<RoomItem>().RoomType == RoomTypeEnum.Lab)
             {
-                techLabMachineList.Add(trans.GetComponent<RoomItem>().GetComponentInChildren<ManualMachine>());
+                TryAddLabMachine(trans.GetComponent<RoomItem>().GetComponentInChildren<ManualMachine>());
             }
         }
     }

@@ -14,7 +14,7 @@ public class TileMapManage : MonoSingletonBase<TileMapManage>
         TileBase tileBase = tilemap.GetTile(position);
         // An empty cell never counts as a neighbour.
         if (tileBase == null) return false;
-        return tileBase == this;
+        return tileBase == GetComponent<Tilemap>().GetTile(position);
     }
 
     /// <summary>
