@@ -13,7 +13,7 @@ public class DiggingShowItem : MonoBehaviour
     public RoomItem roomItem;
 
     /// <summary>
-    /// Starts true whatever the room's priority is, so the first click always pauses.
+    /// Follows the room's priority from Start, so the first click turns a paused room back on.
     /// </summary>
     private bool isBeginRun = true;
     public bool IsBeginRun
@@ -39,6 +39,7 @@ public class DiggingShowItem : MonoBehaviour
 
     private void Start()
     {
+        isBeginRun = roomItem == null || roomItem.TaskPriority >= 0;
         SetShow();
     }
 

@@ -2662,8 +2662,9 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
             float specialAddition = MonoSingletonBase<PatentManage>.Instance.GetSpecialPatentRate(1);
 
 
-            // Shows the solar output in KW. Example: patent rate 1.5 shows 30.00.
-            electricRoomInfoText.text = _roomItem.IsInstallSolarPower ? "已经安装太阳能 产电量:" + (20 * specialAddition).ToString("F2") + "KW/h" : "未安装太阳能";
+            // The usage line (plant, dorm or lab) comes first, then the solar output in KW.
+            // Example: patent rate 1.5 shows 30.00.
+            electricRoomInfoText.text = (usePowerText.EndsWith("\n") ? usePowerText : string.Empty) + (_roomItem.IsInstallSolarPower ? "已经安装太阳能 产电量:" + (20 * specialAddition).ToString("F2") + "KW/h" : "未安装太阳能");
 
 
         }

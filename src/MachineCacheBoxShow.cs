@@ -71,7 +71,12 @@ public class MachineCacheBoxShow : MonoBehaviour
                 this.itemIcon.sprite = itemSprite;
                 this.itemIcon.color = new Color(1f, 1f, 1f, 1f);
             }
+            else
+            {
+                this.itemIcon.color = new Color(1f, 1f, 1f, 0f);
+            }
             itemNameText.text = itemName;
+            itemNumText.text = "x" + ChangeItemNum.ToString("F0");
         }
         else
         {

@@ -36,6 +36,7 @@ public class ResourcePoolManage
         {
             item = GameObject.Instantiate(itemMoveprefab).GetComponent<ItemMove>();
             item.transform.SetParent(itemMovePatentTrans);
+            item.transform.position = itemMovePatentTrans.position;
         }
         return item;
     }

@@ -804,7 +804,6 @@ public class RoomItem : MonoBehaviour
         else if (roomTypeEnum == RoomTypeEnum.Digging)
         {
             GameObject go = Instantiate(MonoSingletonBase<GameManage>.Instance.diggingPrefab, transform.position, Quaternion.identity, transform);
-            RoomType = RoomTypeEnum.Digging;
             Digging = go.GetComponent<Digging>();
             // An empty machineName keeps the DiggingName the prefab already has.
             if (machineName != string.Empty)
@@ -812,6 +811,7 @@ public class RoomItem : MonoBehaviour
                 Digging.DiggingName = machineName;
             }
             Digging.CheckCacheBox();
+            RoomType = RoomTypeEnum.Digging;
             return go;
         }
         else if (roomTypeEnum == RoomTypeEnum.Weapon)

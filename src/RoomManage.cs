@@ -341,7 +341,7 @@ public class RoomManage : MonoSingletonBase<RoomManage>
         {
             isWaitDialog = true;
             // The node is marked built when the dialog opens, before the player answers or payment
-            // is attempted. Neither callback resets it.
+            // is attempted. A failed payment or a cancel frees it again.
             TrySetRoomCreateStatus(createingRoomObj.transform.position, true);
             MessageBox.Show("是否使用" + createingRoomObj.GetComponent<RoomItem>().TryGetBuyMoney(RoomTypeEnum.Empty) + "建设一个房间", MessageBoxType.ConfirmCancel, delegate
             {
@@ -363,12 +363,13 @@ public class RoomManage : MonoSingletonBase<RoomManage>
                 else
                 {
                     MonoSingletonBase<SystemNotice>.Instance.ShowSystemNotice("资金不足！无法建设房间");
-                    
+                    TrySetRoomCreateStatus(createingRoomObj.transform.position, false);
                 }
                 isWaitDialog = false;
                 Destroy(createingRoomObj);
             }, delegate { 
                 isWaitDialog = false;
+                TrySetRoomCreateStatus(createingRoomObj.transform.position, false);
                 Destroy(createingRoomObj);
             });
         }

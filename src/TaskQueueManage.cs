@@ -334,6 +334,8 @@ public class TaskQueueManage : MonoSingletonBase<TaskQueueManage> {
                             TaskItemList[i].ReceivedPeople = people;
                             return true;
                         }
+                        // TryCheckTask dropped the task, so the next one now sits at i.
+                        i--;
                     }
                 } else if (people.PeopleClass.StaffType == StaffTypeEnum.Technician) {
                     if (TaskItemList[i].TaskItemType == TaskItem.taskItemTypeEnum.RepairMachine) {
