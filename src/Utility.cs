@@ -149,7 +149,7 @@ public class CloneHelper
                 return;
             }
         }
-        FieldInfo[] fields = type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+        FieldInfo[] fields = type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
         foreach (var item in fields)
         {
             if (item.IsStatic)
