@@ -27,7 +27,7 @@ public class EventsAndEnemiesTests
     }
 
     [Fact]
-    public void J63_AnEventIsRolledAfterTheDayChange()
+    public void AnEventIsRolledAfterTheDayChange()
     {
         NewGame(3); // 福祸相依
         Random.InitState(63);
@@ -45,7 +45,7 @@ public class EventsAndEnemiesTests
     }
 
     [Fact]
-    public void J64_AConfirmedMeteoriteLeavesAMine()
+    public void AConfirmedMeteoriteLeavesAMine()
     {
         NewGame();
         Random.InitState(64);
@@ -64,7 +64,7 @@ public class EventsAndEnemiesTests
     }
 
     [Fact]
-    public void J64_AFineThatCashCannotCoverIsRefused()
+    public void AFineThatCashCannotCoverIsRefused()
     {
         NewGame();
         TestHost.Run("set ItemStatisticManage.pollutionValue 50");
@@ -83,7 +83,7 @@ public class EventsAndEnemiesTests
     }
 
     [Fact]
-    public void J64_ConfirmingAnEventThatHasEndedDoesNothing()
+    public void ConfirmingAnEventThatHasEndedDoesNothing()
     {
         NewGame();
         TestHost.Run("call GameEventManage.CreateGameEventItem");
@@ -93,7 +93,7 @@ public class EventsAndEnemiesTests
     }
 
     [Fact]
-    public void J65_AnUnpaidPowerBillSellsGoods()
+    public void AnUnpaidPowerBillSellsGoods()
     {
         NewGame();
         TestHost.Run("set PropertyManage.Cash 0");
@@ -117,7 +117,7 @@ public class EventsAndEnemiesTests
     }
 
     [Fact]
-    public void J65_AnOverdueLoanIsPaidFromTheSaleWithoutABackPayNotice()
+    public void AnOverdueLoanIsPaidFromTheSaleWithoutABackPayNotice()
     {
         NewGame();
         TestHost.Run("call BankItem#0.OnClick");
@@ -133,7 +133,7 @@ public class EventsAndEnemiesTests
     }
 
     [Fact]
-    public void J66_DebtsBeyondAllAssetsEndTheGame()
+    public void DebtsBeyondAllAssetsEndTheGame()
     {
         NewGame();
         string save = Path.Combine(Application.persistentDataPath, "save1.json");
@@ -155,7 +155,7 @@ public class EventsAndEnemiesTests
     }
 
     [Fact]
-    public void J67_AliensAreAnnouncedAndInvadeOnDayTen()
+    public void AliensAreAnnouncedAndInvadeOnDayTen()
     {
         NewGame(1); // 异族入侵
         TestHost.Run("set GameTimeManage.GameTime 215");
@@ -170,7 +170,7 @@ public class EventsAndEnemiesTests
     }
 
     [Fact]
-    public void J67_AnEnemyDamagesARoomWhichAsksForRepair()
+    public void AnEnemyDamagesARoomWhichAsksForRepair()
     {
         NewGame(1);
         RoomItem room = FactoryInfoPanel.Instance.roomItemList.First(r => r.RoomName == "仓库");
@@ -182,7 +182,7 @@ public class EventsAndEnemiesTests
     }
 
     [Fact]
-    public void J67_OtherStoriesHaveNoInvasion()
+    public void OtherStoriesHaveNoInvasion()
     {
         NewGame();
         TestHost.Run("set GameTimeManage.GameTime 239");
@@ -208,7 +208,7 @@ public class EventsAndEnemiesTests
     }
 
     [Fact]
-    public void J68_ATurretIsBuiltOnAnEmptyRoom()
+    public void ATurretIsBuiltOnAnEmptyRoom()
     {
         NewGame(1);
         ClickEmptyRoom();
@@ -226,7 +226,7 @@ public class EventsAndEnemiesTests
     }
 
     [Fact]
-    public void J68_TurretsNeedMoneyAndTheInvasionStory()
+    public void TurretsNeedMoneyAndTheInvasionStory()
     {
         NewGame(1);
         TestHost.Run("set PropertyManage.Cash 1000");
@@ -242,7 +242,7 @@ public class EventsAndEnemiesTests
     }
 
     [Fact]
-    public void J69_ATurretAsksForAmmoAndFiresOnlyWithAmmo()
+    public void ATurretAsksForAmmoAndFiresOnlyWithAmmo()
     {
         NewGame(1);
         Random.InitState(69);
@@ -263,7 +263,7 @@ public class EventsAndEnemiesTests
     }
 
     [Fact]
-    public void J70_SpendingCompletesAnAchievementAndTheDailyCountResets()
+    public void SpendingCompletesAnAchievementAndTheDailyCountResets()
     {
         NewGame();
         TestHost.Run("set ForbesManage.DonationInput 1000000");

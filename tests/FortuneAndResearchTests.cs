@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Rich list and investment, shop, brands, patents and the tech tree (J50-J62).</summary>
+/// <summary>Rich list and investment, shop, brands, patents and the tech tree.</summary>
 public class FortuneAndResearchTests
 {
     static T Get<T>(string reference) where T : Component => (T)HostApp.Find(reference);
@@ -19,7 +19,7 @@ public class FortuneAndResearchTests
     }
 
     [Fact]
-    public void J50_RichListRanksRowsAndReplacesBankruptRivals()
+    public void RichListRanksRowsAndReplacesBankruptRivals()
     {
         TestHost.NewGame();
         var rows = Forbes.ForbesShowItemList;
@@ -48,7 +48,7 @@ public class FortuneAndResearchTests
     }
 
     [Fact]
-    public void J51_InvestInRivalCompany()
+    public void InvestInRivalCompany()
     {
         TestHost.NewGame();
         TestHost.Run("call ForbesShowItem#0.OnPurchaseCompany");
@@ -72,7 +72,7 @@ public class FortuneAndResearchTests
     }
 
     [Fact]
-    public void J52_ShopInvestmentsAndFameBuysPayOffOnDay10()
+    public void ShopInvestmentsAndFameBuysPayOffOnDay10()
     {
         TestHost.NewGame();
         TestHost.Run("call ShopManage.OnClickOpenPanel");
@@ -104,7 +104,7 @@ public class FortuneAndResearchTests
     }
 
     [Fact]
-    public void J53_JoinAllianceOnlyInTheTopTen()
+    public void JoinAllianceOnlyInTheTopTen()
     {
         TestHost.NewGame();
         TestHost.Run("set PropertyManage.Cash 7500000");
@@ -121,7 +121,7 @@ public class FortuneAndResearchTests
     }
 
     [Fact]
-    public void J54_DonateForFame()
+    public void DonateForFame()
     {
         TestHost.NewGame();
         TestHost.Run("set ForbesManage.DonationInput 50000");
@@ -141,7 +141,7 @@ public class FortuneAndResearchTests
     }
 
     [Fact]
-    public void J55_RegisterAndCancelTrademark()
+    public void RegisterAndCancelTrademark()
     {
         TestHost.NewGame();
         TestHost.Run("call BrandManage.CreateBrandShowItem 金牛 木板");
@@ -163,7 +163,7 @@ public class FortuneAndResearchTests
     }
 
     [Fact]
-    public void J56_AdvertiseAndImproveBrand()
+    public void AdvertiseAndImproveBrand()
     {
         TestHost.NewGame();
         TestHost.Run("call BrandManage.CreateBrandShowItem 金牛 木板");
@@ -185,7 +185,7 @@ public class FortuneAndResearchTests
     }
 
     [Fact]
-    public void J57_AutoMaintainTheSelectedBrand()
+    public void AutoMaintainTheSelectedBrand()
     {
         TestHost.NewGame();
         TestHost.Run("call BrandManage.OnClickEnsureModify");
@@ -220,7 +220,7 @@ public class FortuneAndResearchTests
     }
 
     [Fact]
-    public void J58_ResearchPatentWithBlueprints()
+    public void ResearchPatentWithBlueprints()
     {
         TestHost.NewGame();
         TestHost.Run("call PatentShowItem#0.OnClickTech");
@@ -243,7 +243,7 @@ public class FortuneAndResearchTests
     }
 
     [Fact]
-    public void J59_CollectBlueprints()
+    public void CollectBlueprints()
     {
         TestHost.NewGame();
         TestHost.Run("call PatentManage.CreatePatentItemType GangTie");
@@ -256,7 +256,7 @@ public class FortuneAndResearchTests
     }
 
     [Fact]
-    public void J60_PatentBonusesAndMonthlyIncome()
+    public void PatentBonusesAndMonthlyIncome()
     {
         TestHost.NewGame();
         foreach (var (blueprint, row) in new[] { ("CreatePatentItemType GangTie", 0), ("CreateSpecialPatentBluePrint 13", 4), ("CreateSpecialPatentBluePrint 14", 5) })
@@ -276,7 +276,7 @@ public class FortuneAndResearchTests
     }
 
     [Fact]
-    public void J61_ChooseStartAndStopResearch()
+    public void ChooseStartAndStopResearch()
     {
         TestHost.NewGame();
         var tech = Get<TechTreeManage>("TechTreeManage");
@@ -299,7 +299,7 @@ public class FortuneAndResearchTests
     }
 
     [Fact]
-    public void J62_LabsAdvanceResearchThatUnlocksMachines()
+    public void LabsAdvanceResearchThatUnlocksMachines()
     {
         TestHost.NewGame();
         var bakery = Object.FindObjectsOfType<OptionItem>().First(o => o.Machine.ItemName == "面包机");

@@ -10,7 +10,7 @@ public class MenuAndSettingsTests
     static T Find<T>(string reference = null) where T : Component => (T)HostApp.Find(reference ?? typeof(T).Name);
 
     [Fact]
-    public void J1_NewGameStartsInTheChosenStoryMode()
+    public void NewGameStartsInTheChosenStoryMode()
     {
         TestHost.Start();
         PlayerPrefs.SetInt("isLoad", 1);
@@ -29,7 +29,7 @@ public class MenuAndSettingsTests
     }
 
     [Fact]
-    public void J3_EscapeAsksThenQuitsOrSwitchesScenes()
+    public void EscapeAsksThenQuitsOrSwitchesScenes()
     {
         TestHost.Start();
         TestHost.Run("key Escape");
@@ -56,7 +56,7 @@ public class MenuAndSettingsTests
     }
 
     [Fact]
-    public void J71_SettingsAreKeptForTheNextStart()
+    public void SettingsAreKeptForTheNextStart()
     {
         string data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         TestHost.Start(data);
@@ -80,7 +80,7 @@ public class MenuAndSettingsTests
     }
 
     [Fact]
-    public void J4_TheClockRunsHoursAndDays()
+    public void TheClockRunsHoursAndDays()
     {
         TestHost.Start();
         TestHost.Run("call MainGamePanel.OnClickNewGame");
@@ -96,7 +96,7 @@ public class MenuAndSettingsTests
     }
 
     [Fact]
-    public void J5_CameraPansByKeysAndDragZoomsAndFollows()
+    public void CameraPansByKeysAndDragZoomsAndFollows()
     {
         TestHost.Start();
         TestHost.Run("call MainGamePanel.OnClickNewGame");
@@ -135,7 +135,7 @@ public class MenuAndSettingsTests
     }
 
     [Fact]
-    public void J73_CodeOpensTheDebugConsoleWithLogAndFps()
+    public void CodeOpensTheDebugConsoleWithLogAndFps()
     {
         TestHost.Start();
         DebugManage debug = Find<DebugManage>();
@@ -157,7 +157,7 @@ public class MenuAndSettingsTests
     }
 
     [Fact]
-    public void J78_ANewBoxReplacesTheOldAndConfirmRunsItsCallback()
+    public void ANewBoxReplacesTheOldAndConfirmRunsItsCallback()
     {
         TestHost.Start();
         TestHost.Run("call MainGamePanel.OnClickNewGame");
@@ -183,7 +183,7 @@ public class MenuAndSettingsTests
     }
 
     [Fact]
-    public void J79_TooltipShowsWrappedTextWhilePressedAndTheAboutPanelOpens()
+    public void TooltipShowsWrappedTextWhilePressedAndTheAboutPanelOpens()
     {
         TestHost.Start();
         TooltipPanel tooltip = Find<TooltipPanel>();
@@ -207,7 +207,7 @@ public class MenuAndSettingsTests
     }
 
     [Fact]
-    public void J80_CanvasFitsANarrowScreenByWidthAndTheLanguageIsSet()
+    public void CanvasFitsANarrowScreenByWidthAndTheLanguageIsSet()
     {
         Screen.width = 1080;
         try

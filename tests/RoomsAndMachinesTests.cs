@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs J6-J22: rooms and land, machines and production, electricity.</summary>
+/// <summary>Rooms and land, machines and production, electricity.</summary>
 public class RoomsAndMachinesTests
 {
     static void NewGame()
@@ -37,7 +37,7 @@ public class RoomsAndMachinesTests
     }
 
     [Fact]
-    public void J6_BuildARoomByDraggingAndMoveIt()
+    public void BuildARoomByDraggingAndMoveIt()
     {
         NewGame();
         int rooms = Panel.roomItemList.Count;
@@ -81,7 +81,7 @@ public class RoomsAndMachinesTests
     }
 
     [Fact]
-    public void J7_BuyLandAndALockedRoom()
+    public void BuyLandAndALockedRoom()
     {
         NewGame();
         var land = (Land)HostApp.Find("Land#0");
@@ -110,7 +110,7 @@ public class RoomsAndMachinesTests
     }
 
     [Fact]
-    public void J8_SelectAndInspectARoom()
+    public void SelectAndInspectARoom()
     {
         NewGame();
         RoomItem warehouse = Panel.roomItemList.First(r => r.RoomType == RoomTypeEnum.Warehouse);
@@ -129,7 +129,7 @@ public class RoomsAndMachinesTests
     }
 
     [Fact]
-    public void J9_GiveAnEmptyRoomAUse()
+    public void GiveAnEmptyRoomAUse()
     {
         NewGame();
         RoomItem room = TestHost.Click(Room(0));
@@ -150,7 +150,7 @@ public class RoomsAndMachinesTests
     }
 
     [Fact]
-    public void J10_UpgradeStorageSpaceAndDormBeds()
+    public void UpgradeStorageSpaceAndDormBeds()
     {
         NewGame();
         RoomItem warehouse = TestHost.Click(Story(RoomTypeEnum.Warehouse));
@@ -189,7 +189,7 @@ public class RoomsAndMachinesTests
     }
 
     [Fact]
-    public void J11_DemolishRooms()
+    public void DemolishRooms()
     {
         NewGame();
         RoomItem plant = TestHost.Click(Story(RoomTypeEnum.Plant));
@@ -225,7 +225,7 @@ public class RoomsAndMachinesTests
     }
 
     [Fact]
-    public void J11_DemolishAllRoomsPastAMine()
+    public void DemolishAllRoomsPastAMine()
     {
         NewGame();
         Random.InitState(8);
@@ -251,7 +251,7 @@ public class RoomsAndMachinesTests
     }
 
     [Fact]
-    public void J12_CopyARoomOntoAnEmptyRoom()
+    public void CopyARoomOntoAnEmptyRoom()
     {
         NewGame();
         RoomItem warehouse = TestHost.Click(Story(RoomTypeEnum.Warehouse));
@@ -279,7 +279,7 @@ public class RoomsAndMachinesTests
     }
 
     [Fact]
-    public void J13_SetTheTaskPriorityOfRooms()
+    public void SetTheTaskPriorityOfRooms()
     {
         NewGame();
         RoomItem plant = Story(RoomTypeEnum.Plant);
@@ -304,7 +304,7 @@ public class RoomsAndMachinesTests
     }
 
     [Fact]
-    public void J14_PutAMachineInARoom()
+    public void PutAMachineInARoom()
     {
         NewGame();
         RoomItem room = TestHost.Click(Room(0));
@@ -328,7 +328,7 @@ public class RoomsAndMachinesTests
     }
 
     [Fact]
-    public void J14_ItemTypeFilterShowsOnlyThatTypesMachines()
+    public void ItemTypeFilterShowsOnlyThatTypesMachines()
     {
         NewGame();
         TestHost.Click(Room(0));
@@ -342,7 +342,7 @@ public class RoomsAndMachinesTests
     }
 
     [Fact]
-    public void J15_ProduceGoods()
+    public void ProduceGoods()
     {
         NewGame();
         Machine machine = Story(RoomTypeEnum.Plant).Machine;
@@ -373,7 +373,7 @@ public class RoomsAndMachinesTests
     }
 
     [Fact]
-    public void J16_MachineBreakdown()
+    public void MachineBreakdown()
     {
         NewGame();
         Machine machine = Story(RoomTypeEnum.Plant).Machine;
@@ -391,7 +391,7 @@ public class RoomsAndMachinesTests
     }
 
     [Fact]
-    public void J17_StopRestartAndTuneMachines()
+    public void StopRestartAndTuneMachines()
     {
         NewGame();
         Machine machine = Story(RoomTypeEnum.Plant).Machine;
@@ -427,7 +427,7 @@ public class RoomsAndMachinesTests
     }
 
     [Fact]
-    public void J18_UpgradeMachinesAndFitPurifiers()
+    public void UpgradeMachinesAndFitPurifiers()
     {
         NewGame();
         Machine machine = Story(RoomTypeEnum.Plant).Machine;
@@ -460,7 +460,7 @@ public class RoomsAndMachinesTests
     }
 
     [Fact]
-    public void J19_PollutionAndItemStatistics()
+    public void PollutionAndItemStatistics()
     {
         NewGame();
         var statistics = MonoSingletonBase<ItemStatisticManage>.Instance;
@@ -477,7 +477,7 @@ public class RoomsAndMachinesTests
     }
 
     [Fact]
-    public void J20_MineOreFromAMeteoriteMine()
+    public void MineOreFromAMeteoriteMine()
     {
         NewGame();
         Random.InitState(8); // the event draw falls on the meteorite
@@ -524,7 +524,7 @@ public class RoomsAndMachinesTests
     }
 
     [Fact]
-    public void J21_InstallSolarPanels()
+    public void InstallSolarPanels()
     {
         NewGame();
         RoomItem room = TestHost.Click(Room(0));
@@ -550,7 +550,7 @@ public class RoomsAndMachinesTests
     }
 
     [Fact]
-    public void J22_BillElectricityOnDay04()
+    public void BillElectricityOnDay04()
     {
         NewGame();
         var electric = MonoSingletonBase<ElectricSystemManage>.Instance;

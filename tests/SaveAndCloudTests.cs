@@ -9,7 +9,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>Jobs J2, J72, J74-J77: save and load, the online rank list, cloud records, notices, analytics and ads.</summary>
+/// <summary>Save and load, the online rank list, cloud records, notices, analytics and ads.</summary>
 public class SaveAndCloudTests
 {
     static FactoryInfoPanel Panel => MonoSingletonBase<FactoryInfoPanel>.Instance;
@@ -17,7 +17,7 @@ public class SaveAndCloudTests
     static TradeManage Trade => MonoSingletonBase<TradeManage>.Instance;
 
     [Fact]
-    public void J72_AutoSaveKeepsPlayingAndSaveAndBackRewritesTheSameFile()
+    public void AutoSaveKeepsPlayingAndSaveAndBackRewritesTheSameFile()
     {
         TestHost.NewGame();
         TestHost.Run("call SetManage.OnClickSetPanel");
@@ -39,7 +39,7 @@ public class SaveAndCloudTests
     }
 
     [Fact]
-    public void J2_LoadASavedGameRestoresRoomsStaffCashAndLoan()
+    public void LoadASavedGameRestoresRoomsStaffCashAndLoan()
     {
         // with no save yet nothing is loaded and no story is set
         TestHost.Start();
@@ -86,7 +86,7 @@ public class SaveAndCloudTests
     }
 
     [Fact]
-    public void J74_RankListShowsTheTopRowsOfAModeAndRenamesThePlayer()
+    public void RankListShowsTheTopRowsOfAModeAndRenamesThePlayer()
     {
         TestHost.Start();
         string me = Sql.GetUserAnalysisUserId();
@@ -115,7 +115,7 @@ public class SaveAndCloudTests
     }
 
     [Fact]
-    public void J75_CloudKeepsTheBestResultsAccountsAndFeedback()
+    public void CloudKeepsTheBestResultsAccountsAndFeedback()
     {
         TestHost.Start();
         Cloud.UploadGameInfo("u1", "老板", Mode, 10, 6000000, DebugManage.Instance.Version);
@@ -149,7 +149,7 @@ public class SaveAndCloudTests
     }
 
     [Fact]
-    public void J76_ServerNoticesInForceShowByPriority()
+    public void ServerNoticesInForceShowByPriority()
     {
         TestHost.Start();
         var notice = (ServerNoticeManage)HostApp.Find("ServerNoticeManage");
@@ -169,7 +169,7 @@ public class SaveAndCloudTests
     }
 
     [Fact]
-    public void J77_AnalyticsStartAndAWelcomeAdShowsOnlyWhenReady()
+    public void AnalyticsStartAndAWelcomeAdShowsOnlyWhenReady()
     {
         TestHost.Start();
         Assert.NotEqual("", Sql.GetUserAnalysisUserId());

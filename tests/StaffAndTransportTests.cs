@@ -4,7 +4,7 @@ using Together;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs J23-J35: staff, tasks and transport, warehouses and pickers.</summary>
+/// <summary>Staff, tasks and transport, warehouses and pickers.</summary>
 public class StaffAndTransportTests
 {
     /// <summary>Presses the open dialog's confirm button.</summary>
@@ -49,7 +49,7 @@ public class StaffAndTransportTests
     }
 
     [Fact]
-    public void J23_HireAnApplicant()
+    public void HireAnApplicant()
     {
         TestHost.NewGame();
         var row = (AppointPeopleItem)HostApp.Find("AppointPeopleItem#0");
@@ -72,7 +72,7 @@ public class StaffAndTransportTests
     }
 
     [Fact]
-    public void J24_InspectAndFilterStaff()
+    public void InspectAndFilterStaff()
     {
         TestHost.NewGame();
         People porter = Hire(0, StaffTypeEnum.Hamal);
@@ -96,7 +96,7 @@ public class StaffAndTransportTests
     }
 
     [Fact]
-    public void J25_FireAStaffMember()
+    public void FireAStaffMember()
     {
         TestHost.NewGame();
         People people = Hire(0, StaffTypeEnum.Hamal);
@@ -125,7 +125,7 @@ public class StaffAndTransportTests
     }
 
     [Fact]
-    public void J26_SetStaffWorkingHours()
+    public void SetStaffWorkingHours()
     {
         TestHost.NewGame();
         People first = Hire(0, StaffTypeEnum.Hamal);
@@ -157,7 +157,7 @@ public class StaffAndTransportTests
     }
 
     [Fact]
-    public void J27_PorterFillsAMachineFromTheWarehouse()
+    public void PorterFillsAMachineFromTheWarehouse()
     {
         TestHost.NewGame();
         Assert.Equal(400, Items(Warehouse, "铁矿"));
@@ -171,7 +171,7 @@ public class StaffAndTransportTests
     }
 
     [Fact]
-    public void J27_TechnicianReturnsABrokenMachineToRunning()
+    public void TechnicianReturnsABrokenMachineToRunning()
     {
         TestHost.NewGame();
         Machine machine = Plant.Machine;
@@ -188,7 +188,7 @@ public class StaffAndTransportTests
     }
 
     [Fact]
-    public void J27_StaffSleepInADormBedOutsideWorkHours()
+    public void StaffSleepInADormBedOutsideWorkHours()
     {
         TestHost.NewGame();
         RoomItem room = TestHost.Click((RoomItem)HostApp.Find("RoomItem#0"));
@@ -206,7 +206,7 @@ public class StaffAndTransportTests
     }
 
     [Fact]
-    public void J27_ResearcherLeavesTheLabWhenTheShiftEnds()
+    public void ResearcherLeavesTheLabWhenTheShiftEnds()
     {
         TestHost.NewGame();
         RoomItem room = TestHost.Click((RoomItem)HostApp.Find("RoomItem#0"));
@@ -223,7 +223,7 @@ public class StaffAndTransportTests
     }
 
     [Fact]
-    public void J28_PayWagesOnDay05()
+    public void PayWagesOnDay05()
     {
         TestHost.NewGame();
         People a = Hire(0, StaffTypeEnum.Hamal);
@@ -239,7 +239,7 @@ public class StaffAndTransportTests
     }
 
     [Fact]
-    public void J28_UnpaidWagesBecomeBackPay()
+    public void UnpaidWagesBecomeBackPay()
     {
         TestHost.NewGame();
         Hire(0, StaffTypeEnum.Hamal);
@@ -254,7 +254,7 @@ public class StaffAndTransportTests
     }
 
     [Fact]
-    public void J28_UnpaidWagesAddToEarlierBackPay()
+    public void UnpaidWagesAddToEarlierBackPay()
     {
         TestHost.NewGame();
         Hire(0, StaffTypeEnum.Hamal);
@@ -272,7 +272,7 @@ public class StaffAndTransportTests
     }
 
     [Fact]
-    public void J29_QueueWorkAsTasks()
+    public void QueueWorkAsTasks()
     {
         TestHost.NewGame();
         Engine.Run(4f);
@@ -311,7 +311,7 @@ public class StaffAndTransportTests
     }
 
     [Fact]
-    public void J30_HandOutTasksAndChooseBoxes()
+    public void HandOutTasksAndChooseBoxes()
     {
         TestHost.NewGame();
         People porter = Hire(0, StaffTypeEnum.Hamal);
@@ -340,7 +340,7 @@ public class StaffAndTransportTests
     }
 
     [Fact]
-    public void J31_ACartDeliversAnOrderAndLeaves()
+    public void ACartDeliversAnOrderAndLeaves()
     {
         TestHost.NewGame();
         People porter = Hire(0, StaffTypeEnum.Hamal, true);
@@ -365,7 +365,7 @@ public class StaffAndTransportTests
     }
 
     [Fact]
-    public void J31_ACartCarriesTheWholeOrder()
+    public void ACartCarriesTheWholeOrder()
     {
         TestHost.NewGame();
         string item = Buy(3000);
@@ -375,7 +375,7 @@ public class StaffAndTransportTests
     }
 
     [Fact]
-    public void J32_SetWhatAWarehouseMayHold()
+    public void SetWhatAWarehouseMayHold()
     {
         TestHost.NewGame();
         TestHost.Click(Warehouse);
@@ -405,7 +405,7 @@ public class StaffAndTransportTests
     }
 
     [Fact]
-    public void J33_InstallUpgradeAndPauseARoomPicker()
+    public void InstallUpgradeAndPauseARoomPicker()
     {
         TestHost.NewGame();
         TestHost.Click(Plant);
@@ -436,7 +436,7 @@ public class StaffAndTransportTests
     }
 
     [Fact]
-    public void J34_UnlockALoadingBayAndFitItsPicker()
+    public void UnlockALoadingBayAndFitItsPicker()
     {
         TestHost.NewGame();
         var bay = (CarStayPos)HostApp.Find("CarStayPos#1");
@@ -472,7 +472,7 @@ public class StaffAndTransportTests
     }
 
     [Fact]
-    public void J35_PickersMoveGoodsBetweenRoomsInTheirRadius()
+    public void PickersMoveGoodsBetweenRoomsInTheirRadius()
     {
         TestHost.NewGame();
         TestHost.Run("set PropertyManage.Cash 20000000");

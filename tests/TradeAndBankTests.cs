@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Trade and orders, market, stocks, bank and cash flow (J36-J49).</summary>
+/// <summary>Trade and orders, market, stocks, bank and cash flow.</summary>
 public class TradeAndBankTests
 {
     static T Get<T>(string reference) where T : Component => (T)HostApp.Find(reference);
@@ -40,7 +40,7 @@ public class TradeAndBankTests
     }
 
     [Fact]
-    public void J36_LookForSupplierAndFillOrder()
+    public void LookForSupplierAndFillOrder()
     {
         TestHost.NewGame();
         PrePayItem row = OrderFirstRow(1);
@@ -57,7 +57,7 @@ public class TradeAndBankTests
     }
 
     [Fact]
-    public void J36_TypedQuantityOutOfRangeIsClamped()
+    public void TypedQuantityOutOfRangeIsClamped()
     {
         TestHost.NewGame();
         PrePayItem row = OrderFirstRow(1);
@@ -70,7 +70,7 @@ public class TradeAndBankTests
     }
 
     [Fact]
-    public void J36_TradeBanStoryRefusesSalesSearch()
+    public void TradeBanStoryRefusesSalesSearch()
     {
         TestHost.Start();
         for (int i = 0; i < 4; i++)
@@ -84,7 +84,7 @@ public class TradeAndBankTests
     }
 
     [Fact]
-    public void J37_ConfirmBuyOrderPaysAndSendsLoadedCart()
+    public void ConfirmBuyOrderPaysAndSendsLoadedCart()
     {
         TestHost.NewGame();
         Run("call TradeDetailManage.OnLookForCompany 1");
@@ -125,7 +125,7 @@ public class TradeAndBankTests
     }
 
     [Fact]
-    public void J38_TakeTradeOpportunity()
+    public void TakeTradeOpportunity()
     {
         TestHost.NewGame();
         var offer = Get<AppointOrderShowItem>("AppointOrderShowItem#0");
@@ -154,7 +154,7 @@ public class TradeAndBankTests
     }
 
     [Fact]
-    public void J39_DeliveredSaleIsPaidInFull()
+    public void DeliveredSaleIsPaidInFull()
     {
         TestHost.NewGame();
         OrderFirstRow(2);
@@ -176,7 +176,7 @@ public class TradeAndBankTests
     }
 
     [Fact]
-    public void J39_PortersFillASaleCartWithWholeUnits()
+    public void PortersFillASaleCartWithWholeUnits()
     {
         TestHost.NewGame();
         People porter = StaffAndTransportTests.Hire(0, StaffTypeEnum.Hamal, true);
@@ -205,7 +205,7 @@ public class TradeAndBankTests
     }
 
     [Fact]
-    public void J39_LateSalePaysTwoThirdsAndAbandonCostsTenPercent()
+    public void LateSalePaysTwoThirdsAndAbandonCostsTenPercent()
     {
         TestHost.NewGame();
         Run("call CarStayPos#1.OnClickCarStay");
@@ -246,7 +246,7 @@ public class TradeAndBankTests
     }
 
     [Fact]
-    public void J40_RecurringOrderRunsPausesAndChecksPriceWindow()
+    public void RecurringOrderRunsPausesAndChecksPriceWindow()
     {
         TestHost.NewGame();
         Run("call CarStayPos#1.OnClickCarStay");
@@ -281,7 +281,7 @@ public class TradeAndBankTests
     }
 
     [Fact]
-    public void J41_MarketPricesDriftWithinTheirRange()
+    public void MarketPricesDriftWithinTheirRange()
     {
         TestHost.NewGame();
         var market = Get<MarketManage>("MarketManage");
@@ -298,7 +298,7 @@ public class TradeAndBankTests
     }
 
     [Fact]
-    public void J42_ItemPriceHistoryShowsOneBarPerPrice()
+    public void ItemPriceHistoryShowsOneBarPerPrice()
     {
         TestHost.NewGame();
         Engine.Run(60);
@@ -318,7 +318,7 @@ public class TradeAndBankTests
     }
 
     [Fact]
-    public void J43_BuyAndSellShares()
+    public void BuyAndSellShares()
     {
         TestHost.NewGame();
         Engine.Run(10);
@@ -357,7 +357,7 @@ public class TradeAndBankTests
     }
 
     [Fact]
-    public void J44_StockPricesMoveInTradingHoursAndCloseDaily()
+    public void StockPricesMoveInTradingHoursAndCloseDaily()
     {
         TestHost.NewGame();
         var stock = Get<StockItem>("StockItem#0");
@@ -370,7 +370,7 @@ public class TradeAndBankTests
     }
 
     [Fact]
-    public void J45_TakeCompanyPublic()
+    public void TakeCompanyPublic()
     {
         TestHost.NewGame();
         var forbes = Get<ForbesManage>("ForbesManage");
@@ -415,7 +415,7 @@ public class TradeAndBankTests
     }
 
     [Fact]
-    public void J46_TakeBankLoan()
+    public void TakeBankLoan()
     {
         TestHost.NewGame();
         var offer = Get<BankItem>("BankItem#0");
@@ -435,7 +435,7 @@ public class TradeAndBankTests
     }
 
     [Fact]
-    public void J47_PaymentsUseCashThenBankAndAreRecorded()
+    public void PaymentsUseCashThenBankAndAreRecorded()
     {
         TestHost.NewGame();
         Run("call BankItem#0.OnClick");
@@ -462,7 +462,7 @@ public class TradeAndBankTests
     }
 
     [Fact]
-    public void J48_RepayLoanWithInterest()
+    public void RepayLoanWithInterest()
     {
         TestHost.NewGame();
         Run("call BankItem#0.OnClick");
@@ -485,7 +485,7 @@ public class TradeAndBankTests
     }
 
     [Fact]
-    public void J48_OverdueLoanGoesToCourt()
+    public void OverdueLoanGoesToCourt()
     {
         TestHost.NewGame();
         Run("call BankItem#0.OnClick");
@@ -502,7 +502,7 @@ public class TradeAndBankTests
     }
 
     [Fact]
-    public void J49_DepositEarnInterestAndWithdraw()
+    public void DepositEarnInterestAndWithdraw()
     {
         TestHost.NewGame();
         Run("set ForbesManage.BankInput 9000000");
