@@ -1,4 +1,4 @@
-// Stand-in for the MTA analytics SDK's MtaService; plain stand-in, not rebuilt: calls are accepted and recorded nowhere.
+// Stand-in for the MTA analytics SDK's MtaService; a plain stand-in: calls are accepted and recorded nowhere.
 using System.Collections.Generic;
 
 public static class MtaService

@@ -1,4 +1,4 @@
-// Stand-in for the TGSDK ad SDK (namespace Together); plain stand-in, not rebuilt: no ad is ever ready unless a test makes one ready.
+// Stand-in for the TGSDK ad SDK (namespace Together); a plain stand-in: no ad is ever ready unless a test makes one ready.
 using System;
 using System.Collections.Generic;
 
