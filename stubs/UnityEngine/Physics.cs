@@ -140,7 +140,7 @@ namespace UnityEngine
                 float t = c.RayHit(origin, d);
                 if (t < 0 || t > distance || t > bestT) continue;
                 if (t == bestT && Area(c) >= Area(best.collider)) continue;
-                { bestT = t; best = new RaycastHit2D { collider = c, point = origin + d * t, distance = t }; }
+                bestT = t; best = new RaycastHit2D { collider = c, point = origin + d * t, distance = t };
             }
             return best;
         }
