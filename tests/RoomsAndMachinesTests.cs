@@ -346,19 +346,19 @@ public class RoomsAndMachinesTests
     {
         NewGame();
         Machine machine = Story(RoomTypeEnum.Plant).Machine;
-        string m = Ref<Machine>(x => x == machine);
-        TestHost.Run($"call {m}.SetCacheBoxNum 20");
+        string machineRef = Ref<Machine>(x => x == machine);
+        TestHost.Run($"call {machineRef}.SetCacheBoxNum 20");
         Engine.Run(9);
         // one 5 s cycle: 2 iron ore and 1 coal make 1 steel
         Assert.Equal(18, machine.MaterialCacheBoxList[0].CurrCacheItems.itemNum);
         Assert.Equal(19, machine.MaterialCacheBoxList[1].CurrCacheItems.itemNum);
         Assert.Equal(21, machine.ProductCacheBoxList[0].CurrCacheItems.itemNum);
 
-        TestHost.Run($"call {m}.SetCacheBoxNum 0");
+        TestHost.Run($"call {machineRef}.SetCacheBoxNum 0");
         Engine.Run(1);
         Assert.Equal("缺少工作原料", machine.GetMachineRunStatusStr());
         Assert.Contains("补充[铁矿]", MonoSingletonBase<TaskQueueManage>.Instance.TryGetTaskInfoStr(machine.belongToRoomObj.GetComponent<RoomItem>()));
-        TestHost.Run($"call {m}.SetCacheBoxNum 200");
+        TestHost.Run($"call {machineRef}.SetCacheBoxNum 200");
         Engine.Run(1);
         Assert.Equal("生产物品已满", machine.GetMachineRunStatusStr());
         Assert.Contains("搬运出炼钢车间 内[钢材]", MonoSingletonBase<TaskQueueManage>.Instance.TryGetTaskInfoStr(machine.belongToRoomObj.GetComponent<RoomItem>()));
@@ -366,7 +366,7 @@ public class RoomsAndMachinesTests
 
         // boxes in another order than the recipe still feed it
         machine.MaterialCacheBoxList.Reverse();
-        TestHost.Run($"call {m}.SetCacheBoxNum 20");
+        TestHost.Run($"call {machineRef}.SetCacheBoxNum 20");
         Engine.Run(1);
         Assert.Equal(MachineRunStatusEnum.Runing, machine.MachineRunStatus);
         Assert.Empty(TestHost.Exceptions);
@@ -377,9 +377,9 @@ public class RoomsAndMachinesTests
     {
         NewGame();
         Machine machine = Story(RoomTypeEnum.Plant).Machine;
-        string m = Ref<Machine>(x => x == machine);
-        TestHost.Run($"set {m}.errPro 1");
-        TestHost.Run($"call {m}.SetCacheBoxNum 50");
+        string machineRef = Ref<Machine>(x => x == machine);
+        TestHost.Run($"set {machineRef}.errPro 1");
+        TestHost.Run($"call {machineRef}.SetCacheBoxNum 50");
         Engine.Run(11);
         Assert.Equal(MachineRunStatusEnum.Error, machine.MachineRunStatus);
         Assert.Equal("故障", machine.belongToRoomObj.GetComponent<RoomItem>().statusText.text);
@@ -395,12 +395,12 @@ public class RoomsAndMachinesTests
     {
         NewGame();
         Machine machine = Story(RoomTypeEnum.Plant).Machine;
-        string m = Ref<Machine>(x => x == machine);
-        TestHost.Run($"call FactoryInfoPanel.OnClickMachine {m}");
+        string machineRef = Ref<Machine>(x => x == machine);
+        TestHost.Run($"call FactoryInfoPanel.OnClickMachine {machineRef}");
         TestHost.Run("call FactoryInfoPanel.OnClickRunMachine");
         Assert.Equal(MachineRunStatusEnum.LackOfItems, machine.MachineRunStatus);
         TestHost.Run("call FactoryInfoPanel.OnClickStopMachine");
-        TestHost.Run($"call {m}.SetCacheBoxNum 20");
+        TestHost.Run($"call {machineRef}.SetCacheBoxNum 20");
         Engine.Run(6);
         Assert.Equal(MachineRunStatusEnum.Stop, machine.MachineRunStatus);
         Assert.Equal(20, machine.ProductCacheBoxList[0].CurrCacheItems.itemNum);
@@ -431,8 +431,8 @@ public class RoomsAndMachinesTests
     {
         NewGame();
         Machine machine = Story(RoomTypeEnum.Plant).Machine;
-        string m = Ref<Machine>(x => x == machine);
-        TestHost.Run($"call FactoryInfoPanel.OnClickMachine {m}");
+        string machineRef = Ref<Machine>(x => x == machine);
+        TestHost.Run($"call FactoryInfoPanel.OnClickMachine {machineRef}");
         TestHost.Run("call FactoryInfoPanel.OnClickUpgradeLevel");
         Assert.Equal("是否花费10000升级设备到等级2", Dialog());
         Confirm();
@@ -453,7 +453,7 @@ public class RoomsAndMachinesTests
         TestHost.Run("call FactoryInfoPanel.OnClickUpgradeLevel");
         Confirm();
         Assert.Equal("资金不足！无法升级设备", Notice());
-        TestHost.Run($"set {m}.Level 5");
+        TestHost.Run($"set {machineRef}.Level 5");
         TestHost.Run("call FactoryInfoPanel.OnClickUpgradeLevel");
         Assert.Equal("已到达最高级 无需再升级！", Notice());
         Assert.Empty(TestHost.Exceptions);
@@ -487,10 +487,10 @@ public class RoomsAndMachinesTests
         Engine.Step();
         RoomItem mine = Story(RoomTypeEnum.Digging);
         Digging digging = mine.Digging;
-        string d = Ref<Digging>(x => x == digging);
+        string diggingRef = Ref<Digging>(x => x == digging);
         Assert.Equal(2000, digging.OutCacheBox.Accommodation);
         float remain = digging.RemainStorage;
-        Assert.Equal("True", TestHost.Run($"call {d}.Exploit"));
+        Assert.Equal("True", TestHost.Run($"call {diggingRef}.Exploit"));
         Assert.Equal(30, digging.OutCacheBox.CurrCacheItems.itemNum);
         Assert.Equal(remain - 30, digging.RemainStorage);
         StaffAndTransportTests.Hire(0, StaffTypeEnum.Technician, true);
@@ -511,10 +511,10 @@ public class RoomsAndMachinesTests
 
         // a full box refuses, an exhausted mine goes away
         digging.OutCacheBox.CurrCacheItems.itemNum = 1980;
-        Assert.Equal("False", TestHost.Run($"call {d}.Exploit"));
+        Assert.Equal("False", TestHost.Run($"call {diggingRef}.Exploit"));
         digging.OutCacheBox.CurrCacheItems.itemNum = 0;
         digging.RemainStorage = 10;
-        TestHost.Run($"call {d}.Exploit");
+        TestHost.Run($"call {diggingRef}.Exploit");
         Engine.Step();
         Assert.True(mine == null);
         Assert.DoesNotContain(Panel.roomItemList, r => r == mine);

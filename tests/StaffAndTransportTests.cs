@@ -226,15 +226,15 @@ public class StaffAndTransportTests
     public void PayWagesOnDay05()
     {
         TestHost.NewGame();
-        People a = Hire(0, StaffTypeEnum.Hamal);
-        People b = Hire(1, StaffTypeEnum.Technician);
+        People porter = Hire(0, StaffTypeEnum.Hamal);
+        People technician = Hire(1, StaffTypeEnum.Technician);
         Engine.Run(24f * 3);
         float before = Cash;
         Engine.Run(24f);
         Assert.Equal("05", MonoSingletonBase<GameTimeManage>.Instance.GameDate.ToString("dd"));
         Assert.True(Noticed("全体员工工资已发放完毕！"));
         // joined on day 01: 3 of 30 days
-        Assert.Equal(before - (a.PeopleClass.Pay + b.PeopleClass.Pay) * 3 / 30f, Cash, 0);
+        Assert.Equal(before - (porter.PeopleClass.Pay + technician.PeopleClass.Pay) * 3 / 30f, Cash, 0);
         Assert.Empty(TestHost.Exceptions);
     }
 
