@@ -158,15 +158,15 @@ public class SqlControl : MonoSingletonBase<SqlControl>
         if (!File.Exists(persistentPath))
         {
             //读取
-            UnityEngine.WWW wWW = new UnityEngine.WWW(  "jar:file://" + UnityEngine.Application.dataPath + "!/assets/BossStrategy.db");
+            UnityEngine.WWW www = new UnityEngine.WWW(  "jar:file://" + UnityEngine.Application.dataPath + "!/assets/BossStrategy.db");
             // This waits on the calling thread until the read finishes, so the copy is complete
             // before the connection opens.
-            while (!wWW.isDone)
+            while (!www.isDone)
             {
 
             }
            
-            File.WriteAllBytes(persistentPath, wWW.bytes);
+            File.WriteAllBytes(persistentPath, www.bytes);
         }
 
         connectionStr = "URI=file:" + persistentPath;
@@ -180,9 +180,7 @@ public class SqlControl : MonoSingletonBase<SqlControl>
     {
         InitSql();
         //检测表是否存在
-        DataTable sqliteDataReader = sql.ExecuteQueryDataTable("select * from sqlite_master where type = 'table' and name = '" + tableName + "'");
-
-        return sqliteDataReader;
+        return sql.ExecuteQueryDataTable("select * from sqlite_master where type = 'table' and name = '" + tableName + "'");
     }
     /// <summary>
     /// 
@@ -195,7 +193,7 @@ public class SqlControl : MonoSingletonBase<SqlControl>
         try
         {
             UnityEngine.MonoBehaviour.print("begin select table " + tableName);
-            DataTable sqliteDataReader = SelectTableInfo(tableName);
+            DataTable tableInfo = SelectTableInfo(tableName);
             UnityEngine.MonoBehaviour.print(" select table " + tableName + "OK");
 
             for (int i = 0; i < columns.Length; i++)
@@ -203,13 +201,13 @@ public class SqlControl : MonoSingletonBase<SqlControl>
 
                 // No row means the table does not exist, so it is created with every column in the
                 // list.
-                if (sqliteDataReader != null && sqliteDataReader.Rows.Count <= 0)
+                if (tableInfo != null && tableInfo.Rows.Count <= 0)
                 {
                     UnityEngine.MonoBehaviour.print(" Not Find table  " + tableName + " Try Create new table");
                     sql.CreateTable(tableName, columns, columnTypes, defaultColumnValue);
                     UnityEngine.MonoBehaviour.print(" Not Find table  " + tableName + "  Create new table OK");
                 }
-                else if (!sqliteDataReader.Rows[0]["sql"].ToString().Contains(columns[i]))
+                else if (!tableInfo.Rows[0]["sql"].ToString().Contains(columns[i]))
                 {
                     // A column counts as present when its name appears anywhere in the stored
                     // CREATE text.
@@ -315,20 +313,20 @@ public class SqlControl : MonoSingletonBase<SqlControl>
                                 //判断是否是增加操作？ Quoted text is a plain value, never one.
                                 if (!updateColValue[j].StartsWith("'") && (updateColValue[j].Contains("+") || updateColValue[j].Contains("-")))
                                 {
-                                    string[] value1 = updateColValue[j].Split('+');
+                                    string[] plusParts = updateColValue[j].Split('+');
 
-                                    if (value1.Length > 1)
+                                    if (plusParts.Length > 1)
                                     {
-                                        defaultValueString[i] = value1[1];
+                                        defaultValueString[i] = plusParts[1];
                                     }
 
                                     else
                                     {
-                                        string[] value2 = updateColValue[j].Split('-');
+                                        string[] minusParts = updateColValue[j].Split('-');
 
-                                        if (value2.Length > 0)
+                                        if (minusParts.Length > 0)
                                         {
-                                            defaultValueString[i] = value2[1];
+                                            defaultValueString[i] = minusParts[1];
                                         }
                                         else
                                         {
@@ -553,9 +551,7 @@ public class SqlControl : MonoSingletonBase<SqlControl>
             "InCacheTaskValue","OutCacheTaskValue","IsCreateItem","SetFPS"}
         , new string[] { "100", "100", "100", "10", "12", "0", "0.5", "0.5", "0", "60" }
         , "1", "=", "1");
-        DataTable tableGameSet = sql.ExecuteQueryDataTable("select * from GameSet");
-
-        return tableGameSet;
+        return sql.ExecuteQueryDataTable("select * from GameSet");
     }
     public void OnDestroy()
     {
