@@ -15,11 +15,9 @@ public class CanvasSet : MonoBehaviour
 
     void Start()
     {
-        float device_width = 0f;
-        float device_height = 0f;
+        float device_width = Screen.width;
+        float device_height = Screen.height;
         float offset = 0f;
-        device_width = Screen.width;
-        device_height = Screen.height;
         // For example, a 1080x1920 standard gives 0.5625 and a 1080x2400 device gives 0.45; a
         // narrower device matches width, while an equal or wider one matches height.
         float standard_aspect = Standard_width / Standard_height;
@@ -29,16 +27,16 @@ public class CanvasSet : MonoBehaviour
             // 就缩放以此占比缩放，保证不出现黑边
             offset = standard_aspect / device_aspect;
         }
-        CanvasScaler imageRect = GetComponent<CanvasScaler>(); // 获取当前画布的CanvasScaler
+        CanvasScaler canvasScaler = GetComponent<CanvasScaler>(); // 获取当前画布的CanvasScaler
 
         // offset is used only as a flag here; its magnitude is never applied.
         if (offset == 0f)
         {
-            imageRect.matchWidthOrHeight = 1f;
+            canvasScaler.matchWidthOrHeight = 1f;
         }
         else
         {
-            imageRect.matchWidthOrHeight = 0f;
+            canvasScaler.matchWidthOrHeight = 0f;
         }
     }
 }

@@ -71,7 +71,6 @@ public class TooltipPanel : MonoSingletonBase<TooltipPanel> {
     public void ShowTooltip(string _toolTipText,Vector3 showPos,float offset)
     {
         IsShowPanel = true;
-        Vector2 mousePos = Input.mousePosition;
         TooltipPanelObj.transform.position = (Vector2)GetShowPos(showPos, offset);
         _toolTipText = BaseTools.GetSplitStr(_toolTipText, 20);
         toolTipText.text = _toolTipText;

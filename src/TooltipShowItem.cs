@@ -41,8 +41,7 @@ public class TooltipShowItem : MonoBehaviour,IPointerDownHandler,IPointerUpHandl
         }
         else if (tooltipType == "HowPlay")
         {
-            string str = ConfigDict.App["HOW_TO_PLAY"];
-            infoStr = str;
+            infoStr = ConfigDict.App["HOW_TO_PLAY"];
         }
         else if (tooltipType == "GameEvent")
         {
