@@ -184,10 +184,10 @@ public class GameManage : MonoSingletonBase<GameManage>
             }
             // Assets without an Item component go into itemList only, so itemList and
             // itemClassList indices do not line up.
-            object[] tmGOList = Resources.LoadAll("Prefabs/materials");
-            for (int i = 0; i < tmGOList.Length; i++)
+            object[] materialObjList = Resources.LoadAll("Prefabs/materials");
+            for (int i = 0; i < materialObjList.Length; i++)
             {
-                GameObject itemObj = tmGOList[i] as GameObject;
+                GameObject itemObj = materialObjList[i] as GameObject;
                 itemList.Add(itemObj);
                 Item item = itemObj.GetComponent<Item>();
                 if (item != null)
@@ -227,13 +227,13 @@ public class GameManage : MonoSingletonBase<GameManage>
         // Does nothing unless isPickMachineCreateItem is set.
         if (isPickMachineCreateItem)
         {
-            ItemMove obj = resourcePoolManage.GetItemMove();     
-            obj.transform.position = fromPos;
-            obj.ItemName = itemName;      
+            ItemMove itemMove = resourcePoolManage.GetItemMove();     
+            itemMove.transform.position = fromPos;
+            itemMove.ItemName = itemName;      
             // distance / (2 * moveSpeed). Example: a 12-unit distance at the default speed of 3
             // gives 2.
             float speedlimit = (toPos - fromPos).magnitude / (moveSpeed * 2);
-            obj.BeginMove(toPos, speedlimit);
+            itemMove.BeginMove(toPos, speedlimit);
         }
        
     }
@@ -253,8 +253,8 @@ public class GameManage : MonoSingletonBase<GameManage>
     {
         // Instantiated directly rather than taken from the pool, and shown whatever
         // isPickMachineCreateItem is.
-        ItemMove obj = GameObject.Instantiate(moveItemPrefab, fromPos, Quaternion.identity, moveItemGridTrans).GetComponent<ItemMove>();
-        obj.SetMovePos(string.Empty, fromPos, 1.0f, true);
+        ItemMove itemMove = GameObject.Instantiate(moveItemPrefab, fromPos, Quaternion.identity, moveItemGridTrans).GetComponent<ItemMove>();
+        itemMove.SetMovePos(string.Empty, fromPos, 1.0f, true);
     }
 
     /// <summary>

@@ -211,7 +211,7 @@ public class SetManage : MonoSingletonBase<SetManage>
             MonoSingletonBase<ItemStatisticManage>.Instance.RefreshTime = this.RefreshTimeValue;
             MonoSingletonBase<GameTimeManage>.Instance.AutoSaveGameTime = autoSaveGameSlider.value;
             MonoSingletonBase<FactoryInfoPanel>.Instance.ChooseRoomType = chooseRoomType;
-            MonoSingletonBase<GameManage>.Instance.isPickMachineCreateItem = isCreateItem == 1 ? true : false;
+            MonoSingletonBase<GameManage>.Instance.isPickMachineCreateItem = isCreateItem == 1;
             DebugManage.Instance.SetFPS = setFps;
         }
     }
