@@ -33,7 +33,7 @@ public class AppointOrderShowItem : MonoBehaviour
 
     private float timer;
 
-    private float coutDownTimer;
+    private float countDownTimer;
 
     private List<DealItem> dealSupplyItems = new List<DealItem>();
 
@@ -154,7 +154,7 @@ public class AppointOrderShowItem : MonoBehaviour
                 // offer is created.
                 if (IsOnceTimes)
                 {
-                    UnityEngine.Object.Destroy(base.gameObject);
+                    Destroy(gameObject);
                 }
                 else
                 {
@@ -182,12 +182,12 @@ public class AppointOrderShowItem : MonoBehaviour
 
     private void UpdateCountDown()
     {
-        coutDownTimer += Time.deltaTime;
+        countDownTimer += Time.deltaTime;
         // Fires once more than 0.5 s has built up. The label changes only while TradeManage allows
         // refreshing panel 1.
-        if (!(coutDownTimer <= 0.5f))
+        if (countDownTimer > 0.5f)
         {
-            coutDownTimer = 0f;
+            countDownTimer = 0f;
             if (MonoSingletonBase<TradeManage>.Instance.isAllowRefreshPanel(1))
             {
                 countDownText.text = countDownShowStr;
@@ -218,7 +218,7 @@ public class AppointOrderShowItem : MonoBehaviour
     {
         // On a null company this returns before touching the lists or IsOnceTimes.
         Company = MonoSingletonBase<TradeManage>.Instance.TryCreateRandomCompany(2);
-        if (!(Company != null))
+        if (Company == null)
         {
             return;
         }
@@ -246,12 +246,12 @@ public class AppointOrderShowItem : MonoBehaviour
             // must not be empty. This fallback quantity is 500 to 3999 and leaves out DealMaxNum.
             if (DealPurchaseItems.Count <= 0)
             {
-                DealItem dealItem2 = new DealItem();
-                dealItem2.Item = Company.CompanyPurchase[0];
-                dealItem2.Num = UnityEngine.Random.Range(500, 4000);
-                Item item2 = MonoSingletonBase<ItemManage>.Instance.TryGetItem(Company.CompanyPurchase[0]);
-                dealItem2.DealPrice = item2.MarketValue - (float)(Company.CompanyRelation / 100f * item2.MarketValue * 0.1);
-                DealPurchaseItems.Add(dealItem2);
+                DealItem dealItem = new DealItem();
+                dealItem.Item = Company.CompanyPurchase[0];
+                dealItem.Num = UnityEngine.Random.Range(500, 4000);
+                Item item = MonoSingletonBase<ItemManage>.Instance.TryGetItem(Company.CompanyPurchase[0]);
+                dealItem.DealPrice = item.MarketValue - (float)(Company.CompanyRelation / 100f * item.MarketValue * 0.1);
+                DealPurchaseItems.Add(dealItem);
             }
         }
         else if (Company.CompanyRelationType == 2)
@@ -260,28 +260,26 @@ public class AppointOrderShowItem : MonoBehaviour
             // If no item has OpenToMarketType 2, the supply offer is left with no lines.
             if (list != null && list.Count > 0)
             {
-                DealItem dealItem3 = new DealItem();
-                Item item3 = list[UnityEngine.Random.Range(0, list.Count)];
-                dealItem3.Item = item3.ItemName;
+                DealItem dealItem = new DealItem();
+                Item item = list[UnityEngine.Random.Range(0, list.Count)];
+                dealItem.Item = item.ItemName;
                 float cash = MonoSingletonBase<PropertyManage>.Instance.Cash;
-                int num = 1000;
                 // The quantity base scales with cash. Cash up to 1,000,000 gives 1000, cash of 1e8
                 // or more gives 100000, and anything between gives cash / 1000 (5,000,000 → 5000).
                 // Num then falls in [base, 3 × base).
-                num = (cash <= 1000000f) ? 1000 : ((!(cash >= 1E+08f)) ? ((int)(cash / 1000f)) : 100000);
-                dealItem3.Num = UnityEngine.Random.Range(num, num * 3);
-                float itemPriceRate = MonoSingletonBase<PatentManage>.Instance.GetItemPriceRate(item3.ItemType);
-                float num2 = MonoSingletonBase<BrandManage>.Instance.TryGetBradeItemPriceRate(item3.ItemName);
+                int baseNum = (cash <= 1000000f) ? 1000 : ((!(cash >= 1E+08f)) ? ((int)(cash / 1000f)) : 100000);
+                dealItem.Num = UnityEngine.Random.Range(baseNum, baseNum * 3);
+                float itemPriceRate = MonoSingletonBase<PatentManage>.Instance.GetItemPriceRate(item.ItemType);
+                float brandRate = MonoSingletonBase<BrandManage>.Instance.TryGetBradeItemPriceRate(item.ItemName);
                 // Unit value = market value × brand rate × patent rate.
-                float num3 = item3.MarketValue * num2 * itemPriceRate;
-                float max = 1.2f;
+                float unitValue = item.MarketValue * brandRate * itemPriceRate;
                 // The top markup falls as unit value rises: 100 or more → 1.2, 50–100 → 1.5, 10–50
                 // → 1.8, below 10 → 2.
-                max = ((!(num3 >= 100f)) ? ((!(num3 >= 50f) || !(num3 < 100f)) ? ((!(num3 >= 10f) || !(num3 < 50f)) ? ((!(num3 < 10f)) ? 1.2f : 2f) : 1.8f) : 1.5f) : 1.2f);
+                float max = ((!(unitValue >= 100f)) ? ((!(unitValue >= 50f) || !(unitValue < 100f)) ? ((!(unitValue >= 10f) || !(unitValue < 50f)) ? ((!(unitValue < 10f)) ? 1.2f : 2f) : 1.8f) : 1.5f) : 1.2f);
                 // The float Range includes both ends. A unit value of 30 gives a price between 33
                 // and 54.
-                dealItem3.DealPrice = num3 * UnityEngine.Random.Range(1.1f, max);
-                DealSupplyItems.Add(dealItem3);
+                dealItem.DealPrice = unitValue * UnityEngine.Random.Range(1.1f, max);
+                DealSupplyItems.Add(dealItem);
             }
         }
         // Init only appends to the lists. They start empty because ClearAll runs on every move to
@@ -305,8 +303,7 @@ public class AppointOrderShowItem : MonoBehaviour
                     appointOrderType.text = "供";
                     if (DealPurchaseItems.Count > 0)
                     {
-                        string text = string.Empty;
-                        text = DealPurchaseItems[0].Item + "x" + DealPurchaseItems[0].Num;
+                        string text = DealPurchaseItems[0].Item + "x" + DealPurchaseItems[0].Num;
                         if (DealPurchaseItems.Count > 1)
                         {
                             text += "...";
@@ -319,13 +316,12 @@ public class AppointOrderShowItem : MonoBehaviour
                     appointOrderType.text = "采";
                     if (DealSupplyItems.Count > 0)
                     {
-                        string text2 = string.Empty;
-                        text2 = DealSupplyItems[0].Item + "x" + DealSupplyItems[0].Num;
+                        string text = DealSupplyItems[0].Item + "x" + DealSupplyItems[0].Num;
                         if (DealSupplyItems.Count > 1)
                         {
-                            text2 += "...";
+                            text += "...";
                         }
-                        appointOrderItemDetailText.text = text2;
+                        appointOrderItemDetailText.text = text;
                     }
                 }
             }
@@ -350,26 +346,26 @@ public class AppointOrderShowItem : MonoBehaviour
     /// </summary>
     public float TryGetOrderTotalPrice()
     {
-        float num = 0f;
+        float totalPrice = 0f;
         if (Company != null)
         {
             if (Company.CompanyRelationType == 1)
             {
                 for (int i = 0; i < DealPurchaseItems.Count; i++)
                 {
-                    num += DealPurchaseItems[i].DealPrice * (float)DealPurchaseItems[i].Num;
+                    totalPrice += DealPurchaseItems[i].DealPrice * DealPurchaseItems[i].Num;
                 }
-                num = 0f - num;
+                totalPrice = -totalPrice;
             }
             else
             {
                 for (int j = 0; j < DealSupplyItems.Count; j++)
                 {
-                    num += DealSupplyItems[j].DealPrice * (float)DealSupplyItems[j].Num;
+                    totalPrice += DealSupplyItems[j].DealPrice * DealSupplyItems[j].Num;
                 }
             }
         }
-        return num;
+        return totalPrice;
     }
 
     /// <summary>

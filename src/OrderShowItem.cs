@@ -153,7 +153,7 @@ public class OrderShowItem : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
                 countDownShowStr = (orderFinishTime - Timer).ToString("F0") + "s";
             }
             countDownTimer += Time.deltaTime;
-            if (!(countDownTimer <= 0.5f))
+            if (countDownTimer > 0.5f)
             {
                 countDownTimer = 0f;
                 // The label refreshes at most every half second and only while panel 1 may
@@ -187,9 +187,9 @@ public class OrderShowItem : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
     {
         // No tooltip for an order with no items. OrderDeal and DealItems must be non-null here.
         string text = TryGetOrderDealItemStr();
-        if (!(text == string.Empty))
+        if (text != string.Empty)
         {
-            MonoSingletonBase<TooltipPanel>.Instance.ShowTooltip(text, base.transform.position, 0.2f);
+            MonoSingletonBase<TooltipPanel>.Instance.ShowTooltip(text, transform.position, 0.2f);
         }
     }
 
@@ -202,8 +202,7 @@ public class OrderShowItem : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
         string text = string.Empty;
         for (int i = 0; i < OrderDeal.DealItems.Count; i++)
         {
-            string text2 = text;
-            text = text2 + OrderDeal.DealItems[i].Item + "x" + OrderDeal.DealItems[i].Num + " (单价" + OrderDeal.DealItems[i].DealPrice.ToString("F2") + ")\n";
+            text += OrderDeal.DealItems[i].Item + "x" + OrderDeal.DealItems[i].Num + " (单价" + OrderDeal.DealItems[i].DealPrice.ToString("F2") + ")\n";
         }
         return text;
     }
@@ -237,7 +236,7 @@ public class OrderShowItem : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
         }
         TransportCart transportCart = MonoSingletonBase<TransportCartManage>.Instance.GetCurrTransportCartsByOrder(this);
         // Nothing happens unless a cart is bound to this order and its TransportCartUse is 2.
-        if (!(transportCart != null) || transportCart.TransportCartUse != 2)
+        if (transportCart == null || transportCart.TransportCartUse != 2)
         {
             return;
         }
@@ -253,7 +252,7 @@ public class OrderShowItem : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
                     deal.DealId = deal.DealDate;
                     // The penalty is 10% of the order total with the sign flipped, so 5000 gives
                     // −500.
-                    deal.DealTotalPrice = (0f - OrderDeal.DealTotalPrice) * 0.1f;
+                    deal.DealTotalPrice = -OrderDeal.DealTotalPrice * 0.1f;
                     deal.DealType = 2;
                     deal.DealCompany = OrderDeal.DealCompany;
                     deal.DealInfo = "主动取消出货订单违约金";
