@@ -217,13 +217,13 @@ public class AppointOrderShowItem : MonoBehaviour
     private void Init(int RelationType)
     {
         // On a null company this returns before touching the lists or IsOnceTimes.
-        Company = MonoSingletonBase<TradeManage>.Instance.TryCreateRandomCompany(2);
+        Company = MonoSingletonBase<TradeManage>.Instance.TryCreateRandomCompany(CompanyRelationTypeEnum.LowRelation);
         if (Company == null)
         {
             return;
         }
         IsOnceTimes = false;
-        if (Company.CompanyRelationType == 1)
+        if (Company.CompanyRelationType == CompanyRelationTypeEnum.HighRelation)
         {
             // Each purchase entry is picked with roughly even odds, because Range(0, 2) has to
             // land above 1.
@@ -254,9 +254,9 @@ public class AppointOrderShowItem : MonoBehaviour
                 DealPurchaseItems.Add(dealItem);
             }
         }
-        else if (Company.CompanyRelationType == 2)
+        else if (Company.CompanyRelationType == CompanyRelationTypeEnum.LowRelation)
         {
-            List<Item> list = MonoSingletonBase<GameManage>.Instance.itemClassList.FindAll((Item x) => x.OpenToMarketType == 2);
+            List<Item> list = MonoSingletonBase<GameManage>.Instance.itemClassList.FindAll(x => x.OpenToMarketType == OpenToMarketTypeEnum.Supply);
             // If no item has OpenToMarketType 2, the supply offer is left with no lines.
             if (list != null && list.Count > 0)
             {
@@ -298,7 +298,7 @@ public class AppointOrderShowItem : MonoBehaviour
             if (Company != null)
             {
                 appointCompanyText.text = Company.CompanyName;
-                if (Company.CompanyRelationType == 1)
+                if (Company.CompanyRelationType == CompanyRelationTypeEnum.HighRelation)
                 {
                     appointOrderType.text = "供";
                     if (DealPurchaseItems.Count > 0)
@@ -349,7 +349,7 @@ public class AppointOrderShowItem : MonoBehaviour
         float totalPrice = 0f;
         if (Company != null)
         {
-            if (Company.CompanyRelationType == 1)
+            if (Company.CompanyRelationType == CompanyRelationTypeEnum.HighRelation)
             {
                 for (int i = 0; i < DealPurchaseItems.Count; i++)
                 {

@@ -166,11 +166,11 @@ public class Company
     public string TryGetCompanyRelationTypeStr()
     {
         // Any value other than 1 or 2, including the default 0, shows as 综合.
-        if (CompanyRelationType == 1)
+        if (CompanyRelationType == CompanyRelationTypeEnum.HighRelation)
         {
             return "供货商";
         }
-        else if (CompanyRelationType == 2)
+        else if (CompanyRelationType == CompanyRelationTypeEnum.LowRelation)
         {
             return "采购商";
 

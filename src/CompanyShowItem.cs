@@ -39,7 +39,7 @@ public class CompanyShowItem : MonoBehaviour
         {
             companyText.text = Company.CompanyName;
             // Relation type 1 shows "供", and every other value shows "采".
-            companyTypeText.text = (Company.CompanyRelationType == 1) ? "供" : "采";
+            companyTypeText.text = (Company.CompanyRelationType == CompanyRelationTypeEnum.HighRelation) ? "供" : "采";
             string empty = string.Empty;
             empty = "供应：";
             // At most three names are listed, followed by ".." when there are more. An empty list

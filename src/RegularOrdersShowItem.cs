@@ -189,7 +189,7 @@ public class RegularOrdersShowItem : MonoBehaviour
                 }
                 else
                 {
-                    deal.DealCompany = MonoSingletonBase<TradeManage>.Instance.TryCreateRandomCompany(1);
+                    deal.DealCompany = MonoSingletonBase<TradeManage>.Instance.TryCreateRandomCompany(CompanyRelationTypeEnum.HighRelation);
                 }
                 deal.DealDate = MonoSingletonBase<GameTimeManage>.Instance.TryGetGameDateTimeStr();
                 deal.DealId = deal.DealDate;
@@ -241,7 +241,7 @@ public class RegularOrdersShowItem : MonoBehaviour
                 }
                 else
                 {
-                    deal.DealCompany = MonoSingletonBase<TradeManage>.Instance.TryCreateRandomCompany(1);
+                    deal.DealCompany = MonoSingletonBase<TradeManage>.Instance.TryCreateRandomCompany(CompanyRelationTypeEnum.HighRelation);
                 }
                 deal.DealDate = MonoSingletonBase<GameTimeManage>.Instance.TryGetGameDateTimeStr();
                 deal.DealId = deal.DealDate;

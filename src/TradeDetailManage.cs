@@ -226,7 +226,7 @@ public class TradeDetailManage : MonoSingletonBase<TradeDetailManage>
     public void OnLookForCompany(int relationType)
     {
         // Type 2 is the sales search; in the "贸易禁令" story mode sales come only from tasks.
-        if (relationType == 2&&MonoSingletonBase<StoryModeManage>.Instance.CurrStoryMode.storyModeName=="贸易禁令")
+        if (relationType == CompanyRelationTypeEnum.LowRelation&&MonoSingletonBase<StoryModeManage>.Instance.CurrStoryMode.storyModeName=="贸易禁令")
         {
             MonoSingletonBase<SystemNotice>.Instance.ShowSystemNotice("[贸易禁令]模式不允许主动自由出货，仅可接取任务出货");
             return;
@@ -254,7 +254,7 @@ public class TradeDetailManage : MonoSingletonBase<TradeDetailManage>
 
             // Type 1 (buying) gets a relation discount; any other type gets a markup times brand
             // and tech rates.
-            if (relationType == 1)
+            if (relationType == CompanyRelationTypeEnum.HighRelation)
             {
                 //新单价=单价-单价x（公司关系系数/100*0.1）
 

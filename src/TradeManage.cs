@@ -215,8 +215,8 @@ public class TradeManage : MonoSingletonBase<TradeManage>
         return MonoSingletonBase<GameManage>.Instance.itemClassList.FindAll(x =>
             x.OpenToMarketType != OpenToMarketTypeEnum.None
             && (storyStrs.Contains(MonoSingletonBase<ItemManage>.Instance.TryGetItemStr(x.ItemType)) || storyNames.Contains(x.ItemName))
-            && !(relationType == 1 && x.OpenToMarketType == OpenToMarketTypeEnum.Supply)
-            && !(relationType == 2 && x.OpenToMarketType == OpenToMarketTypeEnum.Purchase));
+            && !(relationType == CompanyRelationTypeEnum.HighRelation && x.OpenToMarketType == OpenToMarketTypeEnum.Supply)
+            && !(relationType == CompanyRelationTypeEnum.LowRelation && x.OpenToMarketType == OpenToMarketTypeEnum.Purchase));
     }
 
     private string TryGetRandomStr(List<string> strs)
@@ -235,7 +235,7 @@ public class TradeManage : MonoSingletonBase<TradeManage>
         company.CompanyOpeSituation = Random.Range(0f, 100f);
 
         List<Item> items = TryGetTradeItems(relationType);
-        List<string> names = relationType == 1 ? company.CompanyPurchase : company.CompanySupply;
+        List<string> names = relationType == CompanyRelationTypeEnum.HighRelation ? company.CompanyPurchase : company.CompanySupply;
         int count = Mathf.Min(items.Count, Random.Range(1, 6));
         for (int i = 0; i < count; i++)
         {
@@ -260,7 +260,7 @@ public class TradeManage : MonoSingletonBase<TradeManage>
         if (item.Company == null) return;
         currAppointOrderItem = item;
         MonoSingletonBase<TradeDetailManage>.Instance.OnOpenPanel(item.Company,
-            item.Company.CompanyRelationType == 1 ? item.DealPurchaseItems : item.DealSupplyItems, false);
+            item.Company.CompanyRelationType == CompanyRelationTypeEnum.HighRelation ? item.DealPurchaseItems : item.DealSupplyItems, false);
     }
 
     public void OnCurrAppointOrderEnsure()
