@@ -210,10 +210,10 @@ public class BrandManage : MonoSingletonBase<BrandManage> {
                     // Gain is 20% of the gap to 100, times the rate. Popularity 40 and rate 1.5
                     // give (100 - 40) * 0.2 * 1.5 = 18. The largest table value 2.2 times the 1.2
                     // roll makes a factor of 0.528, so a value below 100 stays below 100.
-                    float temp = (100 - brandShowItem.BrandItem.Popularity) * 0.2f * rate;
-                    brandShowItem.BrandItem.Popularity += temp;
+                    float popularityAdd = (100 - brandShowItem.BrandItem.Popularity) * 0.2f * rate;
+                    brandShowItem.BrandItem.Popularity += popularityAdd;
                     brandShowItem.SetBrandItemPriceRate();
-                    MonoSingletonBase<SystemNotice>.Instance.ShowSystemNotice("市场普及度提高了" + temp.ToString("F2") + "此宣传途径效果*" + rate.ToString("F2"));
+                    MonoSingletonBase<SystemNotice>.Instance.ShowSystemNotice("市场普及度提高了" + popularityAdd.ToString("F2") + "此宣传途径效果*" + rate.ToString("F2"));
                 }
                 else
                 {
@@ -247,12 +247,12 @@ public class BrandManage : MonoSingletonBase<BrandManage> {
         bool isPay = itemPrice == 0 || MonoSingletonBase<PropertyManage>.Instance.TryCashOut(deal);
         if (isPay)
         {
-            float temp = (100 - _brandShowItem.BrandItem.Popularity) * 0.2f * publicityRate;
-            _brandShowItem.BrandItem.Popularity += temp;
-            float temp2 = (100 - brandShowItem.BrandItem.Quality) * 0.2f * qualityRate;
-            brandShowItem.BrandItem.Quality += temp2;
+            float popularityAdd = (100 - _brandShowItem.BrandItem.Popularity) * 0.2f * publicityRate;
+            _brandShowItem.BrandItem.Popularity += popularityAdd;
+            float qualityAdd = (100 - brandShowItem.BrandItem.Quality) * 0.2f * qualityRate;
+            brandShowItem.BrandItem.Quality += qualityAdd;
             brandShowItem.SetBrandItemPriceRate();
-            MonoSingletonBase<SystemNotice>.Instance.ShowSystemNotice("自动维护商标完成！" + _brandShowItem.BrandItem.BrandName + " 市场普及度提高了" + temp.ToString("F2") + "质量提高了" + temp2.ToString("F2"));
+            MonoSingletonBase<SystemNotice>.Instance.ShowSystemNotice("自动维护商标完成！" + _brandShowItem.BrandItem.BrandName + " 市场普及度提高了" + popularityAdd.ToString("F2") + "质量提高了" + qualityAdd.ToString("F2"));
 
         }
         else
@@ -329,10 +329,10 @@ public class BrandManage : MonoSingletonBase<BrandManage> {
                 if (isPay)
                 {
                     // Same 20%-of-gap rule as popularity. Quality 50 and rate 1.2 give 12.
-                    float temp = (100 - brandShowItem.BrandItem.Quality) * 0.2f * rate;
-                    brandShowItem.BrandItem.Quality += temp;
+                    float qualityAdd = (100 - brandShowItem.BrandItem.Quality) * 0.2f * rate;
+                    brandShowItem.BrandItem.Quality += qualityAdd;
                     brandShowItem.SetBrandItemPriceRate();
-                    MonoSingletonBase<SystemNotice>.Instance.ShowSystemNotice("产品质量提高了" + temp.ToString("F2") + " 此途径效果*" + rate.ToString("F2"));
+                    MonoSingletonBase<SystemNotice>.Instance.ShowSystemNotice("产品质量提高了" + qualityAdd.ToString("F2") + " 此途径效果*" + rate.ToString("F2"));
                 }
                 else
                 {

@@ -142,11 +142,11 @@ public class Company
     public string TryGetCompanySupplyStr()
     {
         string companySupplyStr = string.Empty;
-        for (int n = 0; n < CompanySupply.Count; n++)
+        for (int i = 0; i < CompanySupply.Count; i++)
         {
             // Each item is followed by a space, so the result ends with a space, and an empty list
             // gives an empty string.
-            companySupplyStr += CompanySupply[n] + " ";
+            companySupplyStr += CompanySupply[i] + " ";
         }
         return companySupplyStr;
     }
@@ -157,9 +157,9 @@ public class Company
     public string TryGetCompanyPurchaseStr()
     {
         string companyPurchaseStr = string.Empty;
-        for (int w = 0; w < CompanyPurchase.Count; w++)
+        for (int i = 0; i < CompanyPurchase.Count; i++)
         {
-            companyPurchaseStr += CompanyPurchase[w] + " ";
+            companyPurchaseStr += CompanyPurchase[i] + " ";
         }
         return companyPurchaseStr;
     }

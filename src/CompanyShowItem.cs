@@ -40,8 +40,7 @@ public class CompanyShowItem : MonoBehaviour
             companyText.text = Company.CompanyName;
             // Relation type 1 shows "供", and every other value shows "采".
             companyTypeText.text = (Company.CompanyRelationType == CompanyRelationTypeEnum.HighRelation) ? "供" : "采";
-            string empty = string.Empty;
-            empty = "供应：";
+            string namesStr = "供应：";
             // At most three names are listed, followed by ".." when there are more. An empty list
             // leaves only the label.
             if (Company.CompanySupply.Count > 0)
@@ -50,29 +49,29 @@ public class CompanyShowItem : MonoBehaviour
                 {
                     if (i < 3)
                     {
-                        empty = empty + Company.CompanySupply[i] + " ";
+                        namesStr = namesStr + Company.CompanySupply[i] + " ";
                         continue;
                     }
-                    empty += "..";
+                    namesStr += "..";
                     break;
                 }
             }
-            supplyText.text = empty;
-            empty = "采购：";
+            supplyText.text = namesStr;
+            namesStr = "采购：";
             if (Company.CompanyPurchase.Count > 0)
             {
                 for (int j = 0; j < Company.CompanyPurchase.Count; j++)
                 {
                     if (j < 3)
                     {
-                        empty = empty + Company.CompanyPurchase[j] + " ";
+                        namesStr = namesStr + Company.CompanyPurchase[j] + " ";
                         continue;
                     }
-                    empty += "..";
+                    namesStr += "..";
                     break;
                 }
             }
-            purchaseText.text = empty;
+            purchaseText.text = namesStr;
         }
     }
 

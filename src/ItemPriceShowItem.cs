@@ -53,9 +53,9 @@ public class ItemPriceShowItem : MonoBehaviour
         {
             dayText.text = PriceChange.day.ToString("F2") + "天";
             priceText.text = PriceChange.price.ToString("F2");
-            float num = item.MarketBaseValue * item.MarketValueOffest;
-            float num2 = item.MarketBaseValue / item.MarketValueOffest;
-            fillImg.fillAmount = (PriceChange.price - num2) / (num - num2);
+            float maxPrice = item.MarketBaseValue * item.MarketValueOffest;
+            float minPrice = item.MarketBaseValue / item.MarketValueOffest;
+            fillImg.fillAmount = (PriceChange.price - minPrice) / (maxPrice - minPrice);
         }
     }
 }

@@ -334,12 +334,12 @@ public class PropertyManage : MonoSingletonBase<PropertyManage>
         return false;
     }
 
-    public bool TryFameIn(float frame)
+    public bool TryFameIn(float fameValue)
     {
-        if (frame > 0)
+        if (fameValue > 0)
         {
-            Fame += frame;
-            MonoSingletonBase<AchievementManage>.Instance.SetAchievementValue(3, frame);
+            Fame += fameValue;
+            MonoSingletonBase<AchievementManage>.Instance.SetAchievementValue(3, fameValue);
             return true;
         }
         return false;
@@ -347,12 +347,12 @@ public class PropertyManage : MonoSingletonBase<PropertyManage>
     /// <summary>
     /// No lower bound is applied, so Fame can drop below zero.
     /// </summary>
-    public bool TryFameOut(float frame)
+    public bool TryFameOut(float fameValue)
     {
         {
-            if (frame > 0)
+            if (fameValue > 0)
             {
-                Fame -= frame;
+                Fame -= fameValue;
                 return true;
             }
         }

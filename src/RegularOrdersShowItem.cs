@@ -374,15 +374,15 @@ public class RegularOrdersShowItem : MonoBehaviour
         startTimeText.text = "时间点\n" + GameTime + "时";
         orderStatusText.text = OrderStatus == 0 ? "正在进行" : "暂停";
         btnText.text = OrderStatus == 0 ? "暂停" : "开始";
-        string item = "内容:";
+        string detailStr = "内容:";
         if (ItemDetails != null)
         {
             for (int i = 0; i < ItemDetails.Count; i++)
             {
-                item += ItemDetails[i].Item + "x" + ItemDetails[i].Num + " ";
+                detailStr += ItemDetails[i].Item + "x" + ItemDetails[i].Num + " ";
             }
         }
-        itemDetailText.text = item;
+        itemDetailText.text = detailStr;
     }
 
     /// <summary>

@@ -158,9 +158,9 @@ public class ShopManage : MonoSingletonBase<ShopManage>
                     deal.DealCompany = new Company();
                     deal.DealCompany.CompanyName = "投资管理中心";
                     deal.DealInfo = "购入" + _shopItem.Investment.investmentName + "消费";
-                    bool flag = MonoSingletonBase<PropertyManage>.Instance.TryCashOut(deal);
+                    bool isPay = MonoSingletonBase<PropertyManage>.Instance.TryCashOut(deal);
                     // The investment is applied only if the cash payment succeeds.
-                    if (flag)
+                    if (isPay)
                     {
                         MonoSingletonBase<PropertyManage>.Instance.Investment(_shopItem.Investment);
                         investmentInfoText.text = MonoSingletonBase<PropertyManage>.Instance.TryGetInvestmentStr();

@@ -138,10 +138,10 @@ public class StockItem : MonoBehaviour
         OpenStockPrice = CurrStockPrice;
     }
 
-    private void Instance_OnGameTimeChange(int day)
+    private void Instance_OnGameTimeChange(int hour)
     {
         // The argument is used as an hour: 9 to 17 trades, any other hour is closed.
-        if (day >= 9 && day <= 17)
+        if (hour >= 9 && hour <= 17)
         { 
             if (this.StockStatus != 0)
             {
@@ -163,7 +163,7 @@ public class StockItem : MonoBehaviour
             }
         }
         // Hour 18 records the day's open and closing price.
-        if (day == 18)
+        if (hour == 18)
         {
             StockChange stockChange = new StockChange();
             stockChange.closeStockPrice = this.CurrStockPrice;
@@ -172,7 +172,7 @@ public class StockItem : MonoBehaviour
             this.StockDayChangeList.Add(stockChange);
             CheckStockDayDelete();
         }
-        if (day == 0)
+        if (hour == 0)
         {
             // Locked shares become tradeable at hour 0. Setting the lock count to 0 leaves the
             // average unchanged, since the added weight is zero. Then the current price becomes

@@ -109,10 +109,10 @@ public class TradeDetailManage : MonoSingletonBase<TradeDetailManage>
             {
                 if (item.OpenToMarketType != OpenToMarketTypeEnum.None)
                 {
-                    GameObject p = GameObject.Instantiate(tradePreShowItemPrefab, tradeShowGrid);
-                    p.GetComponent<PrePayItem>().Item = item;
+                    GameObject prePayObj = GameObject.Instantiate(tradePreShowItemPrefab, tradeShowGrid);
+                    prePayObj.GetComponent<PrePayItem>().Item = item;
 
-                    prePayItemList.Add(p.GetComponent<PrePayItem>());
+                    prePayItemList.Add(prePayObj.GetComponent<PrePayItem>());
                 }
             }
         }
