@@ -27,8 +27,7 @@ public class BankLoan
     {
         // Simple interest per day. 10,000 at 0.002 for 30 days gives 10,000 + 10,000 × 0.002 × 30
         // = 10,600.
-        float payMoney = Money + Money * InterestRate * Day;
-        return payMoney; 
+        return Money + Money * InterestRate * Day;
     }
 }
 

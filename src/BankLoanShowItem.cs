@@ -119,7 +119,7 @@ public class BankLoanShowItem : MonoBehaviour
 
                 // Early repayment unlocks only after more than a third of the term. With Day 30,
                 // day 9 (0.30) stays locked and day 10 (0.333) unlocks.
-                if ((float)dayCount / (float)Bankloan.Day > 0.33f)
+                if ((float)dayCount / Bankloan.Day > 0.33f)
                 {
                     payButton.enabled = true;
                     payButton.GetComponent<Image>().color = Color.white;
@@ -145,8 +145,7 @@ public class BankLoanShowItem : MonoBehaviour
                if (! OnClickPayNow())
                 {
                     BankLoanStatus = bankLoanStatusEnum.Timeout;
-                    string tipStr = "贷款已到期限 没有偿还能力！法院将判处";
-                    MonoSingletonBase<SystemNotice>.Instance.ShowSystemNotice(tipStr);
+                    MonoSingletonBase<SystemNotice>.Instance.ShowSystemNotice("贷款已到期限 没有偿还能力！法院将判处");
                 }
             }
 

@@ -272,8 +272,7 @@ public class BrandManage : MonoSingletonBase<BrandManage> {
             brandShowItem.BrandItem.MaintainPopularityType = publicityDropdown.value;
             brandShowItem.BrandItem.MaintainQualityType = qualityDropdown.value;
             // An empty or non-numeric entry keeps the default interval of 1.
-            int intervalInt = BaseTools.GetIntConvert(autoMaintainIntervalInput.text, 1);
-            brandShowItem.BrandItem.AutoMaintainInterval = intervalInt;
+            brandShowItem.BrandItem.AutoMaintainInterval = BaseTools.GetIntConvert(autoMaintainIntervalInput.text, 1);
             brandShowItem.SetShow();
             MonoSingletonBase<SystemNotice>.Instance.ShowSystemNotice(brandShowItem.BrandItem.BrandName+"商标自动维护设置成功");
 

@@ -27,11 +27,11 @@ public class PatentManage : MonoSingletonBase<PatentManage>
     {
         // Enumerating a Transform yields only its direct children, so rows nested deeper under
         // PatentGridTrans are never registered.
-        foreach(var item in PatentGridTrans)
+        foreach(Transform child in PatentGridTrans)
         {
-            if((item as Transform).GetComponent<PatentShowItem>()!=null)
+            if(child.GetComponent<PatentShowItem>()!=null)
             {
-                PatentShowItemList.Add((item as Transform).GetComponent<PatentShowItem>());
+                PatentShowItemList.Add(child.GetComponent<PatentShowItem>());
             }
         }
     }

@@ -166,8 +166,7 @@ public class PatentShowItem : MonoBehaviour
     {
         // Grows with the level squared: monthReportMoney 100 at level 3 gives 900, level 0 gives
         // 0.
-        float returnRate = Patent.monthReportMoney * (Patent.UnLockLevel * Patent.UnLockLevel);
-        return returnRate;
+        return Patent.monthReportMoney * (Patent.UnLockLevel * Patent.UnLockLevel);
     }
     /// <summary>
     /// 获取专利本月回报
@@ -178,7 +177,6 @@ public class PatentShowItem : MonoBehaviour
         float randRate = UnityEngine.Random.Range(1f, Patent.monthReportRate);
         // About even odds of randRate or its reciprocal; with monthReportRate 2 the result lies
         // between half and double the base.
-        float returnRate = Patent.monthReportMoney * (Patent.UnLockLevel * Patent.UnLockLevel) * (UnityEngine.Random.Range(0f, 1f)>0.5f ? randRate : 1 / randRate);
-        return returnRate;
+        return Patent.monthReportMoney * (Patent.UnLockLevel * Patent.UnLockLevel) * (UnityEngine.Random.Range(0f, 1f)>0.5f ? randRate : 1 / randRate);
     }
 }

@@ -115,8 +115,7 @@ public class PrePayItem : MonoBehaviour {
         {
             // Empty text is skipped. A lone minus counts as 0 and a number past the int range as the
             // most, which the setter then clamps.
-            int cNum = BaseTools.GetIntConvert(itemNumInput.text, itemNumInput.text.StartsWith("-") ? 0 : int.MaxValue);
-            CurrNum = cNum;
+            CurrNum = BaseTools.GetIntConvert(itemNumInput.text, itemNumInput.text.StartsWith("-") ? 0 : int.MaxValue);
         }
     }
 

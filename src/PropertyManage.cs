@@ -498,8 +498,7 @@ public class PropertyManage : MonoSingletonBase<PropertyManage>
                 tempDeal.DealInfo += " 由于故事模式【" + MonoSingletonBase<StoryModeManage>.Instance.CurrStoryMode.storyModeName+ "】" + "工资x" + payAddtion;
             }
 
-           bool info= TryCashOut(tempDeal);
-            if (info)
+            if (TryCashOut(tempDeal))
             {
                 MonoSingletonBase<SystemNotice>.Instance.ShowSystemNotice("全体员工工资已发放完毕！");
             }
@@ -529,8 +528,7 @@ public class PropertyManage : MonoSingletonBase<PropertyManage>
         tempDeal.DealInfo = "拖欠费用（员工工资或用电费用）";
 
         // On failure, BackPay is reassigned to itself only to re-run the setter's game-over check.
-        bool info = TryCashOut(tempDeal);
-        if (info)
+        if (TryCashOut(tempDeal))
         {
             MonoSingletonBase<SystemNotice>.Instance.ShowSystemNotice("拖欠债务处理完成");
             BackPay = 0;
@@ -718,8 +716,7 @@ public class PropertyManage : MonoSingletonBase<PropertyManage>
             tempDeal.DealCompany.CompanyName = "投资管理中心";
             tempDeal.DealInfo = "投资月回报";
 
-            bool info = TryCashIn(tempDeal);
-            if (info)
+            if (TryCashIn(tempDeal))
             {
                 MonoSingletonBase<SystemNotice>.Instance.ShowSystemNotice("投资每月所得" + investmentMoney.ToString("F0") + "已计入账户");
             }

@@ -179,8 +179,7 @@ public class RegularOrderDetailItem : MonoBehaviour
         // clamped.
         if (itemNumInput.text != string.Empty)
         {
-            int num = BaseTools.GetIntConvert(itemNumInput.text,0);
-            CurrNum = num;
+            CurrNum = BaseTools.GetIntConvert(itemNumInput.text,0);
         }
     }
 

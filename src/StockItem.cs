@@ -296,7 +296,6 @@ public class StockItem : MonoBehaviour
     }
     public string TryGetStockItemInfoStr()
     {
-        string infoStr = this.CompanyName+ "\n状态:" + TryGetStockItemStatusStr() + " 流通股数:" + TotalNum.ToString("F0") + " 当前股价:" + CurrStockPrice.ToString("F3") + "\n当前可交易持股:" + CurrHaveNum.ToString("F0") + "  不可交易持股:" + CurrHaveLockNum.ToString("F0")+"\n平均交易股价："+AveragePrice.ToString("F3");
-        return infoStr;
+        return this.CompanyName+ "\n状态:" + TryGetStockItemStatusStr() + " 流通股数:" + TotalNum.ToString("F0") + " 当前股价:" + CurrStockPrice.ToString("F3") + "\n当前可交易持股:" + CurrHaveNum.ToString("F0") + "  不可交易持股:" + CurrHaveLockNum.ToString("F0")+"\n平均交易股价："+AveragePrice.ToString("F3");
     }
 }

@@ -606,10 +606,7 @@ public class TradeDetailManage : MonoSingletonBase<TradeDetailManage>
 
         // The button's label text is the filter key: "全部" or a type string that TryGetItemType
         // understands.
-        Text t0 = button.GetComponentInChildren<Text>();
-        string name = t0.text;
-
-        SetFilter(name);
+        SetFilter(button.GetComponentInChildren<Text>().text);
     }
 
     public void SetFilter(string filterStr)
