@@ -142,11 +142,11 @@ public class Company
     public string TryGetCompanySupplyStr()
     {
         string companySupplyStr = string.Empty;
-        for (int n = 0; n < CompanySupply.Count; n++)
+        for (int i = 0; i < CompanySupply.Count; i++)
         {
             // Each item is followed by a space, so the result ends with a space, and an empty list
             // gives an empty string.
-            companySupplyStr += CompanySupply[n] + " ";
+            companySupplyStr += CompanySupply[i] + " ";
         }
         return companySupplyStr;
     }
@@ -157,20 +157,20 @@ public class Company
     public string TryGetCompanyPurchaseStr()
     {
         string companyPurchaseStr = string.Empty;
-        for (int w = 0; w < CompanyPurchase.Count; w++)
+        for (int i = 0; i < CompanyPurchase.Count; i++)
         {
-            companyPurchaseStr += CompanyPurchase[w] + " ";
+            companyPurchaseStr += CompanyPurchase[i] + " ";
         }
         return companyPurchaseStr;
     }
     public string TryGetCompanyRelationTypeStr()
     {
         // Any value other than 1 or 2, including the default 0, shows as 综合.
-        if (CompanyRelationType == 1)
+        if (CompanyRelationType == CompanyRelationTypeEnum.HighRelation)
         {
             return "供货商";
         }
-        else if (CompanyRelationType == 2)
+        else if (CompanyRelationType == CompanyRelationTypeEnum.LowRelation)
         {
             return "采购商";
 

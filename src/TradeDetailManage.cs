@@ -109,10 +109,10 @@ public class TradeDetailManage : MonoSingletonBase<TradeDetailManage>
             {
                 if (item.OpenToMarketType != OpenToMarketTypeEnum.None)
                 {
-                    GameObject p = GameObject.Instantiate(tradePreShowItemPrefab, tradeShowGrid);
-                    p.GetComponent<PrePayItem>().Item = item;
+                    GameObject prePayObj = GameObject.Instantiate(tradePreShowItemPrefab, tradeShowGrid);
+                    prePayObj.GetComponent<PrePayItem>().Item = item;
 
-                    prePayItemList.Add(p.GetComponent<PrePayItem>());
+                    prePayItemList.Add(prePayObj.GetComponent<PrePayItem>());
                 }
             }
         }
@@ -226,7 +226,7 @@ public class TradeDetailManage : MonoSingletonBase<TradeDetailManage>
     public void OnLookForCompany(int relationType)
     {
         // Type 2 is the sales search; in the "贸易禁令" story mode sales come only from tasks.
-        if (relationType == 2&&MonoSingletonBase<StoryModeManage>.Instance.CurrStoryMode.storyModeName=="贸易禁令")
+        if (relationType == CompanyRelationTypeEnum.LowRelation&&MonoSingletonBase<StoryModeManage>.Instance.CurrStoryMode.storyModeName=="贸易禁令")
         {
             MonoSingletonBase<SystemNotice>.Instance.ShowSystemNotice("[贸易禁令]模式不允许主动自由出货，仅可接取任务出货");
             return;
@@ -254,7 +254,7 @@ public class TradeDetailManage : MonoSingletonBase<TradeDetailManage>
 
             // Type 1 (buying) gets a relation discount; any other type gets a markup times brand
             // and tech rates.
-            if (relationType == 1)
+            if (relationType == CompanyRelationTypeEnum.HighRelation)
             {
                 //新单价=单价-单价x（公司关系系数/100*0.1）
 
@@ -606,10 +606,7 @@ public class TradeDetailManage : MonoSingletonBase<TradeDetailManage>
 
         // The button's label text is the filter key: "全部" or a type string that TryGetItemType
         // understands.
-        Text t0 = button.GetComponentInChildren<Text>();
-        string name = t0.text;
-
-        SetFilter(name);
+        SetFilter(button.GetComponentInChildren<Text>().text);
     }
 
     public void SetFilter(string filterStr)
