@@ -258,17 +258,17 @@ public class GameEventManage : MonoSingletonBase<GameEventManage>
                 
 
                 //有70%几率 实施补贴/罚款，30%几率 后续不了了之！
-                int p = GameEventItem.gameEventType == GameEventTypeEnum.BalanceProFine ? -1 : 1;
+                int sign = GameEventItem.gameEventType == GameEventTypeEnum.BalanceProFine ? -1 : 1;
                 // When this roll fails, the message still shows the amount but no deal is made on
                 // confirm.
-                isEnsure = UnityEngine.Random.Range(0f, 100f) < 70f ? true : false;
+                isEnsure = UnityEngine.Random.Range(0f, 100f) < 70f;
                 if (isEnsure)
                 {
-                    showStr += "行政决定" + (p > 0 ? "补贴" : "罚款") + price.ToString("F0");
+                    showStr += "行政决定" + (sign > 0 ? "补贴" : "罚款") + price.ToString("F0");
                 }
                 else
                 {
-                    if (p < 0)
+                    if (sign < 0)
                     {
                         showStr += "你为了罚款各种托关系，最终免除了此次罚款 " + price.ToString("F0");
                     }
@@ -290,24 +290,24 @@ public class GameEventManage : MonoSingletonBase<GameEventManage>
                     if (GameEventItem.gameEventType == GameEventTypeEnum.BalanceProFine
             || GameEventItem.gameEventType == GameEventTypeEnum.BalanceProSubsidy)
                     {
-                        int p = GameEventItem.gameEventType == GameEventTypeEnum.BalanceProFine ? -1 : 1;
+                        int sign = GameEventItem.gameEventType == GameEventTypeEnum.BalanceProFine ? -1 : 1;
                         Deal deal = new Deal();
                         deal.DealDate = MonoSingletonBase<GameTimeManage>.Instance.TryGetGameDateTimeStr();
                         // The id is the game date string, so two deals made at the same game time
                         // share an id.
                         deal.DealId = deal.DealDate;
                         // Signed amount: negative for a fine, positive for a subsidy.
-                        deal.DealTotalPrice = price * p;
+                        deal.DealTotalPrice = price * sign;
                         deal.DealType = 2;
                         deal.DealCompany = new Company();
                         deal.DealCompany.CompanyName = "区域税务中心";         
                         deal.DealInfo = showStr;
-                        if (p < 0)
+                        if (sign < 0)
                         {
                             // When TryCashOut returns false, only a notice is shown and the event
                             // goes on.
-                            bool b = MonoSingletonBase<PropertyManage>.Instance.TryCashOut(deal);
-                            if (b)
+                            bool isPaid = MonoSingletonBase<PropertyManage>.Instance.TryCashOut(deal);
+                            if (isPaid)
                             {
                                 MonoSingletonBase<SystemNotice>.Instance.ShowSystemNotice("行政罚款" + price.ToString("F0") + "已支付！ ");
                             }
@@ -318,8 +318,8 @@ public class GameEventManage : MonoSingletonBase<GameEventManage>
                         }
                         else
                         {
-                            bool b = MonoSingletonBase<PropertyManage>.Instance.TryCashIn(deal);
-                            if (b)
+                            bool isReceived = MonoSingletonBase<PropertyManage>.Instance.TryCashIn(deal);
+                            if (isReceived)
                             {
                                 MonoSingletonBase<SystemNotice>.Instance.ShowSystemNotice("行政补贴" + price.ToString("F0") + "已到账！ ");
                             }
