@@ -457,18 +457,18 @@ public class ForbesManage : MonoSingletonBase<ForbesManage>
     public void OnClickBankOut()
     {
         //获取输入的值
-        int bankInValue = BaseTools.GetIntConvert(BankInput.text);
-        if (bankInValue > 0)
+        int bankOutValue = BaseTools.GetIntConvert(BankInput.text);
+        if (bankOutValue > 0)
         {
-            MessageBox.Show("是否确认从银行取出"+ bankInValue.ToString("F0")+"?", MessageBoxType.ConfirmCancel, () =>
+            MessageBox.Show("是否确认从银行取出"+ bankOutValue.ToString("F0")+"?", MessageBoxType.ConfirmCancel, () =>
             {
                 // The balance is checked at confirm time, not when the dialog opens.
-                if (PropertyManage.Instance.BankBalance >= bankInValue)
+                if (PropertyManage.Instance.BankBalance >= bankOutValue)
                 {
                     Deal deal = new Deal();
                     deal.DealDate = GameTimeManage.Instance.TryGetGameDateTimeStr();
                     deal.DealId = deal.DealDate;
-                    deal.DealTotalPrice = bankInValue;
+                    deal.DealTotalPrice = bankOutValue;
                     deal.DealType = 2;//金融行为
                     deal.DealCompany = new Company();
                     deal.DealCompany.CompanyName = "银行";
@@ -477,7 +477,7 @@ public class ForbesManage : MonoSingletonBase<ForbesManage>
                     if (result)
                     {
                         // The bank balance is reduced only if the cash was credited.
-                        PropertyManage.Instance.BankBalance -= bankInValue;
+                        PropertyManage.Instance.BankBalance -= bankOutValue;
                         SystemNotice.Instance.ShowSystemNotice("取款成功");
                         OnOpenPanel();
                     }
@@ -625,15 +625,15 @@ public class ForbesManage : MonoSingletonBase<ForbesManage>
                             //股票设置
                             StockManage.Instance.CreateNewStockItem(beListStockNum, returnMultiple);
 
-                            Deal deal1 = new Deal();
-                            deal1.DealDate = GameTimeManage.Instance.TryGetGameDateTimeStr();
-                            deal1.DealId = deal1.DealDate;
-                            deal1.DealTotalPrice = beListStockNum * returnMultiple;
-                            deal1.DealType = 2;//金融行为
-                            deal1.DealCompany = new Company();
-                            deal1.DealCompany.CompanyName = "证券发行中心";
-                            deal1.DealInfo = "股票发行募资";
-                            bool result1 = PropertyManage.Instance.TryCashIn(deal1);
+                            Deal raiseDeal = new Deal();
+                            raiseDeal.DealDate = GameTimeManage.Instance.TryGetGameDateTimeStr();
+                            raiseDeal.DealId = raiseDeal.DealDate;
+                            raiseDeal.DealTotalPrice = beListStockNum * returnMultiple;
+                            raiseDeal.DealType = 2;//金融行为
+                            raiseDeal.DealCompany = new Company();
+                            raiseDeal.DealCompany.CompanyName = "证券发行中心";
+                            raiseDeal.DealInfo = "股票发行募资";
+                            PropertyManage.Instance.TryCashIn(raiseDeal);
 
                             SystemNotice.Instance.ShowSystemNotice("股票发行成功，您的股票请在【股票】页面查看");
                         }
