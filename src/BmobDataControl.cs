@@ -12,9 +12,9 @@ using cn.bmob.response;
 public class BmobDataControl : MonoSingletonBase<BmobDataControl> {
     public GameObject bmobUnityObject;
     static BmobUnity Bmob;
-    public delegate void GetGameInfoCallBack(List<GameInfo> bombGameInfo);
+    public delegate void GetGameInfoCallBack(List<GameInfo> gameInfos);
     public delegate void GetGameScoreCallBack(List<GameScore> gameScores);
-    public delegate void GetNoticeCallBack(List<Notice> bombNotice);
+    public delegate void GetNoticeCallBack(List<Notice> notices);
     public delegate void GetPlayerInfoCallBack(List<PlayerInfo> playerInfos);
     void Awake()
     {
@@ -158,12 +158,12 @@ public class BmobDataControl : MonoSingletonBase<BmobDataControl> {
     {
         Debug.Log("插入用户数据");
         bool isOk = false;
-        PlayerInfo gs = new PlayerInfo();
-        gs.Id = Id;
-        gs.Password = Password;
-        gs.PlayerNickName = PlayerNickName;
+        PlayerInfo playerInfo = new PlayerInfo();
+        playerInfo.Id = Id;
+        playerInfo.Password = Password;
+        playerInfo.PlayerNickName = PlayerNickName;
         Bmob.Create("PlayerInfo",
-                gs,
+                playerInfo,
                 delegate (CreateCallbackData resp, BmobException exception)
                 {
 
@@ -182,10 +182,10 @@ public class BmobDataControl : MonoSingletonBase<BmobDataControl> {
     bool UpdatePlayerInfo(string rowId, string pwd,string PlayerNickName)
     {
         bool isOk = false;
-        PlayerInfo gs = new PlayerInfo();       
-        gs.PlayerNickName = PlayerNickName;
-        gs.Password = pwd;
-        Bmob.Update("PlayerInfo", rowId, gs, delegate (UpdateCallbackData resp, BmobException exception)
+        PlayerInfo playerInfo = new PlayerInfo();       
+        playerInfo.PlayerNickName = PlayerNickName;
+        playerInfo.Password = pwd;
+        Bmob.Update("PlayerInfo", rowId, playerInfo, delegate (UpdateCallbackData resp, BmobException exception)
         {
 
             if (exception != null)
@@ -277,15 +277,15 @@ public class BmobDataControl : MonoSingletonBase<BmobDataControl> {
     {
         Debug.Log("插入得分数据");
         bool isOk = false;
-        GameInfo gs = new GameInfo();
-        gs.UserId = userId;
-        gs.UserName = userName;
-        gs.ModeName = modeName;
-        gs.GameTime = gameTime;
-        gs.Version = version;
-        gs.Coin = coin;
+        GameInfo gameInfo = new GameInfo();
+        gameInfo.UserId = userId;
+        gameInfo.UserName = userName;
+        gameInfo.ModeName = modeName;
+        gameInfo.GameTime = gameTime;
+        gameInfo.Version = version;
+        gameInfo.Coin = coin;
         Bmob.Create("GameInfo",
-                gs,
+                gameInfo,
                 delegate (CreateCallbackData resp, BmobException exception)
                 {
 
@@ -303,11 +303,11 @@ public class BmobDataControl : MonoSingletonBase<BmobDataControl> {
     }
     void UpdateGameInfo(string rowId, double gameTime, double coin, string version)
     {
-        GameInfo gs = new GameInfo();
-        gs.GameTime = gameTime;
-        gs.Coin = coin;
-        gs.Version = version;
-        Bmob.Update("GameInfo", rowId, gs, delegate (UpdateCallbackData resp, BmobException exception)
+        GameInfo gameInfo = new GameInfo();
+        gameInfo.GameTime = gameTime;
+        gameInfo.Coin = coin;
+        gameInfo.Version = version;
+        Bmob.Update("GameInfo", rowId, gameInfo, delegate (UpdateCallbackData resp, BmobException exception)
         {
 
             if (exception != null)
@@ -335,9 +335,9 @@ public class BmobDataControl : MonoSingletonBase<BmobDataControl> {
     void UpdateUserNameById(string rowId, string UserName)
     {
 
-        GameInfo gs = new GameInfo();
-        gs.UserName = UserName;
-        Bmob.Update("GameInfo", rowId, gs, delegate (UpdateCallbackData resp, BmobException exception)
+        GameInfo gameInfo = new GameInfo();
+        gameInfo.UserName = UserName;
+        Bmob.Update("GameInfo", rowId, gameInfo, delegate (UpdateCallbackData resp, BmobException exception)
         {
 
             if (exception != null)
@@ -408,9 +408,9 @@ public class BmobDataControl : MonoSingletonBase<BmobDataControl> {
         BmobQuery startQuery = new BmobQuery();
         startQuery.WhereLessThanOrEqualTo("StartDate", localDate);
         //大于或等于结束时间
-        BmobQuery EndQuery = new BmobQuery();
-        EndQuery.WhereGreaterThanOrEqualTo("EndDate", localDate);
-        BmobQuery bQuery = startQuery.And(new BmobQuery[] { EndQuery });
+        BmobQuery endQuery = new BmobQuery();
+        endQuery.WhereGreaterThanOrEqualTo("EndDate", localDate);
+        BmobQuery bQuery = startQuery.And(new BmobQuery[] { endQuery });
         bQuery.Limit(20);
         bQuery.OrderByDescending("Priority");
 
