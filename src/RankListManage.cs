@@ -56,8 +56,8 @@ public class RankListManage : MonoSingletonBase<RankListManage>
     {
         for (int i = 0; i < MonoSingletonBase<StoryModeManage>.Instance.storyModeBooks.Count; i++)
         {
-            GameObject TempStoryItem = Instantiate(storyItemPrefab,storyItemGridTrans);
-            StoryModeItem tempStoryMode = TempStoryItem.GetComponent<StoryModeItem>();
+            GameObject storyItemObj = Instantiate(storyItemPrefab,storyItemGridTrans);
+            StoryModeItem tempStoryMode = storyItemObj.GetComponent<StoryModeItem>();
             tempStoryMode.StoryMode = MonoSingletonBase<StoryModeManage>.Instance.storyModeBooks[i];
             tempStoryMode.clickMode = "RankList";
         }
@@ -117,14 +117,14 @@ public class RankListManage : MonoSingletonBase<RankListManage>
             GameObject tempShowItem = Instantiate(rankShowItemPrefab, rankListGridTrans);
          if (i < gameInfos.Count)
             {
-                RankItem temp = new RankItem();
+                RankItem rankItem = new RankItem();
                 // Ranks are 1-based in list order as returned by the query.
-                temp.num = i + 1;
-                temp.userName = gameInfos[i].UserName;
-                temp.day = (float)gameInfos[i].GameTime.Get();
-                temp.money = (float)gameInfos[i].Coin.Get();
-                temp.userId = gameInfos[i].UserId;
-                tempShowItem.GetComponent<rankShowItem>().RankItem = temp;
+                rankItem.num = i + 1;
+                rankItem.userName = gameInfos[i].UserName;
+                rankItem.day = (float)gameInfos[i].GameTime.Get();
+                rankItem.money = (float)gameInfos[i].Coin.Get();
+                rankItem.userId = gameInfos[i].UserId;
+                tempShowItem.GetComponent<rankShowItem>().RankItem = rankItem;
             }
          else
             {

@@ -41,12 +41,12 @@ public class TgAdsManage : MonoSingletonBase<TgAdsManage>
 
                 // 媒体可以在SDK启动初始化完成后设置 Banner 的显示位置和尺寸，
                 // 竖屏游戏建议放在屏幕底部中间位置展示，不遮挡游戏内容
-                float k = Screen.height * 0.123f;
-                // k is 12.3% of the screen height; at 1920 px it is about 236 px. The three
-                // banners stack upward from the bottom edge, each k tall.
-                TGSDK.SetBannerConfig("banner0", "TGBannerNormal", 0, Display.main.systemHeight - k, Display.main.systemWidth, k,30);
-                TGSDK.SetBannerConfig("banner1", "TGBannerNormal", 0, Display.main.systemHeight - 2 * k, Display.main.systemWidth, k,30);
-                TGSDK.SetBannerConfig("banner2", "TGBannerNormal", 0, Display.main.systemHeight - 3 * k, Display.main.systemWidth, k,30);
+                float bannerHeight = Screen.height * 0.123f;
+                // bannerHeight is 12.3% of the screen height; at 1920 px it is about 236 px. The
+                // three banners stack upward from the bottom edge, each bannerHeight tall.
+                TGSDK.SetBannerConfig("banner0", "TGBannerNormal", 0, Display.main.systemHeight - bannerHeight, Display.main.systemWidth, bannerHeight,30);
+                TGSDK.SetBannerConfig("banner1", "TGBannerNormal", 0, Display.main.systemHeight - 2 * bannerHeight, Display.main.systemWidth, bannerHeight,30);
+                TGSDK.SetBannerConfig("banner2", "TGBannerNormal", 0, Display.main.systemHeight - 3 * bannerHeight, Display.main.systemWidth, bannerHeight,30);
             };
 
              TGSDK.Initialize("YOUR_TGSDK_APP_ID");
