@@ -23,8 +23,7 @@ public class AboutManage : MonoBehaviour
     //设置显示文本
     private void SetShow()
     {
-        string path = ConfigDict.App["ABOUT"];
-        aboutText.text = path;
+        aboutText.text = ConfigDict.App["ABOUT"];
     }
 
 

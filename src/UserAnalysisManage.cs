@@ -46,8 +46,7 @@ public class UserAnalysisManage : MonoSingletonBase<UserAnalysisManage>
         //获取mid值，console输出
         MtaService.GetMid();
         //启动SDK数据采集和发送，传入AppKey
-        string appKey = null;
-        appKey = "YOUR_MTA_APP_KEY";
+        string appKey = "YOUR_MTA_APP_KEY";
         MtaService.StartStatServiceWithAppKey(appKey);
         //此处设置引用进来的页面名
         MtaService.TrackBeginPage(SceneStr);
@@ -59,8 +58,7 @@ public class UserAnalysisManage : MonoSingletonBase<UserAnalysisManage>
     {
         try
         {
-            string strValue = MtaService.GetCustomProperty(key, defaultValue);
-            return strValue;
+            return MtaService.GetCustomProperty(key, defaultValue);
         }
         catch (Exception e)
         {
