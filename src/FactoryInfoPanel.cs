@@ -1300,7 +1300,7 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
         RoomItem _roomItem = go.GetComponent<RoomItem>();
         _roomItem.RoomType = roomType;
         _roomItem.RoomName = roomName;
-        go.transform.position = (Vector3)createPos;
+        go.transform.position = createPos;
         _roomItem.TaskPriority = priority;
         _roomItem.IsInstallSolarPower = isInstallSolarPower;
         _roomItem.TrySetRoomContent(roomType, machineName);
@@ -2074,7 +2074,7 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
             float maxLevelNum = ForcePeople.TryGetLevelMaxNum();
             // Image.fillAmount is clamped to 0..1, so a WorkNum above the maximum shows a full
             // bar.
-            staffLevelFillImg.fillAmount = (float)ForcePeople.WorkNum / maxLevelNum;
+            staffLevelFillImg.fillAmount = ForcePeople.WorkNum / maxLevelNum;
             staffLevelText.text = ForcePeople.Level.ToString("F0");
             staffLevelFillText.text = ForcePeople.WorkNum.ToString("F0") + "/" + maxLevelNum.ToString("F0");
 

@@ -393,7 +393,7 @@ public class MachineRunManage : MonoSingletonBase<MachineRunManage>
         if (pickingMachineList.Count > 0)
         {
             // For example, 4 picking machines give 2.5 seconds.
-            PickMachineTimer = (float)10.0 / pickingMachineList.Count;
+            PickMachineTimer = 10f / pickingMachineList.Count;
         }
         else
         {

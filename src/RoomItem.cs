@@ -333,7 +333,7 @@ public class RoomItem : MonoBehaviour
                 hp = value;
             }
             // Fill ratio example: 40 of 100 gives 0.4.
-            hpFillImg.fillAmount = (float)hp / (float)MaxHp;
+            hpFillImg.fillAmount = hp / MaxHp;
         }
     }
 
