@@ -447,8 +447,7 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
                 }
                 else if (_roomItem.RoomType == RoomTypeEnum.Weapon)
                 {
-                    string str = string.Empty;
-                    str += "任务状态列表：\n" + MonoSingletonBase<TaskQueueManage>.Instance.TryGetTaskInfoStr(roomItemObj.GetComponent<RoomItem>());
+                    string str = "任务状态列表：\n" + MonoSingletonBase<TaskQueueManage>.Instance.TryGetTaskInfoStr(roomItemObj.GetComponent<RoomItem>());
                     roomInfoText.text = str;
                 }
 
@@ -1567,17 +1566,16 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
                 // Pasting is only offered into an Empty room other than the copied one. The price
                 // adds the build cost, the content value and every upgrade the source room has
                 // beyond the defaults.
-                RoomItem _CopyroomItem = copyRoomItem;
                 float totalPrice = 0;
-                if (_CopyroomItem.RoomType == RoomTypeEnum.Plant)
+                if (copyRoomItem.RoomType == RoomTypeEnum.Plant)
                 {
-                    totalPrice += _CopyroomItem.TryGetBuyMoney(RoomTypeEnum.Plant);
-                    if (_CopyroomItem.Machine != null)
+                    totalPrice += copyRoomItem.TryGetBuyMoney(RoomTypeEnum.Plant);
+                    if (copyRoomItem.Machine != null)
                     {
-                        totalPrice += _CopyroomItem.Machine.MarketBaseValue;
+                        totalPrice += copyRoomItem.Machine.MarketBaseValue;
                     }
                     float defaultMaterialcash = 200;
-                    float cacheBoxNum = _CopyroomItem.Machine.MaterialCacheBoxList[0].Accommodation;
+                    float cacheBoxNum = copyRoomItem.Machine.MaterialCacheBoxList[0].Accommodation;
                     if (cacheBoxNum > defaultMaterialcash)
                     {
                         // The default is 200, so this start price is always (0 + 1) * 10000 =
@@ -1587,9 +1585,9 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
                         float addList = (cacheBoxNum - defaultMaterialcash) / 100;
                         totalPrice += addList * pricePretime + addList * (addList - 1) * 10000 / 2;
                     }
-                    totalPrice += _CopyroomItem.Machine.IsInstall ? 5000 : 0;
+                    totalPrice += copyRoomItem.Machine.IsInstall ? 5000 : 0;
                     float defaultLevel = 1;
-                    float machineLevel = _CopyroomItem.Machine.Level;
+                    float machineLevel = copyRoomItem.Machine.Level;
                     if (machineLevel > defaultLevel)
                     {
                         // Level steps use the same series from level 1. Example: level 3 gives
@@ -1599,11 +1597,11 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
                         totalPrice += addList * pricePretime + addList * (addList - 1) * 10000 / 2;
                     }
                 }
-                else if (_CopyroomItem.RoomType == RoomTypeEnum.Warehouse)
+                else if (copyRoomItem.RoomType == RoomTypeEnum.Warehouse)
                 {
-                    totalPrice += _CopyroomItem.TryGetBuyMoney(RoomTypeEnum.Warehouse);
+                    totalPrice += copyRoomItem.TryGetBuyMoney(RoomTypeEnum.Warehouse);
                     float defaultCash = 500;
-                    float cacheBoxNum = _CopyroomItem.WareHouse.cacheBoxeList[0].Accommodation;
+                    float cacheBoxNum = copyRoomItem.WareHouse.cacheBoxeList[0].Accommodation;
                     if (cacheBoxNum > defaultCash)
                     {
                         float pricePretime = (int)((defaultCash - 500) / 100 + 1) * 10000;
@@ -1611,11 +1609,11 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
                         totalPrice += addList * pricePretime + addList * (addList - 1) * 10000 / 2;
                     }
                 }
-                else if (_CopyroomItem.RoomType == RoomTypeEnum.Dorm)
+                else if (copyRoomItem.RoomType == RoomTypeEnum.Dorm)
                 {
-                    totalPrice += _CopyroomItem.TryGetBuyMoney(RoomTypeEnum.Dorm);
+                    totalPrice += copyRoomItem.TryGetBuyMoney(RoomTypeEnum.Dorm);
                     float defaultCash = 5;
-                    float cacheBoxNum = _CopyroomItem.Dorm.PeopleMax;
+                    float cacheBoxNum = copyRoomItem.Dorm.PeopleMax;
                     if (cacheBoxNum > defaultCash)
                     {
                         // Dorm beds go up in steps of 5 from a default of 5. Example: 15 beds
@@ -1625,19 +1623,19 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
                         totalPrice += addList * pricePretime + addList * (addList - 1) * 10000 / 2;
                     }
                 }
-                else if (_CopyroomItem.RoomType == RoomTypeEnum.Lab)
+                else if (copyRoomItem.RoomType == RoomTypeEnum.Lab)
                 {
-                    totalPrice += _CopyroomItem.TryGetBuyMoney(RoomTypeEnum.Lab);
+                    totalPrice += copyRoomItem.TryGetBuyMoney(RoomTypeEnum.Lab);
                 }
-                else if (_CopyroomItem.RoomType == RoomTypeEnum.Weapon)
+                else if (copyRoomItem.RoomType == RoomTypeEnum.Weapon)
                 {
-                    totalPrice += _CopyroomItem.TryGetBuyMoney(RoomTypeEnum.Weapon);
-                    totalPrice += _CopyroomItem.Weapon.marketValue;
+                    totalPrice += copyRoomItem.TryGetBuyMoney(RoomTypeEnum.Weapon);
+                    totalPrice += copyRoomItem.Weapon.marketValue;
                 }
-                totalPrice += _CopyroomItem.IsInstallSolarPower ? 50000 : 0;
-                if (_CopyroomItem.GetComponent<PickingMachine>() != null)
+                totalPrice += copyRoomItem.IsInstallSolarPower ? 50000 : 0;
+                if (copyRoomItem.GetComponent<PickingMachine>() != null)
                 {
-                    float radius = _CopyroomItem.GetComponent<PickingMachine>().Radius;
+                    float radius = copyRoomItem.GetComponent<PickingMachine>().Radius;
                     // A copied picking machine costs 1000000 for every 5 of radius. Example:
                     // radius 10 gives 2000000.
                     totalPrice += (radius / 5) * 1000000;
@@ -2061,10 +2059,8 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
 
             staffTypeText.text = ForcePeople.TryGetStaffType();
 
-            string str = string.Empty;
-
-            str = ForcePeople.PeopleClass.CurrMoveSpeed.ToString("F1");
-            staffMoveSpeedText.text = str + ForcePeople.TryGetCurrMoveSpeedStr();
+            string moveSpeedStr = ForcePeople.PeopleClass.CurrMoveSpeed.ToString("F1");
+            staffMoveSpeedText.text = moveSpeedStr + ForcePeople.TryGetCurrMoveSpeedStr();
 
             // Fatigue is shown out of 100. Example: 45 fills 0.45 and shows "45/100".
             staffFatigeFillImg.fillAmount = ForcePeople.PeopleClass.Fatige / 100;
@@ -2108,10 +2104,9 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
             }
 
 
-            string payInfoStr = string.Empty;
             float payPct = MonoSingletonBase<StoryModeManage>.Instance.CurrStoryMode.storyPeoplePayAddition;
             float levelPayPct = ForcePeople.TryGetLevelEffectValue(4);
-            payInfoStr = (ForcePeople.PeopleClass.Pay * payPct * levelPayPct).ToString("F0");
+            string payInfoStr = (ForcePeople.PeopleClass.Pay * payPct * levelPayPct).ToString("F0");
             // The breakdown is only added when one of the factors is not 1.
             if (payPct != 1 || levelPayPct != 1)
             {

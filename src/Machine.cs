@@ -801,16 +801,14 @@ public class Machine : BasePhyEntity {
     }
     private string TryGetLevelEffectStr(int LevelNo)
     {
-        string str = string.Empty;
         // Level 3 shows 80% time, a 10% chance and 1 material saved. F0 rounds to whole numbers.
-        str += "生产时间*" + (TryGetLevelEffectValue(LevelNo, 1) * 100).ToString("F0") + "% ";
+        string str = "生产时间*" + (TryGetLevelEffectValue(LevelNo, 1) * 100).ToString("F0") + "% ";
         str += "生产材料*" + (TryGetLevelEffectValue(LevelNo, 3) * 100).ToString("F0") + "%几率减少" + (TryGetLevelEffectValue(LevelNo, 2)).ToString("F0") + "个原料消耗";
         return str;
     }
     public string TryGetLevelEffectStr()
     {
-        string str = string.Empty;
-        str += "当前等级:" + TryGetLevelEffectStr(Level) + "\n";
+        string str = "当前等级:" + TryGetLevelEffectStr(Level) + "\n";
         // 5 is treated as the top level, so no next level is shown.
         if (Level >= 5)
         {
