@@ -62,7 +62,7 @@ public class CacheBox : MonoBehaviour
     /// Changing the type through the property notifies TaskQueueManage while this field still holds
     /// the old type.
     /// </summary>
-    [SerializeField] private int cacheBoxType =1; //类型：1缓存箱 2取货箱 3放货箱
+    [SerializeField] private int cacheBoxType = CacheBoxTypeEnum.InCacheBox; //类型：1缓存箱 2取货箱 3放货箱
     [SerializeField] private bool isReport=true;//是否向任务汇报
 
     /// <summary>
@@ -155,7 +155,7 @@ public class CacheBox : MonoBehaviour
                                     // owner is looked up here.
                                     BelongToRoomItem = GetComponentInParent<RoomItem>();
                                 }
-                                MonoSingletonBase<TaskQueueManage>.Instance.TryReportTask(BelongToRoomItem, this, 2, BelongToRoomItem.TaskPriority);
+                                MonoSingletonBase<TaskQueueManage>.Instance.TryReportTask(BelongToRoomItem, this, CacheBoxTypeEnum.OutCacheBox, BelongToRoomItem.TaskPriority);
                             }
                         }
                     }
@@ -232,7 +232,7 @@ public class CacheBox : MonoBehaviour
             if (CacheBoxType == 3 && CurrCacheItems.itemName != string.Empty && CurrCacheItems.itemNum > 0 )
             {if (IsAllowItem(CurrCacheItems.itemName) == false)
                 {
-                    MonoSingletonBase<TaskQueueManage>.Instance.TryReportTask(BelongToRoomItem, this, 2, BelongToRoomItem.TaskPriority);
+                    MonoSingletonBase<TaskQueueManage>.Instance.TryReportTask(BelongToRoomItem, this, CacheBoxTypeEnum.OutCacheBox, BelongToRoomItem.TaskPriority);
                 }
             }
          }

@@ -172,7 +172,7 @@ public class Digging : MonoBehaviour {
                 // above 400 for a 2000 box.
                 if (OutCacheBox != null && OutCacheBox.CurrCacheItems.itemNum > OutCacheBox.Accommodation / 5.0f)
                 {
-                    MonoSingletonBase<TaskQueueManage>.Instance.TryReportTask(roomItem, OutCacheBox, 2, roomItem.TaskPriority);//申请搬运产物
+                    MonoSingletonBase<TaskQueueManage>.Instance.TryReportTask(roomItem, OutCacheBox, CacheBoxTypeEnum.OutCacheBox, roomItem.TaskPriority);//申请搬运产物
                 }
             }
         }
@@ -204,7 +204,7 @@ public class Digging : MonoBehaviour {
             // mine's item.
             GameObject cacheBoxObj = GameObject.Instantiate(MonoSingletonBase<GameManage>.Instance.cacheBoxPrefab, transform.position, Quaternion.identity, this.transform);//生成一个存储物品用的箱子
             cacheBoxObj.GetComponent<CacheBox>().CurrCacheItems.itemName = DiggingName;
-            cacheBoxObj.GetComponent<CacheBox>().CacheBoxType = 2;
+            cacheBoxObj.GetComponent<CacheBox>().CacheBoxType = CacheBoxTypeEnum.OutCacheBox;
             cacheBoxObj.GetComponent<CacheBox>().CurrCacheItems.itemNum = 0;
             cacheBoxObj.GetComponent<CacheBox>().Accommodation = 2000;
             OutCacheBox = cacheBoxObj.GetComponent<CacheBox>();

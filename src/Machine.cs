@@ -417,7 +417,7 @@ public class Machine : BasePhyEntity {
                     // while the machine keeps running.
                     if (MaterialCacheBoxList[i].CurrCacheItems.itemNum < MaterialCacheBoxList[i].Accommodation * InCacheBoxWaringPCT)
                     {
-                        MonoSingletonBase<TaskQueueManage>.Instance.TryReportTask(roomItem, MaterialCacheBoxList[i], 1, taskPriority);
+                        MonoSingletonBase<TaskQueueManage>.Instance.TryReportTask(roomItem, MaterialCacheBoxList[i], CacheBoxTypeEnum.InCacheBox, taskPriority);
                     }
                     int j = 0;
                     for (; j < materialList.Count; j++)
@@ -444,7 +444,7 @@ public class Machine : BasePhyEntity {
                 {
                     if (ProductCacheBoxList[i].CurrCacheItems.itemNum > ProductCacheBoxList[i].Accommodation * OutCacheBoxWaringPCT)
                     {
-                        MonoSingletonBase<TaskQueueManage>.Instance.TryReportTask(roomItem, ProductCacheBoxList[i], 2, taskPriority);
+                        MonoSingletonBase<TaskQueueManage>.Instance.TryReportTask(roomItem, ProductCacheBoxList[i], CacheBoxTypeEnum.OutCacheBox, taskPriority);
                     }
 
                     int j = 0;
@@ -596,14 +596,14 @@ public class Machine : BasePhyEntity {
             {
                 if (MaterialCacheBoxList[i].CurrCacheItems.itemNum < MaterialCacheBoxList[i].Accommodation * InCacheBoxWaringPCT)
                 {
-                    MonoSingletonBase<TaskQueueManage>.Instance.TryReportTask(roomItem, MaterialCacheBoxList[i], 1, taskPriority);
+                    MonoSingletonBase<TaskQueueManage>.Instance.TryReportTask(roomItem, MaterialCacheBoxList[i], CacheBoxTypeEnum.InCacheBox, taskPriority);
                 }
             }
             for (int i = 0; i < ProductCacheBoxList.Count; i++)
             {
                 if (ProductCacheBoxList[i].CurrCacheItems.itemNum > ProductCacheBoxList[i].Accommodation * OutCacheBoxWaringPCT)
                 {
-                    MonoSingletonBase<TaskQueueManage>.Instance.TryReportTask(roomItem, ProductCacheBoxList[i], 2, taskPriority);
+                    MonoSingletonBase<TaskQueueManage>.Instance.TryReportTask(roomItem, ProductCacheBoxList[i], CacheBoxTypeEnum.OutCacheBox, taskPriority);
                 }
             }
         }
