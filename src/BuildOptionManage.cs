@@ -45,13 +45,13 @@ public class BuildOptionManage : MonoSingletonBase<BuildOptionManage>
         IsShowPanel = true;
 
         // 生成选项
-        List<string> tempStrs = MonoSingletonBase<StoryModeManage>.Instance.TryGetCurrStoryModeAllowItemTypes();
+        List<string> allowItemTypes = MonoSingletonBase<StoryModeManage>.Instance.TryGetCurrStoryModeAllowItemTypes();
         for (int i = 0; i < MonoSingletonBase<GameManage>.Instance.machineList.Count; i++)
         {
             Machine machine = MonoSingletonBase<GameManage>.Instance.machineList[i].GetComponent<Machine>();
             // Only machines whose item type string is in the story mode's allowed list get an
             // option.
-            if (tempStrs.Contains(MonoSingletonBase<ItemManage>.Instance.TryGetItemStr(machine.ItemType)))
+            if (allowItemTypes.Contains(MonoSingletonBase<ItemManage>.Instance.TryGetItemStr(machine.ItemType)))
             {
                 GameObject machineOptionObj = GameObject.Instantiate(MonoSingletonBase<GameManage>.Instance.machineOptionItemPrefab, machineGridTrans);
                 machineOptionObj.GetComponent<OptionItem>().Machine = machine;
@@ -63,7 +63,7 @@ public class BuildOptionManage : MonoSingletonBase<BuildOptionManage>
         List<string> allTypesStrs = MonoSingletonBase<ItemManage>.Instance.TryGetItemStrs();
         for (int i = 0; i < allTypesStrs.Count; i++)
         {
-            if (!tempStrs.Contains(allTypesStrs[i])) continue;
+            if (!allowItemTypes.Contains(allTypesStrs[i])) continue;
             GameObject itemTypeBtnObj = GameObject.Instantiate(MonoSingletonBase<GameManage>.Instance.itemTypeBtnPrefab, allBtnGridTrans);
             itemTypeBtnObj.GetComponent<ItemTypeButton>().ItemName = allTypesStrs[i];
             // itemTypeBtnObj is declared inside the loop body, so each listener captures its own

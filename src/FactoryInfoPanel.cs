@@ -1703,23 +1703,23 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
                     _roomItem.Machine.Level = copyRoomItem.Machine.Level;
 
 
-                    List<CacheBox> tempMaterialCacheBoxList = copyRoomItem.Machine.MaterialCacheBoxList;
+                    List<CacheBox> copyMaterialCacheBoxList = copyRoomItem.Machine.MaterialCacheBoxList;
                     // The new room's boxes are indexed by the source room's count.
                     // TrySetRoomContent with the same machine name is relied on to build lists at
                     // least that long, otherwise the indexer throws.
-                    for (int i = 0; i < tempMaterialCacheBoxList.Count; i++)
+                    for (int i = 0; i < copyMaterialCacheBoxList.Count; i++)
                     {
                         CacheBox cacheBox = _roomItem.Machine.MaterialCacheBoxList[i];
-                        cacheBox.Accommodation = tempMaterialCacheBoxList[i].Accommodation;
-                        cacheBox.NotAllowItems = tempMaterialCacheBoxList[i].NotAllowItems;
+                        cacheBox.Accommodation = copyMaterialCacheBoxList[i].Accommodation;
+                        cacheBox.NotAllowItems = copyMaterialCacheBoxList[i].NotAllowItems;
                     }
 
-                    List<CacheBox> tempProductCacheBoxList = copyRoomItem.Machine.ProductCacheBoxList;
-                    for (int i = 0; i < tempProductCacheBoxList.Count; i++)
+                    List<CacheBox> copyProductCacheBoxList = copyRoomItem.Machine.ProductCacheBoxList;
+                    for (int i = 0; i < copyProductCacheBoxList.Count; i++)
                     {
                         CacheBox cacheBox = _roomItem.Machine.ProductCacheBoxList[i];
-                        cacheBox.Accommodation = tempProductCacheBoxList[i].Accommodation;
-                        cacheBox.NotAllowItems = tempProductCacheBoxList[i].NotAllowItems;
+                        cacheBox.Accommodation = copyProductCacheBoxList[i].Accommodation;
+                        cacheBox.NotAllowItems = copyProductCacheBoxList[i].NotAllowItems;
                     }
 
 
@@ -1733,12 +1733,12 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
                 }
                 else if (copyRoomItem.RoomType == RoomTypeEnum.Warehouse)
                 {
-                    List<CacheBox> tempCacheBoxList = copyRoomItem.WareHouse.cacheBoxeList;
-                    for (int i = 0; i < tempCacheBoxList.Count; i++)
+                    List<CacheBox> copyCacheBoxList = copyRoomItem.WareHouse.cacheBoxeList;
+                    for (int i = 0; i < copyCacheBoxList.Count; i++)
                     {
                         CacheBox cacheBox = _roomItem.WareHouse.cacheBoxeList[i];
-                        cacheBox.Accommodation = tempCacheBoxList[i].Accommodation;
-                        cacheBox.NotAllowItems = tempCacheBoxList[i].NotAllowItems;
+                        cacheBox.Accommodation = copyCacheBoxList[i].Accommodation;
+                        cacheBox.NotAllowItems = copyCacheBoxList[i].NotAllowItems;
                     }
                 }
                 else if (copyRoomItem.RoomType == RoomTypeEnum.Dorm)
@@ -1903,22 +1903,22 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
     /// <summary>
     /// 添加新人到员工识图中
     /// </summary>
-    public void AddPeopleToGrid(People peopleTemp)
+    public void AddPeopleToGrid(People people)
     {
 
         // A person already in PeopleList is ignored, so calling this twice adds no second grid
         // item.
         for (int i = 0; i < PeopleList.Count; i++)
         {
-            if (PeopleList[i] == peopleTemp)
+            if (PeopleList[i] == people)
             {
                 return;
             }
         }
-        PeopleList.Add(peopleTemp);
+        PeopleList.Add(people);
         GameObject item = GameObject.Instantiate(MonoSingletonBase<GameManage>.Instance.showPeopleItemPrefab, showUIStaffGridTrans);
         PeopleSetItem _peopleSetItem = item.GetComponent<PeopleSetItem>();
-        _peopleSetItem.People = peopleTemp;
+        _peopleSetItem.People = people;
         peopleSetItemList.Add(_peopleSetItem);
 
 
@@ -2045,15 +2045,15 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
             if (PeopleList != null)
             {
                 staffNumText.text = PeopleList.Count.ToString();
-                float payTemp = 0;
+                float allPay = 0;
                 float allPayPct = MonoSingletonBase<StoryModeManage>.Instance.CurrStoryMode.storyPeoplePayAddition;
                 for (int i = 0; i < PeopleList.Count; i++)
                 {
                     // Total pay is the sum of Pay * level pay factor * story pay factor. Example:
                     // 3000 * 1.2 * 1.5 = 5400.
-                    payTemp += (PeopleList[i].PeopleClass.Pay * PeopleList[i].TryGetLevelEffectValue(4) * allPayPct);
+                    allPay += (PeopleList[i].PeopleClass.Pay * PeopleList[i].TryGetLevelEffectValue(4) * allPayPct);
                 }
-                staffAllPayText.text = "￥" + payTemp.ToString("F0");
+                staffAllPayText.text = "￥" + allPay.ToString("F0");
             }
 
 
@@ -2288,8 +2288,8 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
             machineReactionEquationText.text = forceMachine.GetProductionFormula();
             machineCurrStatusText.text = forceMachine.GetMachineRunStatusStr();
             machineinstallInfoText.text = forceMachine.IsInstall ? "已安装净化器" : "未安装净化器 花费5000安装";
-            float chinaPollutionValue = forceMachine.TryGetMachinePollutionValue();
-            machinepollutionText.text = chinaPollutionValue.ToString("F1");
+            float machinePollutionValue = forceMachine.TryGetMachinePollutionValue();
+            machinepollutionText.text = machinePollutionValue.ToString("F1");
 
             machineLevelInfoText.text = forceMachine.TryGetLevelEffectStr();
             machineLevelText.text = forceMachine.Level.ToString("F0");

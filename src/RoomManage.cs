@@ -230,8 +230,8 @@ public class RoomManage : MonoSingletonBase<RoomManage>
                 if(isCreateNode)
                 {
                     // Visual node markers are created only when isCreateNode is set.
-                    GameObject nodenode = Instantiate(NodeWall, roomCreatePos.roomPos, Quaternion.identity);
-                    nodenode.transform.SetParent(nodeTrans);
+                    GameObject nodeWallObj = Instantiate(NodeWall, roomCreatePos.roomPos, Quaternion.identity);
+                    nodeWallObj.transform.SetParent(nodeTrans);
                 }
             }
         }
@@ -244,12 +244,12 @@ public class RoomManage : MonoSingletonBase<RoomManage>
     /// </summary>
     public bool CheckIsHasBarrier(Vector2 checkPos)
     {
-        Collider2D[] hitcollider2d = new Collider2D[3];
+        Collider2D[] hitColliders = new Collider2D[3];
 
         float radius = 1.6f;
 
-        int interactivieColliderNums = Physics2D.OverlapCircleNonAlloc(checkPos, radius, hitcollider2d);
-        if (interactivieColliderNums > 1)
+        int hitColliderNum = Physics2D.OverlapCircleNonAlloc(checkPos, radius, hitColliders);
+        if (hitColliderNum > 1)
         {
             return true;
         }
@@ -268,18 +268,18 @@ public class RoomManage : MonoSingletonBase<RoomManage>
     /// </summary>
     public RoomCreatePos GetNearsetNode(Vector2 currPos)
     {
-        float tempDist = 10000;
-        RoomCreatePos ret = new RoomCreatePos();
+        float nearestDist = 10000;
+        RoomCreatePos nearestNode = new RoomCreatePos();
         for (int i = 0; i < roomCreateGridList.Count; i++)
         {
             float currDist = (roomCreateGridList[i].roomPos - currPos).magnitude;
-            if (currDist < tempDist)
+            if (currDist < nearestDist)
             {
-                tempDist = currDist;
-                ret = roomCreateGridList[i];
+                nearestDist = currDist;
+                nearestNode = roomCreateGridList[i];
             }
         }
-        return ret;
+        return nearestNode;
     }
 
 
