@@ -140,7 +140,7 @@ public class ElectricSystemManage : MonoSingletonBase<ElectricSystemManage> {
     /// <summary>
     /// Runs on every game-time change, so each call adds one hour of usage.
     /// </summary>
-    private void Instance_OnGameTimeChange(int Time)
+    private void Instance_OnGameTimeChange(int gameTime)
     {
         TryGetHourElectric();
     }

@@ -799,11 +799,11 @@ public class Machine : BasePhyEntity {
     {
         return TryGetLevelEffectValue(Level,effectType);
     }
-    private string TryGetLevelEffectStr(int LevelNo)
+    private string TryGetLevelEffectStr(int levelNo)
     {
         // Level 3 shows 80% time, a 10% chance and 1 material saved. F0 rounds to whole numbers.
-        string str = "生产时间*" + (TryGetLevelEffectValue(LevelNo, 1) * 100).ToString("F0") + "% ";
-        str += "生产材料*" + (TryGetLevelEffectValue(LevelNo, 3) * 100).ToString("F0") + "%几率减少" + (TryGetLevelEffectValue(LevelNo, 2)).ToString("F0") + "个原料消耗";
+        string str = "生产时间*" + (TryGetLevelEffectValue(levelNo, 1) * 100).ToString("F0") + "% ";
+        str += "生产材料*" + (TryGetLevelEffectValue(levelNo, 3) * 100).ToString("F0") + "%几率减少" + (TryGetLevelEffectValue(levelNo, 2)).ToString("F0") + "个原料消耗";
         return str;
     }
     public string TryGetLevelEffectStr()

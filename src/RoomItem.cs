@@ -1453,11 +1453,11 @@ public class RoomItem : MonoBehaviour
     /// <summary>
     /// Does nothing when no picker has been installed.
     /// </summary>
-    public void TrySetPickingMachineStatue(int _RunStatus)
+    public void TrySetPickingMachineStatue(int runStatus)
     {
         if (PickingMachine != null)
         {
-            PickingMachine.RunStatus = _RunStatus;
+            PickingMachine.RunStatus = runStatus;
         }
     }
 

@@ -247,10 +247,10 @@ public class SetCacheAllowManage : MonoSingletonBase<SetCacheAllowManage>
     /// "全部" means every row. Any other string is resolved to an item type, and only rows of that
     /// type change.
     /// </summary>
-    public void OnClickSetItemTypeAllow(string FilterStr, bool isAllow)
+    public void OnClickSetItemTypeAllow(string filterStr, bool isAllow)
     {
         MonoSingletonBase<SoundManage>.Instance.PlayOnceSound(SoundManage.SoundTypeEnum.Click);
-        if (FilterStr == "全部")
+        if (filterStr == "全部")
         {
             for (int i = 0; i < setCacheAllowShowItemList.Count; i++)
             {
@@ -260,10 +260,10 @@ public class SetCacheAllowManage : MonoSingletonBase<SetCacheAllowManage>
         }
         else
         {
-            ItemTypeEnum _itemType = MonoSingletonBase<ItemManage>.Instance.TryGetItemType(FilterStr);
+            ItemTypeEnum itemType = MonoSingletonBase<ItemManage>.Instance.TryGetItemType(filterStr);
             for (int i = 0; i < setCacheAllowShowItemList.Count; i++)
             {
-                if (setCacheAllowShowItemList[i].Item.ItemType == _itemType)
+                if (setCacheAllowShowItemList[i].Item.ItemType == itemType)
                 {
                     setCacheAllowShowItemList[i].chooseToggle.isOn = isAllow;
                 }
@@ -287,16 +287,16 @@ public class SetCacheAllowManage : MonoSingletonBase<SetCacheAllowManage>
         }
 
         button.GetComponent<Image>().color = Color.gray;
-        string FilterStr = button.GetComponentInChildren<Text>().text;
-        SetFilter(FilterStr);
+        string filterStr = button.GetComponentInChildren<Text>().text;
+        SetFilter(filterStr);
     }
     /// <summary>
     /// Only shows or hides rows. The toggles are left as they are, so hidden rows still count in
     /// GetChooseAllowList.
     /// </summary>
-    void SetFilter(string FilterStr)
+    void SetFilter(string filterStr)
     {
-        if (FilterStr == "全部")
+        if (filterStr == "全部")
         {
             for (int i = 0; i < setCacheAllowShowItemList.Count; i++)
             {
@@ -306,14 +306,14 @@ public class SetCacheAllowManage : MonoSingletonBase<SetCacheAllowManage>
         }
         else
         {
-            ItemTypeEnum _itemType = MonoSingletonBase<ItemManage>.Instance.TryGetItemType(FilterStr);
+            ItemTypeEnum itemType = MonoSingletonBase<ItemManage>.Instance.TryGetItemType(filterStr);
             for (int i = 0; i < setCacheAllowShowItemList.Count; i++)
             {
                 SetOptionItemActive(setCacheAllowShowItemList[i], true);
             }
             for (int i = 0; i < setCacheAllowShowItemList.Count; i++)
             {
-                if (setCacheAllowShowItemList[i].Item.ItemType == _itemType)
+                if (setCacheAllowShowItemList[i].Item.ItemType == itemType)
                 {
                     SetOptionItemActive(setCacheAllowShowItemList[i], true);
                 }
