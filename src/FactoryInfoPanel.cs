@@ -447,8 +447,7 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
                 }
                 else if (_roomItem.RoomType == RoomTypeEnum.Weapon)
                 {
-                    string str = string.Empty;
-                    str += "任务状态列表：\n" + MonoSingletonBase<TaskQueueManage>.Instance.TryGetTaskInfoStr(roomItemObj.GetComponent<RoomItem>());
+                    string str = "任务状态列表：\n" + MonoSingletonBase<TaskQueueManage>.Instance.TryGetTaskInfoStr(roomItemObj.GetComponent<RoomItem>());
                     roomInfoText.text = str;
                 }
 
@@ -1300,7 +1299,7 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
         RoomItem _roomItem = go.GetComponent<RoomItem>();
         _roomItem.RoomType = roomType;
         _roomItem.RoomName = roomName;
-        go.transform.position = (Vector3)createPos;
+        go.transform.position = createPos;
         _roomItem.TaskPriority = priority;
         _roomItem.IsInstallSolarPower = isInstallSolarPower;
         _roomItem.TrySetRoomContent(roomType, machineName);
@@ -1567,17 +1566,16 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
                 // Pasting is only offered into an Empty room other than the copied one. The price
                 // adds the build cost, the content value and every upgrade the source room has
                 // beyond the defaults.
-                RoomItem _CopyroomItem = copyRoomItem;
                 float totalPrice = 0;
-                if (_CopyroomItem.RoomType == RoomTypeEnum.Plant)
+                if (copyRoomItem.RoomType == RoomTypeEnum.Plant)
                 {
-                    totalPrice += _CopyroomItem.TryGetBuyMoney(RoomTypeEnum.Plant);
-                    if (_CopyroomItem.Machine != null)
+                    totalPrice += copyRoomItem.TryGetBuyMoney(RoomTypeEnum.Plant);
+                    if (copyRoomItem.Machine != null)
                     {
-                        totalPrice += _CopyroomItem.Machine.MarketBaseValue;
+                        totalPrice += copyRoomItem.Machine.MarketBaseValue;
                     }
                     float defaultMaterialcash = 200;
-                    float cacheBoxNum = _CopyroomItem.Machine.MaterialCacheBoxList[0].Accommodation;
+                    float cacheBoxNum = copyRoomItem.Machine.MaterialCacheBoxList[0].Accommodation;
                     if (cacheBoxNum > defaultMaterialcash)
                     {
                         // The default is 200, so this start price is always (0 + 1) * 10000 =
@@ -1587,9 +1585,9 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
                         float addList = (cacheBoxNum - defaultMaterialcash) / 100;
                         totalPrice += addList * pricePretime + addList * (addList - 1) * 10000 / 2;
                     }
-                    totalPrice += _CopyroomItem.Machine.IsInstall ? 5000 : 0;
+                    totalPrice += copyRoomItem.Machine.IsInstall ? 5000 : 0;
                     float defaultLevel = 1;
-                    float machineLevel = _CopyroomItem.Machine.Level;
+                    float machineLevel = copyRoomItem.Machine.Level;
                     if (machineLevel > defaultLevel)
                     {
                         // Level steps use the same series from level 1. Example: level 3 gives
@@ -1599,11 +1597,11 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
                         totalPrice += addList * pricePretime + addList * (addList - 1) * 10000 / 2;
                     }
                 }
-                else if (_CopyroomItem.RoomType == RoomTypeEnum.Warehouse)
+                else if (copyRoomItem.RoomType == RoomTypeEnum.Warehouse)
                 {
-                    totalPrice += _CopyroomItem.TryGetBuyMoney(RoomTypeEnum.Warehouse);
+                    totalPrice += copyRoomItem.TryGetBuyMoney(RoomTypeEnum.Warehouse);
                     float defaultCash = 500;
-                    float cacheBoxNum = _CopyroomItem.WareHouse.cacheBoxeList[0].Accommodation;
+                    float cacheBoxNum = copyRoomItem.WareHouse.cacheBoxeList[0].Accommodation;
                     if (cacheBoxNum > defaultCash)
                     {
                         float pricePretime = (int)((defaultCash - 500) / 100 + 1) * 10000;
@@ -1611,11 +1609,11 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
                         totalPrice += addList * pricePretime + addList * (addList - 1) * 10000 / 2;
                     }
                 }
-                else if (_CopyroomItem.RoomType == RoomTypeEnum.Dorm)
+                else if (copyRoomItem.RoomType == RoomTypeEnum.Dorm)
                 {
-                    totalPrice += _CopyroomItem.TryGetBuyMoney(RoomTypeEnum.Dorm);
+                    totalPrice += copyRoomItem.TryGetBuyMoney(RoomTypeEnum.Dorm);
                     float defaultCash = 5;
-                    float cacheBoxNum = _CopyroomItem.Dorm.PeopleMax;
+                    float cacheBoxNum = copyRoomItem.Dorm.PeopleMax;
                     if (cacheBoxNum > defaultCash)
                     {
                         // Dorm beds go up in steps of 5 from a default of 5. Example: 15 beds
@@ -1625,19 +1623,19 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
                         totalPrice += addList * pricePretime + addList * (addList - 1) * 10000 / 2;
                     }
                 }
-                else if (_CopyroomItem.RoomType == RoomTypeEnum.Lab)
+                else if (copyRoomItem.RoomType == RoomTypeEnum.Lab)
                 {
-                    totalPrice += _CopyroomItem.TryGetBuyMoney(RoomTypeEnum.Lab);
+                    totalPrice += copyRoomItem.TryGetBuyMoney(RoomTypeEnum.Lab);
                 }
-                else if (_CopyroomItem.RoomType == RoomTypeEnum.Weapon)
+                else if (copyRoomItem.RoomType == RoomTypeEnum.Weapon)
                 {
-                    totalPrice += _CopyroomItem.TryGetBuyMoney(RoomTypeEnum.Weapon);
-                    totalPrice += _CopyroomItem.Weapon.marketValue;
+                    totalPrice += copyRoomItem.TryGetBuyMoney(RoomTypeEnum.Weapon);
+                    totalPrice += copyRoomItem.Weapon.marketValue;
                 }
-                totalPrice += _CopyroomItem.IsInstallSolarPower ? 50000 : 0;
-                if (_CopyroomItem.GetComponent<PickingMachine>() != null)
+                totalPrice += copyRoomItem.IsInstallSolarPower ? 50000 : 0;
+                if (copyRoomItem.GetComponent<PickingMachine>() != null)
                 {
-                    float radius = _CopyroomItem.GetComponent<PickingMachine>().Radius;
+                    float radius = copyRoomItem.GetComponent<PickingMachine>().Radius;
                     // A copied picking machine costs 1000000 for every 5 of radius. Example:
                     // radius 10 gives 2000000.
                     totalPrice += (radius / 5) * 1000000;
@@ -1705,23 +1703,23 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
                     _roomItem.Machine.Level = copyRoomItem.Machine.Level;
 
 
-                    List<CacheBox> tempMaterialCacheBoxList = copyRoomItem.Machine.MaterialCacheBoxList;
+                    List<CacheBox> copyMaterialCacheBoxList = copyRoomItem.Machine.MaterialCacheBoxList;
                     // The new room's boxes are indexed by the source room's count.
                     // TrySetRoomContent with the same machine name is relied on to build lists at
                     // least that long, otherwise the indexer throws.
-                    for (int i = 0; i < tempMaterialCacheBoxList.Count; i++)
+                    for (int i = 0; i < copyMaterialCacheBoxList.Count; i++)
                     {
                         CacheBox cacheBox = _roomItem.Machine.MaterialCacheBoxList[i];
-                        cacheBox.Accommodation = tempMaterialCacheBoxList[i].Accommodation;
-                        cacheBox.NotAllowItems = tempMaterialCacheBoxList[i].NotAllowItems;
+                        cacheBox.Accommodation = copyMaterialCacheBoxList[i].Accommodation;
+                        cacheBox.NotAllowItems = copyMaterialCacheBoxList[i].NotAllowItems;
                     }
 
-                    List<CacheBox> tempProductCacheBoxList = copyRoomItem.Machine.ProductCacheBoxList;
-                    for (int i = 0; i < tempProductCacheBoxList.Count; i++)
+                    List<CacheBox> copyProductCacheBoxList = copyRoomItem.Machine.ProductCacheBoxList;
+                    for (int i = 0; i < copyProductCacheBoxList.Count; i++)
                     {
                         CacheBox cacheBox = _roomItem.Machine.ProductCacheBoxList[i];
-                        cacheBox.Accommodation = tempProductCacheBoxList[i].Accommodation;
-                        cacheBox.NotAllowItems = tempProductCacheBoxList[i].NotAllowItems;
+                        cacheBox.Accommodation = copyProductCacheBoxList[i].Accommodation;
+                        cacheBox.NotAllowItems = copyProductCacheBoxList[i].NotAllowItems;
                     }
 
 
@@ -1735,12 +1733,12 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
                 }
                 else if (copyRoomItem.RoomType == RoomTypeEnum.Warehouse)
                 {
-                    List<CacheBox> tempCacheBoxList = copyRoomItem.WareHouse.cacheBoxeList;
-                    for (int i = 0; i < tempCacheBoxList.Count; i++)
+                    List<CacheBox> copyCacheBoxList = copyRoomItem.WareHouse.cacheBoxeList;
+                    for (int i = 0; i < copyCacheBoxList.Count; i++)
                     {
                         CacheBox cacheBox = _roomItem.WareHouse.cacheBoxeList[i];
-                        cacheBox.Accommodation = tempCacheBoxList[i].Accommodation;
-                        cacheBox.NotAllowItems = tempCacheBoxList[i].NotAllowItems;
+                        cacheBox.Accommodation = copyCacheBoxList[i].Accommodation;
+                        cacheBox.NotAllowItems = copyCacheBoxList[i].NotAllowItems;
                     }
                 }
                 else if (copyRoomItem.RoomType == RoomTypeEnum.Dorm)
@@ -1905,22 +1903,22 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
     /// <summary>
     /// 添加新人到员工识图中
     /// </summary>
-    public void AddPeopleToGrid(People peopleTemp)
+    public void AddPeopleToGrid(People people)
     {
 
         // A person already in PeopleList is ignored, so calling this twice adds no second grid
         // item.
         for (int i = 0; i < PeopleList.Count; i++)
         {
-            if (PeopleList[i] == peopleTemp)
+            if (PeopleList[i] == people)
             {
                 return;
             }
         }
-        PeopleList.Add(peopleTemp);
+        PeopleList.Add(people);
         GameObject item = GameObject.Instantiate(MonoSingletonBase<GameManage>.Instance.showPeopleItemPrefab, showUIStaffGridTrans);
         PeopleSetItem _peopleSetItem = item.GetComponent<PeopleSetItem>();
-        _peopleSetItem.People = peopleTemp;
+        _peopleSetItem.People = people;
         peopleSetItemList.Add(_peopleSetItem);
 
 
@@ -2047,24 +2045,22 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
             if (PeopleList != null)
             {
                 staffNumText.text = PeopleList.Count.ToString();
-                float payTemp = 0;
+                float allPay = 0;
                 float allPayPct = MonoSingletonBase<StoryModeManage>.Instance.CurrStoryMode.storyPeoplePayAddition;
                 for (int i = 0; i < PeopleList.Count; i++)
                 {
                     // Total pay is the sum of Pay * level pay factor * story pay factor. Example:
                     // 3000 * 1.2 * 1.5 = 5400.
-                    payTemp += (PeopleList[i].PeopleClass.Pay * PeopleList[i].TryGetLevelEffectValue(4) * allPayPct);
+                    allPay += (PeopleList[i].PeopleClass.Pay * PeopleList[i].TryGetLevelEffectValue(4) * allPayPct);
                 }
-                staffAllPayText.text = "￥" + payTemp.ToString("F0");
+                staffAllPayText.text = "￥" + allPay.ToString("F0");
             }
 
 
             staffTypeText.text = ForcePeople.TryGetStaffType();
 
-            string str = string.Empty;
-
-            str = ForcePeople.PeopleClass.CurrMoveSpeed.ToString("F1");
-            staffMoveSpeedText.text = str + ForcePeople.TryGetCurrMoveSpeedStr();
+            string moveSpeedStr = ForcePeople.PeopleClass.CurrMoveSpeed.ToString("F1");
+            staffMoveSpeedText.text = moveSpeedStr + ForcePeople.TryGetCurrMoveSpeedStr();
 
             // Fatigue is shown out of 100. Example: 45 fills 0.45 and shows "45/100".
             staffFatigeFillImg.fillAmount = ForcePeople.PeopleClass.Fatige / 100;
@@ -2074,7 +2070,7 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
             float maxLevelNum = ForcePeople.TryGetLevelMaxNum();
             // Image.fillAmount is clamped to 0..1, so a WorkNum above the maximum shows a full
             // bar.
-            staffLevelFillImg.fillAmount = (float)ForcePeople.WorkNum / maxLevelNum;
+            staffLevelFillImg.fillAmount = ForcePeople.WorkNum / maxLevelNum;
             staffLevelText.text = ForcePeople.Level.ToString("F0");
             staffLevelFillText.text = ForcePeople.WorkNum.ToString("F0") + "/" + maxLevelNum.ToString("F0");
 
@@ -2108,10 +2104,9 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
             }
 
 
-            string payInfoStr = string.Empty;
             float payPct = MonoSingletonBase<StoryModeManage>.Instance.CurrStoryMode.storyPeoplePayAddition;
             float levelPayPct = ForcePeople.TryGetLevelEffectValue(4);
-            payInfoStr = (ForcePeople.PeopleClass.Pay * payPct * levelPayPct).ToString("F0");
+            string payInfoStr = (ForcePeople.PeopleClass.Pay * payPct * levelPayPct).ToString("F0");
             // The breakdown is only added when one of the factors is not 1.
             if (payPct != 1 || levelPayPct != 1)
             {
@@ -2293,8 +2288,8 @@ public class FactoryInfoPanel : MonoSingletonBase<FactoryInfoPanel>
             machineReactionEquationText.text = forceMachine.GetProductionFormula();
             machineCurrStatusText.text = forceMachine.GetMachineRunStatusStr();
             machineinstallInfoText.text = forceMachine.IsInstall ? "已安装净化器" : "未安装净化器 花费5000安装";
-            float chinaPollutionValue = forceMachine.TryGetMachinePollutionValue();
-            machinepollutionText.text = chinaPollutionValue.ToString("F1");
+            float machinePollutionValue = forceMachine.TryGetMachinePollutionValue();
+            machinepollutionText.text = machinePollutionValue.ToString("F1");
 
             machineLevelInfoText.text = forceMachine.TryGetLevelEffectStr();
             machineLevelText.text = forceMachine.Level.ToString("F0");

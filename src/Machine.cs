@@ -417,7 +417,7 @@ public class Machine : BasePhyEntity {
                     // while the machine keeps running.
                     if (MaterialCacheBoxList[i].CurrCacheItems.itemNum < MaterialCacheBoxList[i].Accommodation * InCacheBoxWaringPCT)
                     {
-                        MonoSingletonBase<TaskQueueManage>.Instance.TryReportTask(roomItem, MaterialCacheBoxList[i], 1, taskPriority);
+                        MonoSingletonBase<TaskQueueManage>.Instance.TryReportTask(roomItem, MaterialCacheBoxList[i], CacheBoxTypeEnum.InCacheBox, taskPriority);
                     }
                     int j = 0;
                     for (; j < materialList.Count; j++)
@@ -444,7 +444,7 @@ public class Machine : BasePhyEntity {
                 {
                     if (ProductCacheBoxList[i].CurrCacheItems.itemNum > ProductCacheBoxList[i].Accommodation * OutCacheBoxWaringPCT)
                     {
-                        MonoSingletonBase<TaskQueueManage>.Instance.TryReportTask(roomItem, ProductCacheBoxList[i], 2, taskPriority);
+                        MonoSingletonBase<TaskQueueManage>.Instance.TryReportTask(roomItem, ProductCacheBoxList[i], CacheBoxTypeEnum.OutCacheBox, taskPriority);
                     }
 
                     int j = 0;
@@ -596,14 +596,14 @@ public class Machine : BasePhyEntity {
             {
                 if (MaterialCacheBoxList[i].CurrCacheItems.itemNum < MaterialCacheBoxList[i].Accommodation * InCacheBoxWaringPCT)
                 {
-                    MonoSingletonBase<TaskQueueManage>.Instance.TryReportTask(roomItem, MaterialCacheBoxList[i], 1, taskPriority);
+                    MonoSingletonBase<TaskQueueManage>.Instance.TryReportTask(roomItem, MaterialCacheBoxList[i], CacheBoxTypeEnum.InCacheBox, taskPriority);
                 }
             }
             for (int i = 0; i < ProductCacheBoxList.Count; i++)
             {
                 if (ProductCacheBoxList[i].CurrCacheItems.itemNum > ProductCacheBoxList[i].Accommodation * OutCacheBoxWaringPCT)
                 {
-                    MonoSingletonBase<TaskQueueManage>.Instance.TryReportTask(roomItem, ProductCacheBoxList[i], 2, taskPriority);
+                    MonoSingletonBase<TaskQueueManage>.Instance.TryReportTask(roomItem, ProductCacheBoxList[i], CacheBoxTypeEnum.OutCacheBox, taskPriority);
                 }
             }
         }
@@ -799,18 +799,16 @@ public class Machine : BasePhyEntity {
     {
         return TryGetLevelEffectValue(Level,effectType);
     }
-    private string TryGetLevelEffectStr(int LevelNo)
+    private string TryGetLevelEffectStr(int levelNo)
     {
-        string str = string.Empty;
         // Level 3 shows 80% time, a 10% chance and 1 material saved. F0 rounds to whole numbers.
-        str += "生产时间*" + (TryGetLevelEffectValue(LevelNo, 1) * 100).ToString("F0") + "% ";
-        str += "生产材料*" + (TryGetLevelEffectValue(LevelNo, 3) * 100).ToString("F0") + "%几率减少" + (TryGetLevelEffectValue(LevelNo, 2)).ToString("F0") + "个原料消耗";
+        string str = "生产时间*" + (TryGetLevelEffectValue(levelNo, 1) * 100).ToString("F0") + "% ";
+        str += "生产材料*" + (TryGetLevelEffectValue(levelNo, 3) * 100).ToString("F0") + "%几率减少" + (TryGetLevelEffectValue(levelNo, 2)).ToString("F0") + "个原料消耗";
         return str;
     }
     public string TryGetLevelEffectStr()
     {
-        string str = string.Empty;
-        str += "当前等级:" + TryGetLevelEffectStr(Level) + "\n";
+        string str = "当前等级:" + TryGetLevelEffectStr(Level) + "\n";
         // 5 is treated as the top level, so no next level is shown.
         if (Level >= 5)
         {
