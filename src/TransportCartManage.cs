@@ -94,12 +94,12 @@ public class TransportCartManage : MonoSingletonBase<TransportCartManage>
             // The bay is chosen before instantiating, so the new cart's unset thisStayPos is not
             // counted as occupying a bay.
             int stayPos = TryGetStayPos();
-            GameObject obj = Instantiate(MonoSingletonBase<GameManage>.Instance.transportCartPrefab, MonoSingletonBase<GameManage>.Instance.transportCartTrans) as GameObject;
-            TransportCart transportCart = obj.GetComponent<TransportCart>();
+            GameObject cartObj = Instantiate(MonoSingletonBase<GameManage>.Instance.transportCartPrefab, MonoSingletonBase<GameManage>.Instance.transportCartTrans);
+            TransportCart transportCart = cartObj.GetComponent<TransportCart>();
             Deal orderDeal = orderShowItem.OrderDeal;
-            string str = transportCartUse == 1 ? "进货" : "出货";
-            obj.GetComponent<RoomItem>().RoomName = "[" + str + "]运输车";
-            obj.GetComponent<RoomItem>().TaskPriority = transportCartUse == 1 ? InTaskPriority : OutTaskPriority;
+            string useStr = transportCartUse == 1 ? "进货" : "出货";
+            cartObj.GetComponent<RoomItem>().RoomName = "[" + useStr + "]运输车";
+            cartObj.GetComponent<RoomItem>().TaskPriority = transportCartUse == 1 ? InTaskPriority : OutTaskPriority;
             transportCart.OrderShowItem = orderShowItem;     // 设置关联订单
             transportCart.startEndTrans = startEndTrans;
             transportCart.StayTrans = stayTrans;
@@ -122,12 +122,11 @@ public class TransportCartManage : MonoSingletonBase<TransportCartManage>
             //超大单，哪怕是现货交易也单独给仓库的数量
             if (orderDeal.TryGetNum() > 5000f || orderDeal.DealItems.Count > 10)
             {
-                int currNum = 1;
                 // Large orders get 500 capacity per box for each started 5,000 units. 12,000 units
                 // gives 12000/5000 = 2.4 → 2 + 1 = 3, so 1,500 per box. More than 10 items also
                 // triggers this, so a 3,000-unit order of 11 items gets 500 per box. This must run
                 // before SetTransportCartWareHouse, which splits by capacity.
-                currNum = (int)(orderDeal.TryGetNum() / 5000f) + 1;
+                int currNum = (int)(orderDeal.TryGetNum() / 5000f) + 1;
                 for (int i = 0; i < transportCart.wareHouse.cacheBoxeList.Count; i++)
                 {
                     transportCart.wareHouse.cacheBoxeList[i].Accommodation = currNum * 500;
@@ -149,11 +148,11 @@ public class TransportCartManage : MonoSingletonBase<TransportCartManage>
     public void CreateTransportCart(SaveTransportCart saveTransportCart)
     {
         // Start later sees IsReStar and runs ReStart instead of the arrival trip.
-        GameObject obj = Instantiate(MonoSingletonBase<GameManage>.Instance.transportCartPrefab, MonoSingletonBase<GameManage>.Instance.transportCartTrans) as GameObject;
-        TransportCart transportCart = obj.GetComponent<TransportCart>();
-        string str = saveTransportCart.transportCartUse == 1 ? "进货" : "出货";
-        obj.GetComponent<RoomItem>().RoomName = "[" + str + "]运输车";
-        obj.GetComponent<RoomItem>().TaskPriority = saveTransportCart.transportCartUse == 1 ? InTaskPriority : OutTaskPriority;
+        GameObject cartObj = Instantiate(MonoSingletonBase<GameManage>.Instance.transportCartPrefab, MonoSingletonBase<GameManage>.Instance.transportCartTrans);
+        TransportCart transportCart = cartObj.GetComponent<TransportCart>();
+        string useStr = saveTransportCart.transportCartUse == 1 ? "进货" : "出货";
+        cartObj.GetComponent<RoomItem>().RoomName = "[" + useStr + "]运输车";
+        cartObj.GetComponent<RoomItem>().TaskPriority = saveTransportCart.transportCartUse == 1 ? InTaskPriority : OutTaskPriority;
         //设置参数
         transportCart.startEndTrans = startEndTrans;
         transportCart.StayTrans = stayTrans;
@@ -177,7 +176,7 @@ public class TransportCartManage : MonoSingletonBase<TransportCartManage>
         // This is applied after thisStayTrans is found, because the setter binds or frees that
         // bay's picking machine.
         transportCart.CarStatus = saveTransportCart.carStatus;
-        obj.transform.position = new Vector3(saveTransportCart.carPos.x, saveTransportCart.carPos.y, saveTransportCart.carPos.z);
+        cartObj.transform.position = new Vector3(saveTransportCart.carPos.x, saveTransportCart.carPos.y, saveTransportCart.carPos.z);
         transportCart.IsReStar = true;
 
         // If no order carries a matching ObjGuid, OrderShowItem stays null and the cart finishes
@@ -219,10 +218,10 @@ public class TransportCartManage : MonoSingletonBase<TransportCartManage>
         if (dealItems != null)
         {
             int stayPos = TryGetStayPos();
-            GameObject obj = Instantiate(MonoSingletonBase<GameManage>.Instance.transportCartPrefab, MonoSingletonBase<GameManage>.Instance.transportCartTrans) as GameObject;
-            TransportCart transportCart = obj.GetComponent<TransportCart>();
-            obj.GetComponent<RoomItem>().RoomName = "[" + specialCartName + "]运输车";
-            obj.GetComponent<RoomItem>().TaskPriority = transportCartUse == 1 ? InTaskPriority : OutTaskPriority;
+            GameObject cartObj = Instantiate(MonoSingletonBase<GameManage>.Instance.transportCartPrefab, MonoSingletonBase<GameManage>.Instance.transportCartTrans);
+            TransportCart transportCart = cartObj.GetComponent<TransportCart>();
+            cartObj.GetComponent<RoomItem>().RoomName = "[" + specialCartName + "]运输车";
+            cartObj.GetComponent<RoomItem>().TaskPriority = transportCartUse == 1 ? InTaskPriority : OutTaskPriority;
             transportCart.startEndTrans = startEndTrans;
             transportCart.StayTrans = stayTrans;
             transportCart.TransportCartUse = transportCartUse;
@@ -249,8 +248,7 @@ public class TransportCartManage : MonoSingletonBase<TransportCartManage>
             //超大单，哪怕是现货交易也单独给仓库的数量
             if (totalNumber > 5000f || dealItems.Count > 10)
             {
-                int currNum = 1;
-                currNum = (int)(totalNumber / 5000f) + 1;
+                int currNum = (int)(totalNumber / 5000f) + 1;
                 for (int i = 0; i < transportCart.wareHouse.cacheBoxeList.Count; i++)
                 {
                     transportCart.wareHouse.cacheBoxeList[i].Accommodation = currNum * 500;
@@ -263,11 +261,11 @@ public class TransportCartManage : MonoSingletonBase<TransportCartManage>
     public List<TransportCart> GetCurrTransportCarts()
     {
         List<TransportCart> transportCarts = new List<TransportCart>();
-        foreach (Transform transform in MonoSingletonBase<GameManage>.Instance.transportCartTrans)
+        foreach (Transform cartTrans in MonoSingletonBase<GameManage>.Instance.transportCartTrans)
         {
-            if (transform.GetComponent<TransportCart>() != null)
+            if (cartTrans.GetComponent<TransportCart>() != null)
             {
-                transportCarts.Add(transform.GetComponent<TransportCart>());
+                transportCarts.Add(cartTrans.GetComponent<TransportCart>());
             }
         }
         return transportCarts;
@@ -275,11 +273,11 @@ public class TransportCartManage : MonoSingletonBase<TransportCartManage>
     /// <summary> 通过订单获取运输车 </summary>
     public TransportCart GetCurrTransportCartsByOrder(OrderShowItem orderShowItem)
     {
-        foreach (Transform transform in MonoSingletonBase<GameManage>.Instance.transportCartTrans)
+        foreach (Transform cartTrans in MonoSingletonBase<GameManage>.Instance.transportCartTrans)
         {
-            if (transform.GetComponent<TransportCart>() != null && transform.GetComponent<TransportCart>().OrderShowItem == orderShowItem)
+            if (cartTrans.GetComponent<TransportCart>() != null && cartTrans.GetComponent<TransportCart>().OrderShowItem == orderShowItem)
             {
-                return transform.GetComponent<TransportCart>();
+                return cartTrans.GetComponent<TransportCart>();
             }
         }
         return null;
@@ -371,13 +369,13 @@ public class TransportCartManage : MonoSingletonBase<TransportCartManage>
     }
     public void TryReSetAllCarStatus()
     {
-        foreach (Transform transform in MonoSingletonBase<GameManage>.Instance.transportCartTrans)
+        foreach (Transform cartTrans in MonoSingletonBase<GameManage>.Instance.transportCartTrans)
         {
-            if (transform.GetComponent<TransportCart>() != null)
+            if (cartTrans.GetComponent<TransportCart>() != null)
             {
                 // Reassigning the same value re-runs the setter, which rebinds or frees each bay's
                 // picking machine.
-                transform.GetComponent<TransportCart>().CarStatus = transform.GetComponent<TransportCart>().CarStatus;
+                cartTrans.GetComponent<TransportCart>().CarStatus = cartTrans.GetComponent<TransportCart>().CarStatus;
             }
         }
     }
