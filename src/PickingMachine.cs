@@ -430,7 +430,7 @@ public class PickingMachine : MonoBehaviour
                         // the slots of its wareHouse.
                         transportCart = belongToRoom.GetComponent<TransportCart>();
                         /// 超重量退出，未超重量
-                        float minWeight = 0;
+                        float cartCurrWeight = 0;
                         // Use 1 unloads the cart and use 2 loads it. Any other value moves
                         // nothing.
                         if (transportCart.TransportCartUse == 1)
@@ -445,7 +445,7 @@ public class PickingMachine : MonoBehaviour
                                     itemWeight = MonoSingletonBase<ItemManage>.Instance.TryGetItemWeight(transportCart.wareHouse.cacheBoxeList[j].CurrCacheItems.itemName);
 
                                     //本次允许取出的物品个数
-                                    itemNumAccommodate = (int)((maxPickWeight - minWeight) / itemWeight);
+                                    itemNumAccommodate = (int)((maxPickWeight - cartCurrWeight) / itemWeight);
 
                                     needItemNum = transportCart.wareHouse.cacheBoxeList[j].CurrCacheItems.itemNum; //最大容纳量
                                     int[] index = new int[pickRoomItems.Count];
@@ -478,7 +478,7 @@ public class PickingMachine : MonoBehaviour
                                                                 itemNumAccommodate -= (int)minNum;
 
                                                                 cacheBoxes[k1].CurrCacheItems.itemNum += minNum;
-                                                                minWeight += itemWeight * minNum;
+                                                                cartCurrWeight += itemWeight * minNum;
 
                                                                 isPickItem = true; //防止速度过快一次搬运过多
                                                             }
@@ -541,7 +541,7 @@ public class PickingMachine : MonoBehaviour
                                                                     itemNumAccommodate -= (int)minNum;
 
                                                                     pickRoomItems[j1].WareHouse.cacheBoxeList[b].CurrCacheItems.itemNum += minNum;
-                                                                    minWeight += itemWeight * minNum;
+                                                                    cartCurrWeight += itemWeight * minNum;
 
                                                                     isPickItem = true;//防止速度过快一次搬运过多
                                                                 }
@@ -588,7 +588,7 @@ public class PickingMachine : MonoBehaviour
                                     itemWeight = MonoSingletonBase<ItemManage>.Instance.TryGetItemWeight(transportCart.wareHouse.cacheBoxeList[j].CurrCacheItems.itemName);
 
                                     //本次允许取出的物品个数
-                                    itemNumAccommodate = (int)((maxPickWeight - minWeight) / itemWeight);
+                                    itemNumAccommodate = (int)((maxPickWeight - cartCurrWeight) / itemWeight);
 
                                     // Example: a slot of 50 holding 20 asks for 30, capped by the
                                     // weight budget.
@@ -621,7 +621,7 @@ public class PickingMachine : MonoBehaviour
                                                                 itemNumAccommodate -= (int)minNum;
 
                                                                 cacheBoxes[k1].CurrCacheItems.itemNum -= minNum;
-                                                                minWeight += itemWeight * minNum;
+                                                                cartCurrWeight += itemWeight * minNum;
 
                                                                 isPickItem = true; //防止速度过快一次搬运过多
                                                             }

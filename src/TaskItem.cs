@@ -64,8 +64,8 @@ public class TaskItem
                 // current count.
                 float accommodation = CacheBoxType == 1 ? TaskCacheBox.Accommodation - TaskCacheBox.CurrCacheItems.itemNum : TaskCacheBox.CurrCacheItems.itemNum;
                 // Type 1 passes search 2 and amount rule 1; any other type passes 1 and 2.
-                CacheBox canTakeRoomItem = MonoSingletonBase<TaskQueueManage>.Instance.GetBestRoomByItem(taskCacheBox.CurrCacheItems.itemName, accommodation, taskCacheBox.transform.position, CacheBoxType == 1 ? 2 : 1, CacheBoxType == 1 ? 1 : 2);
-                if (canTakeRoomItem != null)
+                CacheBox canTakeCacheBox = MonoSingletonBase<TaskQueueManage>.Instance.GetBestRoomByItem(taskCacheBox.CurrCacheItems.itemName, accommodation, taskCacheBox.transform.position, CacheBoxType == 1 ? 2 : 1, CacheBoxType == 1 ? 1 : 2);
+                if (canTakeCacheBox != null)
                 {
                     TaskItemStatus = taskItemStatusEnum.UnReceive;
                     MonoSingletonBase<TaskQueueManage>.Instance.SetTaskLackMaterialTaskStatus(this, true);

@@ -527,22 +527,22 @@ public class TaskQueueManage : MonoSingletonBase<TaskQueueManage> {
         //先搜索仓库和有同类物资的
         list = AllCacheBoxList.FindAll(x => x.CacheBox.CurrCacheItems.itemName == itemName && (x.CacheBoxType == searchType || x.CacheBoxType == 3));
         if (list != null && list.Count > 0) {
-            int[] arrayY = new int[list.Count];//声明映射数组
+            int[] index = new int[list.Count];//声明映射数组
 
-            for (int i = 0; i < arrayY.Length; i++) {
-                arrayY[i] = i;//数组初始化
+            for (int i = 0; i < index.Length; i++) {
+                index[i] = i;//数组初始化
             }
 
-            int[] array = arrayY.OrderBy(x => System.Guid.NewGuid()).ToArray();
+            int[] randomIndex = index.OrderBy(x => System.Guid.NewGuid()).ToArray();
 
             for (int i = 0; i < list.Count; i++) {
                 if (numType == 1) {
-                    if (list[array[i]].CacheBox.CacheBoxType == searchType && list[array[i]].CacheBox.CurrCacheItems.itemNum >= ItemNum && TryCheckCacheBox(list[array[i]].CacheBox)) {
-                        return list[array[i]].CacheBox;
+                    if (list[randomIndex[i]].CacheBox.CacheBoxType == searchType && list[randomIndex[i]].CacheBox.CurrCacheItems.itemNum >= ItemNum && TryCheckCacheBox(list[randomIndex[i]].CacheBox)) {
+                        return list[randomIndex[i]].CacheBox;
                     }
                 } else {
-                    if (list[array[i]].CacheBox.CacheBoxType == searchType && (list[array[i]].CacheBox.Accommodation - list[array[i]].CacheBox.CurrCacheItems.itemNum) >= (ItemNum / 3f) && TryCheckCacheBox(list[array[i]].CacheBox) && list[array[i]].CacheBox.IsAllowItem(itemName)) {
-                        return list[array[i]].CacheBox;
+                    if (list[randomIndex[i]].CacheBox.CacheBoxType == searchType && (list[randomIndex[i]].CacheBox.Accommodation - list[randomIndex[i]].CacheBox.CurrCacheItems.itemNum) >= (ItemNum / 3f) && TryCheckCacheBox(list[randomIndex[i]].CacheBox) && list[randomIndex[i]].CacheBox.IsAllowItem(itemName)) {
+                        return list[randomIndex[i]].CacheBox;
                     }
                 }
             }
@@ -550,26 +550,26 @@ public class TaskQueueManage : MonoSingletonBase<TaskQueueManage> {
             //如果上面寻找失败了，则到原本的库存上寻找  这里不用检查物品类型
             for (int i = 0; i < list.Count; i++) {
                 if (numType == 1) {
-                    if (list[array[i]].CacheBox.CurrCacheItems.itemNum >= ItemNum && TryCheckCacheBox(list[array[i]].CacheBox)) {
-                        return list[array[i]].CacheBox;
+                    if (list[randomIndex[i]].CacheBox.CurrCacheItems.itemNum >= ItemNum && TryCheckCacheBox(list[randomIndex[i]].CacheBox)) {
+                        return list[randomIndex[i]].CacheBox;
                     }
                 } else {
-                    if ((list[array[i]].CacheBox.Accommodation - list[array[i]].CacheBox.CurrCacheItems.itemNum) >= ItemNum && TryCheckCacheBox(list[array[i]].CacheBox) && list[array[i]].CacheBox.IsAllowItem(itemName)) {
-                        return list[array[i]].CacheBox;
+                    if ((list[randomIndex[i]].CacheBox.Accommodation - list[randomIndex[i]].CacheBox.CurrCacheItems.itemNum) >= ItemNum && TryCheckCacheBox(list[randomIndex[i]].CacheBox) && list[randomIndex[i]].CacheBox.IsAllowItem(itemName)) {
+                        return list[randomIndex[i]].CacheBox;
                     }
                 }
             }
 
             if (numType == 1) {
                 for (int i = 0; i < list.Count; i++) {
-                    if (list[array[i]].CacheBox.CurrCacheItems.itemNum > (ItemNum / 4f) && TryCheckCacheBox(list[array[i]].CacheBox)) {
-                        return list[array[i]].CacheBox;
+                    if (list[randomIndex[i]].CacheBox.CurrCacheItems.itemNum > (ItemNum / 4f) && TryCheckCacheBox(list[randomIndex[i]].CacheBox)) {
+                        return list[randomIndex[i]].CacheBox;
                     }
                 }
             } else {
                 for (int i = 0; i < list.Count; i++) {
-                    if ((list[array[i]].CacheBox.Accommodation - list[array[i]].CacheBox.CurrCacheItems.itemNum) > (ItemNum / 4f) && TryCheckCacheBox(list[array[i]].CacheBox) && list[array[i]].CacheBox.IsAllowItem(itemName)) {
-                        return list[array[i]].CacheBox;
+                    if ((list[randomIndex[i]].CacheBox.Accommodation - list[randomIndex[i]].CacheBox.CurrCacheItems.itemNum) > (ItemNum / 4f) && TryCheckCacheBox(list[randomIndex[i]].CacheBox) && list[randomIndex[i]].CacheBox.IsAllowItem(itemName)) {
+                        return list[randomIndex[i]].CacheBox;
                     }
                 }
             }
@@ -588,24 +588,24 @@ public class TaskQueueManage : MonoSingletonBase<TaskQueueManage> {
 
         //如果还是失败了，就只随机返回一个存储物品种类是本次物品的cachebox
         if (list != null && list.Count > 0) {
-            int[] arrayY = new int[list.Count];//声明映射数组
+            int[] index = new int[list.Count];//声明映射数组
 
-            for (int i = 0; i < arrayY.Length; i++) {
-                arrayY[i] = i;//数组初始化
+            for (int i = 0; i < index.Length; i++) {
+                index[i] = i;//数组初始化
             }
 
-            int[] array = arrayY.OrderBy(x => System.Guid.NewGuid()).ToArray();
+            int[] randomIndex = index.OrderBy(x => System.Guid.NewGuid()).ToArray();
 
             if (numType == 1) {
                 for (int i = 0; i < list.Count; i++) {
-                    if (list[array[i]].CacheBox.CurrCacheItems.itemNum > 0 && TryCheckCacheBox(list[array[i]].CacheBox)) {
-                        return list[array[i]].CacheBox;
+                    if (list[randomIndex[i]].CacheBox.CurrCacheItems.itemNum > 0 && TryCheckCacheBox(list[randomIndex[i]].CacheBox)) {
+                        return list[randomIndex[i]].CacheBox;
                     }
                 }
             } else {
                 for (int i = 0; i < list.Count; i++) {
-                    if ((list[array[i]].CacheBox.Accommodation - list[array[i]].CacheBox.CurrCacheItems.itemNum) > 0 && TryCheckCacheBox(list[array[i]].CacheBox) && list[array[i]].CacheBox.IsAllowItem(itemName)) {
-                        return list[array[i]].CacheBox;
+                    if ((list[randomIndex[i]].CacheBox.Accommodation - list[randomIndex[i]].CacheBox.CurrCacheItems.itemNum) > 0 && TryCheckCacheBox(list[randomIndex[i]].CacheBox) && list[randomIndex[i]].CacheBox.IsAllowItem(itemName)) {
+                        return list[randomIndex[i]].CacheBox;
                     }
                 }
             }
@@ -617,15 +617,15 @@ public class TaskQueueManage : MonoSingletonBase<TaskQueueManage> {
         //先搜索仓库和有同类物资的
         var list = AllCacheBoxList.FindAll(x => x.CacheBox.CurrCacheItems.itemName == itemName && (x.CacheBoxType == searchType || x.CacheBoxType == 3));
         if (list != null && list.Count > 0) {
-            int[] arrayY = new int[list.Count];//声明映射数组
+            int[] index = new int[list.Count];//声明映射数组
 
-            for (int i = 0; i < arrayY.Length; i++) {
-                arrayY[i] = i;//数组初始化
+            for (int i = 0; i < index.Length; i++) {
+                index[i] = i;//数组初始化
             }
 
             // The Guid keys give a random visiting order on each call, so repeated requests spread
             // across the candidate boxes. All later passes walk the candidates in this one order.
-            int[] array = arrayY.OrderBy(x => System.Guid.NewGuid()).ToArray();
+            int[] randomIndex = index.OrderBy(x => System.Guid.NewGuid()).ToArray();
 
             // numType 1 means taking items out and needs stock. Any other value means putting
             // items in and needs free space (Accommodation minus itemNum) plus IsAllowItem. This
@@ -633,12 +633,12 @@ public class TaskQueueManage : MonoSingletonBase<TaskQueueManage> {
             // ItemNum as enough space. For example, ItemNum 12 needs 4 free.
             for (int i = 0; i < list.Count; i++) {
                 if (numType == 1) {
-                    if (list[array[i]].CacheBox.CacheBoxType == searchType && list[array[i]].CacheBox.CurrCacheItems.itemNum >= ItemNum && TryCheckCacheBox(list[array[i]].CacheBox)) {
-                        return list[array[i]].CacheBox;
+                    if (list[randomIndex[i]].CacheBox.CacheBoxType == searchType && list[randomIndex[i]].CacheBox.CurrCacheItems.itemNum >= ItemNum && TryCheckCacheBox(list[randomIndex[i]].CacheBox)) {
+                        return list[randomIndex[i]].CacheBox;
                     }
                 } else {
-                    if (list[array[i]].CacheBox.CacheBoxType == searchType && (list[array[i]].CacheBox.Accommodation - list[array[i]].CacheBox.CurrCacheItems.itemNum) >= (ItemNum / 3f) && TryCheckCacheBox(list[array[i]].CacheBox) && list[array[i]].CacheBox.IsAllowItem(itemName)) {
-                        return list[array[i]].CacheBox;
+                    if (list[randomIndex[i]].CacheBox.CacheBoxType == searchType && (list[randomIndex[i]].CacheBox.Accommodation - list[randomIndex[i]].CacheBox.CurrCacheItems.itemNum) >= (ItemNum / 3f) && TryCheckCacheBox(list[randomIndex[i]].CacheBox) && list[randomIndex[i]].CacheBox.IsAllowItem(itemName)) {
+                        return list[randomIndex[i]].CacheBox;
                     }
                 }
             }
@@ -646,12 +646,12 @@ public class TaskQueueManage : MonoSingletonBase<TaskQueueManage> {
             //如果上面寻找失败了，则到原本的库存上寻找  这里不用检查物品类型
             for (int i = 0; i < list.Count; i++) {
                 if (numType == 1) {
-                    if (list[array[i]].CacheBox.CurrCacheItems.itemNum >= ItemNum && TryCheckCacheBox(list[array[i]].CacheBox)) {
-                        return list[array[i]].CacheBox;
+                    if (list[randomIndex[i]].CacheBox.CurrCacheItems.itemNum >= ItemNum && TryCheckCacheBox(list[randomIndex[i]].CacheBox)) {
+                        return list[randomIndex[i]].CacheBox;
                     }
                 } else {
-                    if ((list[array[i]].CacheBox.Accommodation - list[array[i]].CacheBox.CurrCacheItems.itemNum) >= ItemNum && TryCheckCacheBox(list[array[i]].CacheBox) && list[array[i]].CacheBox.IsAllowItem(itemName)) {
-                        return list[array[i]].CacheBox;
+                    if ((list[randomIndex[i]].CacheBox.Accommodation - list[randomIndex[i]].CacheBox.CurrCacheItems.itemNum) >= ItemNum && TryCheckCacheBox(list[randomIndex[i]].CacheBox) && list[randomIndex[i]].CacheBox.IsAllowItem(itemName)) {
+                        return list[randomIndex[i]].CacheBox;
                     }
                 }
             }
@@ -660,14 +660,14 @@ public class TaskQueueManage : MonoSingletonBase<TaskQueueManage> {
             // more than 3.
             if (numType == 1) {
                 for (int i = 0; i < list.Count; i++) {
-                    if (list[array[i]].CacheBox.CurrCacheItems.itemNum > (ItemNum / 4f) && TryCheckCacheBox(list[array[i]].CacheBox)) {
-                        return list[array[i]].CacheBox;
+                    if (list[randomIndex[i]].CacheBox.CurrCacheItems.itemNum > (ItemNum / 4f) && TryCheckCacheBox(list[randomIndex[i]].CacheBox)) {
+                        return list[randomIndex[i]].CacheBox;
                     }
                 }
             } else {
                 for (int i = 0; i < list.Count; i++) {
-                    if ((list[array[i]].CacheBox.Accommodation - list[array[i]].CacheBox.CurrCacheItems.itemNum) > (ItemNum / 4f) && TryCheckCacheBox(list[array[i]].CacheBox) && list[array[i]].CacheBox.IsAllowItem(itemName)) {
-                        return list[array[i]].CacheBox;
+                    if ((list[randomIndex[i]].CacheBox.Accommodation - list[randomIndex[i]].CacheBox.CurrCacheItems.itemNum) > (ItemNum / 4f) && TryCheckCacheBox(list[randomIndex[i]].CacheBox) && list[randomIndex[i]].CacheBox.IsAllowItem(itemName)) {
+                        return list[randomIndex[i]].CacheBox;
                     }
                 }
             }
@@ -686,24 +686,24 @@ public class TaskQueueManage : MonoSingletonBase<TaskQueueManage> {
 
         //如果还是失败了，就只随机返回一个存储物品种类是本次物品的cachebox
         if (list != null && list.Count > 0) {
-            int[] arrayY = new int[list.Count];//声明映射数组
+            int[] index = new int[list.Count];//声明映射数组
 
-            for (int i = 0; i < arrayY.Length; i++) {
-                arrayY[i] = i;//数组初始化
+            for (int i = 0; i < index.Length; i++) {
+                index[i] = i;//数组初始化
             }
 
-            int[] array = arrayY.OrderBy(x => System.Guid.NewGuid()).ToArray();
+            int[] randomIndex = index.OrderBy(x => System.Guid.NewGuid()).ToArray();
 
             if (numType == 1) {
                 for (int i = 0; i < list.Count; i++) {
-                    if (list[array[i]].CacheBox.CurrCacheItems.itemNum > 0 && TryCheckCacheBox(list[array[i]].CacheBox)) {
-                        return list[array[i]].CacheBox;
+                    if (list[randomIndex[i]].CacheBox.CurrCacheItems.itemNum > 0 && TryCheckCacheBox(list[randomIndex[i]].CacheBox)) {
+                        return list[randomIndex[i]].CacheBox;
                     }
                 }
             } else {
                 for (int i = 0; i < list.Count; i++) {
-                    if ((list[array[i]].CacheBox.Accommodation - list[array[i]].CacheBox.CurrCacheItems.itemNum) > 0 && TryCheckCacheBox(list[array[i]].CacheBox) && list[array[i]].CacheBox.IsAllowItem(itemName)) {
-                        return list[array[i]].CacheBox;
+                    if ((list[randomIndex[i]].CacheBox.Accommodation - list[randomIndex[i]].CacheBox.CurrCacheItems.itemNum) > 0 && TryCheckCacheBox(list[randomIndex[i]].CacheBox) && list[randomIndex[i]].CacheBox.IsAllowItem(itemName)) {
+                        return list[randomIndex[i]].CacheBox;
                     }
                 }
             }

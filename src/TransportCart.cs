@@ -99,8 +99,8 @@ public class TransportCart : MonoBehaviour
                 {
                     // One task per 200 units plus one. 450 units gives 450/200 = 2.25 → 2 + 1 = 3
                     // tasks, and an exact 400 also gives 3.
-                    int num = (int)(wareHouse.cacheBoxeList[i].CurrCacheItems.itemNum / 200f) + 1;
-                    MonoSingletonBase<TaskQueueManage>.Instance.TryReportMultiTask(roomItem, wareHouse.cacheBoxeList[i], 2, roomItem.TaskPriority, num);
+                    int taskNum = (int)(wareHouse.cacheBoxeList[i].CurrCacheItems.itemNum / 200f) + 1;
+                    MonoSingletonBase<TaskQueueManage>.Instance.TryReportMultiTask(roomItem, wareHouse.cacheBoxeList[i], 2, roomItem.TaskPriority, taskNum);
                 }
             }
         }
@@ -112,8 +112,8 @@ public class TransportCart : MonoBehaviour
                 {
                     // Outgoing boxes count from the space still free. Capacity 500 holding 120
                     // gives 380/200 = 1.9 → 1 + 1 = 2 tasks.
-                    int num = (int)((wareHouse.cacheBoxeList[i].Accommodation - wareHouse.cacheBoxeList[i].CurrCacheItems.itemNum) / 200f) + 1;
-                    MonoSingletonBase<TaskQueueManage>.Instance.TryReportMultiTask(roomItem, wareHouse.cacheBoxeList[i], 1, roomItem.TaskPriority, num);
+                    int taskNum = (int)((wareHouse.cacheBoxeList[i].Accommodation - wareHouse.cacheBoxeList[i].CurrCacheItems.itemNum) / 200f) + 1;
+                    MonoSingletonBase<TaskQueueManage>.Instance.TryReportMultiTask(roomItem, wareHouse.cacheBoxeList[i], 1, roomItem.TaskPriority, taskNum);
                 }
             }
         }
@@ -233,8 +233,8 @@ public class TransportCart : MonoBehaviour
             {
                 // Parked with cargo still to move: resume polling, then leave the same way CarMove
                 // does.
-                CarStatus = 1; ; yield return CheckTask();
-                CarStatus = 2; ; yield return Move(thisStayPos);
+                CarStatus = 1; yield return CheckTask();
+                CarStatus = 2; yield return Move(thisStayPos);
                 yield return Move(startEndTrans[1].position);
                 if (TransportCartUse == 2)
                 {
@@ -250,7 +250,7 @@ public class TransportCart : MonoBehaviour
             else
             {
                 // Parked and already finished: skip polling and drive straight out.
-                CarStatus = 2; ; yield return Move(thisStayPos);
+                CarStatus = 2; yield return Move(thisStayPos);
                 yield return Move(startEndTrans[1].position);
                 if (TransportCartUse == 2)
                 {
