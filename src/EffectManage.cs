@@ -28,8 +28,8 @@ public class EffectManage : MonoSingletonBase<EffectManage> {
         if (effectObj!=null)
         {
             // A scene object named "Effects" must exist; it is looked up on every call.
-            Transform Effects = GameObject.Find("Effects").transform;
-            Instantiate(effectObj, createPos, Quaternion.identity, Effects);
+            Transform effectsTrans = GameObject.Find("Effects").transform;
+            Instantiate(effectObj, createPos, Quaternion.identity, effectsTrans);
         }
     }
 

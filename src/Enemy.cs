@@ -295,10 +295,10 @@ public class Enemy : MonoBehaviour
 
             // A bullet named like "x|12" deals 12 damage, and one without "|" deals 5.
             // float.TryParse writes 0 on failure, so an unparsable value deals no damage.
-            string[] sArray = collision.gameObject.name.Split('|');
-            if (sArray.Length >= 2)
+            string[] nameParts = collision.gameObject.name.Split('|');
+            if (nameParts.Length >= 2)
             {
-                float.TryParse(sArray[1], out thisDamage);
+                float.TryParse(nameParts[1], out thisDamage);
             }
             Hp-=thisDamage;
             Destroy(collision.gameObject);

@@ -66,7 +66,7 @@ public class Weapon : MonoBehaviour
     {
         fireTimer += Time.deltaTime;
         Fire();
-        AimPlayerTurn();
+        AimEnemyTurn();
     }
 
     /// <summary>
@@ -95,18 +95,18 @@ public class Weapon : MonoBehaviour
     }
 
 
-    protected void AimPlayerTurn()
+    protected void AimEnemyTurn()
     {
         if (enemyObj != null)
         {
-            Vector3 PlayerTrans = enemyObj.transform.position;
-            Vector3 shootPointTrans = transform.position;
+            Vector3 enemyPos = enemyObj.transform.position;
+            Vector3 shootPointPos = transform.position;
 
             //得到方向向量
-            Vector3 direction = (PlayerTrans - shootPointTrans).normalized;
+            Vector3 aimDir = (enemyPos - shootPointPos).normalized;
             //求出旋转角度
             transform.rotation =
-                Quaternion.FromToRotation(Vector3.right, direction);
+                Quaternion.FromToRotation(Vector3.right, aimDir);
         }
     }
 
@@ -179,7 +179,7 @@ public class Weapon : MonoBehaviour
 
                                     // The aim point is moved randomly by up to offsetRange on x
                                     // and y.
-                                    Vector2 EndPoint = enemyObj.transform.position +
+                                    Vector2 endPoint = enemyObj.transform.position +
                                                        new Vector3(
                                                            UnityEngine.Random.Range(-offsetRange, offsetRange),
                                                            UnityEngine.Random.Range(-offsetRange, offsetRange));
@@ -190,11 +190,11 @@ public class Weapon : MonoBehaviour
                                     // Flight time is distance divided by bulletSpeedAddition, e.g.
                                     // 6 units at 2 takes 3 s. The bullet is destroyed as the tween
                                     // ends.
-                                    var time = (EndPoint - (Vector2)transform.position).magnitude /
+                                    var time = (endPoint - (Vector2)transform.position).magnitude /
                                                bulletSpeedAddition;
 
 
-                                    fireObj.transform.DOMove(EndPoint, time).SetEase(Ease.Linear);
+                                    fireObj.transform.DOMove(endPoint, time).SetEase(Ease.Linear);
                                     GameObject.Destroy(fireObj, time);
                                 }
                             }
@@ -253,9 +253,9 @@ public class Weapon : MonoBehaviour
         if (checkObj != null)
         {
             // Distance is measured in 2D, ignoring z.
-            float magnitude = ((Vector2)checkObj.transform.position - (Vector2)transform.position).magnitude;
+            float distance = ((Vector2)checkObj.transform.position - (Vector2)transform.position).magnitude;
 
-            if (magnitude >= minShootRange && magnitude <= maxShootRange)
+            if (distance >= minShootRange && distance <= maxShootRange)
             {
                 return true;
             }

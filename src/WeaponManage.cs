@@ -92,19 +92,19 @@ public class WeaponManage : MonoSingletonBase<WeaponManage>
     {
         if (techName != string.Empty)
         {
-            List<GameObject> needtechList = MonoSingletonBase<GameManage>.Instance.machineList;
+            List<GameObject> machineList = MonoSingletonBase<GameManage>.Instance.machineList;
 
-            string str = string.Empty;
+            string machineNames = string.Empty;
 
-            for (int i = 0; i < needtechList.Count; i++)
+            for (int i = 0; i < machineList.Count; i++)
             {
-                if (needtechList[i].GetComponent<Machine>().NeedTech == techName)
+                if (machineList[i].GetComponent<Machine>().NeedTech == techName)
                 {
-                    str = str + needtechList[i].GetComponent<Machine>().ItemName + " ";
+                    machineNames = machineNames + machineList[i].GetComponent<Machine>().ItemName + " ";
                 }
             }
 
-            return str;
+            return machineNames;
         }
 
         return string.Empty;
