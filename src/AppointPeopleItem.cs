@@ -120,7 +120,7 @@ public class AppointPeopleItem : MonoBehaviour
             {
                 if (IsOnceTimes)
                 {
-                    UnityEngine.Object.Destroy(base.gameObject);
+                    Destroy(gameObject);
                 }
                 else
                 {
@@ -143,7 +143,7 @@ public class AppointPeopleItem : MonoBehaviour
         // The label refresh is throttled to intervals over 0.5 s and runs only while panel 3 may
         // refresh.
         countDownTimer += Time.deltaTime;
-        if (!(countDownTimer <= 0.5f))
+        if (countDownTimer > 0.5f)
         {
             countDownTimer = 0f;
             if (MonoSingletonBase<TradeManage>.Instance.isAllowRefreshPanel(3))

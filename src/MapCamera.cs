@@ -91,8 +91,8 @@ public class MapCamera : MonoSingletonBase<MapCamera>
     float DoubleTouchCurrDis;
     float DoubleTouchLastDis;
 
-    Vector3 SingleTouchCurrDis;
-    Vector3 SingleTouchBeginDis;
+    Vector3 SingleTouchCurrPos;
+    Vector3 SingleTouchBeginPos;
     Vector3 CurrCameraPos;
 
     Vector2 FirstClickPos;
@@ -110,8 +110,8 @@ public class MapCamera : MonoSingletonBase<MapCamera>
 
         // The slider range matches the zoom clamp, so a slider value can be written straight to
         // orthographicSize.
-        mapSizeSlider.minValue = this.GetComponent<MapCamera>().minZoom;
-        mapSizeSlider.maxValue = this.GetComponent<MapCamera>().maxZoom;
+        mapSizeSlider.minValue = minZoom;
+        mapSizeSlider.maxValue = maxZoom;
 
     }
 
@@ -212,14 +212,14 @@ public class MapCamera : MonoSingletonBase<MapCamera>
 
         // No layer mask is used here, so every layer is scanned. A collider must have both the tag
         // and the People component to count.
-        Collider2D[] isCollider2Ds = Physics2D.OverlapCircleAll(pointPos, radius);
-        if (isCollider2Ds.Length > 0)
+        Collider2D[] colliders = Physics2D.OverlapCircleAll(pointPos, radius);
+        if (colliders.Length > 0)
         {
-            for (int i = 0; i < isCollider2Ds.Length; i++)
+            for (int i = 0; i < colliders.Length; i++)
             {
-                if (isCollider2Ds[i].gameObject.tag == "People" && isCollider2Ds[i].gameObject.GetComponent<People>() != null)
+                if (colliders[i].gameObject.tag == "People" && colliders[i].gameObject.GetComponent<People>() != null)
                 {
-                    rangePeoples.Add(isCollider2Ds[i].gameObject.GetComponent<People>());
+                    rangePeoples.Add(colliders[i].gameObject.GetComponent<People>());
                 }
             }
         }
@@ -229,15 +229,15 @@ public class MapCamera : MonoSingletonBase<MapCamera>
     {
         List<GameObject> gameObjects = new List<GameObject>();
 
-        Collider2D[] isCollider2Ds = Physics2D.OverlapCircleAll(pointPos, radius);
-        if (isCollider2Ds.Length > 0)
+        Collider2D[] colliders = Physics2D.OverlapCircleAll(pointPos, radius);
+        if (colliders.Length > 0)
         {
-            for (int i = 0; i < isCollider2Ds.Length; i++)
+            for (int i = 0; i < colliders.Length; i++)
             {
                 // checkTags must not be null. An empty list always gives an empty result.
-                if (checkTags.Contains( isCollider2Ds[i].gameObject.tag))
+                if (checkTags.Contains( colliders[i].gameObject.tag))
                 {
-                    gameObjects.Add(isCollider2Ds[i].gameObject);
+                    gameObjects.Add(colliders[i].gameObject);
                 }
             }
         }
@@ -421,7 +421,7 @@ public class MapCamera : MonoSingletonBase<MapCamera>
 
                         // The touch's start world point and the camera position at that moment are
                         // fixed anchors for the whole drag.
-                        SingleTouchBeginDis = Camera.main.ScreenToWorldPoint(m_Touch.position);
+                        SingleTouchBeginPos = Camera.main.ScreenToWorldPoint(m_Touch.position);
 
                         CurrCameraPos = transform.position;
                     }
@@ -432,13 +432,13 @@ public class MapCamera : MonoSingletonBase<MapCamera>
                     if (Input.GetTouch(0).phase == TouchPhase.Moved)
                     {
                         Touch m_Touch = Input.GetTouch(0);
-                        SingleTouchCurrDis = Camera.main.ScreenToWorldPoint(m_Touch.position);
+                        SingleTouchCurrPos = Camera.main.ScreenToWorldPoint(m_Touch.position);
 
                         // The target is the start camera position minus mouseMoveRatio × the
                         // finger's world displacement. For example, 0.5 units right with a ratio
                         // of 100 puts the target 50 units left, and each frame covers 5% of the
                         // remaining gap.
-                        transform.position = Vector3.Lerp(transform.position, CurrCameraPos - mouseMoveRatio * (SingleTouchCurrDis - SingleTouchBeginDis), 0.05f);
+                        transform.position = Vector3.Lerp(transform.position, CurrCameraPos - mouseMoveRatio * (SingleTouchCurrPos - SingleTouchBeginPos), 0.05f);
 
 
                     }

@@ -8,9 +8,9 @@ public class ResourcePoolManage
     private Transform itemMovePatentTrans;
 
     //创建资源池
-    public ResourcePoolManage(GameObject obj, Transform parent, int count)
+    public ResourcePoolManage(GameObject prefab, Transform parent, int count)
     {
-        itemMoveprefab = obj;
+        itemMoveprefab = prefab;
         itemMovePool = new Queue<ItemMove>(count);
         itemMovePatentTrans = parent;
         for (int i=0; i<count; i++)
@@ -42,10 +42,10 @@ public class ResourcePoolManage
     }
 
     //回收对象到池中
-    public void Recycle(ItemMove obj)
+    public void Recycle(ItemMove itemMove)
     {
-        SetItemActive(false, obj.gameObject);
-        itemMovePool.Enqueue(obj);
+        SetItemActive(false, itemMove.gameObject);
+        itemMovePool.Enqueue(itemMove);
     }
 
     /// <summary>

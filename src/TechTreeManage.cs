@@ -213,14 +213,14 @@ public class TechTreeManage : MonoSingletonBase<TechTreeManage>
     //获得解锁科技达成达成成就
     public void SetAchienementUnLock()
     {
-        int num = 0;
+        int unlockedNum = 0;
         for (int i = 0; i < TechTreeItemList.Count; i++)
         {
             if (TechTreeItemList[i].IsUnLocked)
-                num++;
+                unlockedNum++;
         }
         // Achievement 4 receives the count of unlocked items, not a ratio.
-        MonoSingletonBase<AchievementManage>.Instance.SetAchievementValue(4, num);
+        MonoSingletonBase<AchievementManage>.Instance.SetAchievementValue(4, unlockedNum);
     }
 
     //更改查看的item科技
@@ -400,18 +400,17 @@ public class TechTreeManage : MonoSingletonBase<TechTreeManage>
         // The base rate is 1. Example: two machines with 0.5 each, one staffed with 0.3, gives 1 +
         // 0.5 + 0.5 + 0.3 = 2.3. This value only feeds the text; ticks use TechGoingRate alone.
         float rate = 1.0f;
-        int num = 0;
+        int peopleNum = 0;
         for (int i = 0; i < techLabMachineList.Count; i++)
         {
             rate += techLabMachineList[i].MachineAddition;
             if (techLabMachineList[i].OperatePeople != null)
             {
-                num++;
+                peopleNum++;
                 rate += techLabMachineList[i].PeopleAddition;
             }
         }
-        string str = "建设" + techLabMachineList.Count + "个研究所。当前正在研究人员" + num + "个 综合提升速率" + rate + "倍";
-        return str;
+        return "建设" + techLabMachineList.Count + "个研究所。当前正在研究人员" + peopleNum + "个 综合提升速率" + rate + "倍";
     }
 
     //设置科技为未研究
