@@ -175,9 +175,9 @@ public class PickingMachine : MonoBehaviour
                 {
                     // Production rooms with a machine refill inputs first, then push out outputs.
                     // Both steps draw on the same budget, so inputs take precedence.
-                    if (belongToRoom.GetComponent<RoomItem>().RoomType == RoomTypeEnum.Plant && belongToRoom.GetComponent<RoomItem>().Machine != null)
+                    if (belongToRoom.RoomType == RoomTypeEnum.Plant && belongToRoom.Machine != null)
                     {
-                        machine = belongToRoom.GetComponent<RoomItem>().Machine;
+                        machine = belongToRoom.Machine;
 
                         ///计算拾取重量
                         ///对加工厂来说，优先运送进仓物品至加工厂，再运送出仓物品至周边缓存盒或仓库，至拾取重量满为止
@@ -424,7 +424,7 @@ public class PickingMachine : MonoBehaviour
                             }
                         }
                     }
-                    else if (belongToRoom.GetComponent<RoomItem>().RoomType == RoomTypeEnum.TransportCart)
+                    else if (belongToRoom.RoomType == RoomTypeEnum.TransportCart)
                     {
                         // The cart is read from its own TransportCart component. Its goods live in
                         // the slots of its wareHouse.
@@ -653,12 +653,12 @@ public class PickingMachine : MonoBehaviour
                             }
                         }
                     }
-                    else if (belongToRoom.GetComponent<RoomItem>().RoomType == RoomTypeEnum.Warehouse)
+                    else if (belongToRoom.RoomType == RoomTypeEnum.Warehouse)
                     {
                         // The warehouse runs three steps on one budget: push stock out to nearby
                         // boxes, refill unfilled slots from nearby boxes, then name empty slots
                         // for items nearby that it has nowhere to put.
-                        wareHouse = belongToRoom.GetComponent<RoomItem>().WareHouse;
+                        wareHouse = belongToRoom.WareHouse;
                         ///计算拾取重量
                         ///仓库物品转移至周边缓存盒
                         itemCurrWeight = 0;
