@@ -525,9 +525,9 @@ public class TaskQueueManage : MonoSingletonBase<TaskQueueManage> {
     /// <summary> 获得最佳匹配的存储箱子 </summary>
     public CacheBox GetBestRoomByItem1(string itemName, float ItemNum, Vector2 fromPos, int searchType, int numType) {
         //先搜索仓库和有同类物资的
-        list = AllCacheBoxList.FindAll(x => x.CacheBox.CurrCacheItems.itemName == itemName && (x.CacheBoxType == searchType || x.CacheBoxType == 3));
-        if (list != null && list.Count > 0) {
-            int[] index = new int[list.Count];//声明映射数组
+        sameItemBoxList = AllCacheBoxList.FindAll(x => x.CacheBox.CurrCacheItems.itemName == itemName && (x.CacheBoxType == searchType || x.CacheBoxType == 3));
+        if (sameItemBoxList != null && sameItemBoxList.Count > 0) {
+            int[] index = new int[sameItemBoxList.Count];//声明映射数组
 
             for (int i = 0; i < index.Length; i++) {
                 index[i] = i;//数组初始化
@@ -535,41 +535,41 @@ public class TaskQueueManage : MonoSingletonBase<TaskQueueManage> {
 
             int[] randomIndex = index.OrderBy(x => System.Guid.NewGuid()).ToArray();
 
-            for (int i = 0; i < list.Count; i++) {
+            for (int i = 0; i < sameItemBoxList.Count; i++) {
                 if (numType == 1) {
-                    if (list[randomIndex[i]].CacheBox.CacheBoxType == searchType && list[randomIndex[i]].CacheBox.CurrCacheItems.itemNum >= ItemNum && TryCheckCacheBox(list[randomIndex[i]].CacheBox)) {
-                        return list[randomIndex[i]].CacheBox;
+                    if (sameItemBoxList[randomIndex[i]].CacheBox.CacheBoxType == searchType && sameItemBoxList[randomIndex[i]].CacheBox.CurrCacheItems.itemNum >= ItemNum && TryCheckCacheBox(sameItemBoxList[randomIndex[i]].CacheBox)) {
+                        return sameItemBoxList[randomIndex[i]].CacheBox;
                     }
                 } else {
-                    if (list[randomIndex[i]].CacheBox.CacheBoxType == searchType && (list[randomIndex[i]].CacheBox.Accommodation - list[randomIndex[i]].CacheBox.CurrCacheItems.itemNum) >= (ItemNum / 3f) && TryCheckCacheBox(list[randomIndex[i]].CacheBox) && list[randomIndex[i]].CacheBox.IsAllowItem(itemName)) {
-                        return list[randomIndex[i]].CacheBox;
+                    if (sameItemBoxList[randomIndex[i]].CacheBox.CacheBoxType == searchType && (sameItemBoxList[randomIndex[i]].CacheBox.Accommodation - sameItemBoxList[randomIndex[i]].CacheBox.CurrCacheItems.itemNum) >= (ItemNum / 3f) && TryCheckCacheBox(sameItemBoxList[randomIndex[i]].CacheBox) && sameItemBoxList[randomIndex[i]].CacheBox.IsAllowItem(itemName)) {
+                        return sameItemBoxList[randomIndex[i]].CacheBox;
                     }
                 }
             }
 
             //如果上面寻找失败了，则到原本的库存上寻找  这里不用检查物品类型
-            for (int i = 0; i < list.Count; i++) {
+            for (int i = 0; i < sameItemBoxList.Count; i++) {
                 if (numType == 1) {
-                    if (list[randomIndex[i]].CacheBox.CurrCacheItems.itemNum >= ItemNum && TryCheckCacheBox(list[randomIndex[i]].CacheBox)) {
-                        return list[randomIndex[i]].CacheBox;
+                    if (sameItemBoxList[randomIndex[i]].CacheBox.CurrCacheItems.itemNum >= ItemNum && TryCheckCacheBox(sameItemBoxList[randomIndex[i]].CacheBox)) {
+                        return sameItemBoxList[randomIndex[i]].CacheBox;
                     }
                 } else {
-                    if ((list[randomIndex[i]].CacheBox.Accommodation - list[randomIndex[i]].CacheBox.CurrCacheItems.itemNum) >= ItemNum && TryCheckCacheBox(list[randomIndex[i]].CacheBox) && list[randomIndex[i]].CacheBox.IsAllowItem(itemName)) {
-                        return list[randomIndex[i]].CacheBox;
+                    if ((sameItemBoxList[randomIndex[i]].CacheBox.Accommodation - sameItemBoxList[randomIndex[i]].CacheBox.CurrCacheItems.itemNum) >= ItemNum && TryCheckCacheBox(sameItemBoxList[randomIndex[i]].CacheBox) && sameItemBoxList[randomIndex[i]].CacheBox.IsAllowItem(itemName)) {
+                        return sameItemBoxList[randomIndex[i]].CacheBox;
                     }
                 }
             }
 
             if (numType == 1) {
-                for (int i = 0; i < list.Count; i++) {
-                    if (list[randomIndex[i]].CacheBox.CurrCacheItems.itemNum > (ItemNum / 4f) && TryCheckCacheBox(list[randomIndex[i]].CacheBox)) {
-                        return list[randomIndex[i]].CacheBox;
+                for (int i = 0; i < sameItemBoxList.Count; i++) {
+                    if (sameItemBoxList[randomIndex[i]].CacheBox.CurrCacheItems.itemNum > (ItemNum / 4f) && TryCheckCacheBox(sameItemBoxList[randomIndex[i]].CacheBox)) {
+                        return sameItemBoxList[randomIndex[i]].CacheBox;
                     }
                 }
             } else {
-                for (int i = 0; i < list.Count; i++) {
-                    if ((list[randomIndex[i]].CacheBox.Accommodation - list[randomIndex[i]].CacheBox.CurrCacheItems.itemNum) > (ItemNum / 4f) && TryCheckCacheBox(list[randomIndex[i]].CacheBox) && list[randomIndex[i]].CacheBox.IsAllowItem(itemName)) {
-                        return list[randomIndex[i]].CacheBox;
+                for (int i = 0; i < sameItemBoxList.Count; i++) {
+                    if ((sameItemBoxList[randomIndex[i]].CacheBox.Accommodation - sameItemBoxList[randomIndex[i]].CacheBox.CurrCacheItems.itemNum) > (ItemNum / 4f) && TryCheckCacheBox(sameItemBoxList[randomIndex[i]].CacheBox) && sameItemBoxList[randomIndex[i]].CacheBox.IsAllowItem(itemName)) {
+                        return sameItemBoxList[randomIndex[i]].CacheBox;
                     }
                 }
             }
@@ -587,8 +587,8 @@ public class TaskQueueManage : MonoSingletonBase<TaskQueueManage> {
         }
 
         //如果还是失败了，就只随机返回一个存储物品种类是本次物品的cachebox
-        if (list != null && list.Count > 0) {
-            int[] index = new int[list.Count];//声明映射数组
+        if (sameItemBoxList != null && sameItemBoxList.Count > 0) {
+            int[] index = new int[sameItemBoxList.Count];//声明映射数组
 
             for (int i = 0; i < index.Length; i++) {
                 index[i] = i;//数组初始化
@@ -597,15 +597,15 @@ public class TaskQueueManage : MonoSingletonBase<TaskQueueManage> {
             int[] randomIndex = index.OrderBy(x => System.Guid.NewGuid()).ToArray();
 
             if (numType == 1) {
-                for (int i = 0; i < list.Count; i++) {
-                    if (list[randomIndex[i]].CacheBox.CurrCacheItems.itemNum > 0 && TryCheckCacheBox(list[randomIndex[i]].CacheBox)) {
-                        return list[randomIndex[i]].CacheBox;
+                for (int i = 0; i < sameItemBoxList.Count; i++) {
+                    if (sameItemBoxList[randomIndex[i]].CacheBox.CurrCacheItems.itemNum > 0 && TryCheckCacheBox(sameItemBoxList[randomIndex[i]].CacheBox)) {
+                        return sameItemBoxList[randomIndex[i]].CacheBox;
                     }
                 }
             } else {
-                for (int i = 0; i < list.Count; i++) {
-                    if ((list[randomIndex[i]].CacheBox.Accommodation - list[randomIndex[i]].CacheBox.CurrCacheItems.itemNum) > 0 && TryCheckCacheBox(list[randomIndex[i]].CacheBox) && list[randomIndex[i]].CacheBox.IsAllowItem(itemName)) {
-                        return list[randomIndex[i]].CacheBox;
+                for (int i = 0; i < sameItemBoxList.Count; i++) {
+                    if ((sameItemBoxList[randomIndex[i]].CacheBox.Accommodation - sameItemBoxList[randomIndex[i]].CacheBox.CurrCacheItems.itemNum) > 0 && TryCheckCacheBox(sameItemBoxList[randomIndex[i]].CacheBox) && sameItemBoxList[randomIndex[i]].CacheBox.IsAllowItem(itemName)) {
+                        return sameItemBoxList[randomIndex[i]].CacheBox;
                     }
                 }
             }
@@ -615,9 +615,9 @@ public class TaskQueueManage : MonoSingletonBase<TaskQueueManage> {
     }
     public CacheBox GetBestRoomByItem(string itemName, float ItemNum, Vector2 fromPos, int searchType, int numType) {
         //先搜索仓库和有同类物资的
-        var list = AllCacheBoxList.FindAll(x => x.CacheBox.CurrCacheItems.itemName == itemName && (x.CacheBoxType == searchType || x.CacheBoxType == 3));
-        if (list != null && list.Count > 0) {
-            int[] index = new int[list.Count];//声明映射数组
+        var sameItemBoxList = AllCacheBoxList.FindAll(x => x.CacheBox.CurrCacheItems.itemName == itemName && (x.CacheBoxType == searchType || x.CacheBoxType == 3));
+        if (sameItemBoxList != null && sameItemBoxList.Count > 0) {
+            int[] index = new int[sameItemBoxList.Count];//声明映射数组
 
             for (int i = 0; i < index.Length; i++) {
                 index[i] = i;//数组初始化
@@ -631,27 +631,27 @@ public class TaskQueueManage : MonoSingletonBase<TaskQueueManage> {
             // items in and needs free space (Accommodation minus itemNum) plus IsAllowItem. This
             // pass takes only boxes whose own type equals searchType and accepts a third of
             // ItemNum as enough space. For example, ItemNum 12 needs 4 free.
-            for (int i = 0; i < list.Count; i++) {
+            for (int i = 0; i < sameItemBoxList.Count; i++) {
                 if (numType == 1) {
-                    if (list[randomIndex[i]].CacheBox.CacheBoxType == searchType && list[randomIndex[i]].CacheBox.CurrCacheItems.itemNum >= ItemNum && TryCheckCacheBox(list[randomIndex[i]].CacheBox)) {
-                        return list[randomIndex[i]].CacheBox;
+                    if (sameItemBoxList[randomIndex[i]].CacheBox.CacheBoxType == searchType && sameItemBoxList[randomIndex[i]].CacheBox.CurrCacheItems.itemNum >= ItemNum && TryCheckCacheBox(sameItemBoxList[randomIndex[i]].CacheBox)) {
+                        return sameItemBoxList[randomIndex[i]].CacheBox;
                     }
                 } else {
-                    if (list[randomIndex[i]].CacheBox.CacheBoxType == searchType && (list[randomIndex[i]].CacheBox.Accommodation - list[randomIndex[i]].CacheBox.CurrCacheItems.itemNum) >= (ItemNum / 3f) && TryCheckCacheBox(list[randomIndex[i]].CacheBox) && list[randomIndex[i]].CacheBox.IsAllowItem(itemName)) {
-                        return list[randomIndex[i]].CacheBox;
+                    if (sameItemBoxList[randomIndex[i]].CacheBox.CacheBoxType == searchType && (sameItemBoxList[randomIndex[i]].CacheBox.Accommodation - sameItemBoxList[randomIndex[i]].CacheBox.CurrCacheItems.itemNum) >= (ItemNum / 3f) && TryCheckCacheBox(sameItemBoxList[randomIndex[i]].CacheBox) && sameItemBoxList[randomIndex[i]].CacheBox.IsAllowItem(itemName)) {
+                        return sameItemBoxList[randomIndex[i]].CacheBox;
                     }
                 }
             }
 
             //如果上面寻找失败了，则到原本的库存上寻找  这里不用检查物品类型
-            for (int i = 0; i < list.Count; i++) {
+            for (int i = 0; i < sameItemBoxList.Count; i++) {
                 if (numType == 1) {
-                    if (list[randomIndex[i]].CacheBox.CurrCacheItems.itemNum >= ItemNum && TryCheckCacheBox(list[randomIndex[i]].CacheBox)) {
-                        return list[randomIndex[i]].CacheBox;
+                    if (sameItemBoxList[randomIndex[i]].CacheBox.CurrCacheItems.itemNum >= ItemNum && TryCheckCacheBox(sameItemBoxList[randomIndex[i]].CacheBox)) {
+                        return sameItemBoxList[randomIndex[i]].CacheBox;
                     }
                 } else {
-                    if ((list[randomIndex[i]].CacheBox.Accommodation - list[randomIndex[i]].CacheBox.CurrCacheItems.itemNum) >= ItemNum && TryCheckCacheBox(list[randomIndex[i]].CacheBox) && list[randomIndex[i]].CacheBox.IsAllowItem(itemName)) {
-                        return list[randomIndex[i]].CacheBox;
+                    if ((sameItemBoxList[randomIndex[i]].CacheBox.Accommodation - sameItemBoxList[randomIndex[i]].CacheBox.CurrCacheItems.itemNum) >= ItemNum && TryCheckCacheBox(sameItemBoxList[randomIndex[i]].CacheBox) && sameItemBoxList[randomIndex[i]].CacheBox.IsAllowItem(itemName)) {
+                        return sameItemBoxList[randomIndex[i]].CacheBox;
                     }
                 }
             }
@@ -659,15 +659,15 @@ public class TaskQueueManage : MonoSingletonBase<TaskQueueManage> {
             // This pass settles for more than a quarter of the amount. With ItemNum 12 that means
             // more than 3.
             if (numType == 1) {
-                for (int i = 0; i < list.Count; i++) {
-                    if (list[randomIndex[i]].CacheBox.CurrCacheItems.itemNum > (ItemNum / 4f) && TryCheckCacheBox(list[randomIndex[i]].CacheBox)) {
-                        return list[randomIndex[i]].CacheBox;
+                for (int i = 0; i < sameItemBoxList.Count; i++) {
+                    if (sameItemBoxList[randomIndex[i]].CacheBox.CurrCacheItems.itemNum > (ItemNum / 4f) && TryCheckCacheBox(sameItemBoxList[randomIndex[i]].CacheBox)) {
+                        return sameItemBoxList[randomIndex[i]].CacheBox;
                     }
                 }
             } else {
-                for (int i = 0; i < list.Count; i++) {
-                    if ((list[randomIndex[i]].CacheBox.Accommodation - list[randomIndex[i]].CacheBox.CurrCacheItems.itemNum) > (ItemNum / 4f) && TryCheckCacheBox(list[randomIndex[i]].CacheBox) && list[randomIndex[i]].CacheBox.IsAllowItem(itemName)) {
-                        return list[randomIndex[i]].CacheBox;
+                for (int i = 0; i < sameItemBoxList.Count; i++) {
+                    if ((sameItemBoxList[randomIndex[i]].CacheBox.Accommodation - sameItemBoxList[randomIndex[i]].CacheBox.CurrCacheItems.itemNum) > (ItemNum / 4f) && TryCheckCacheBox(sameItemBoxList[randomIndex[i]].CacheBox) && sameItemBoxList[randomIndex[i]].CacheBox.IsAllowItem(itemName)) {
+                        return sameItemBoxList[randomIndex[i]].CacheBox;
                     }
                 }
             }
@@ -685,8 +685,8 @@ public class TaskQueueManage : MonoSingletonBase<TaskQueueManage> {
         }
 
         //如果还是失败了，就只随机返回一个存储物品种类是本次物品的cachebox
-        if (list != null && list.Count > 0) {
-            int[] index = new int[list.Count];//声明映射数组
+        if (sameItemBoxList != null && sameItemBoxList.Count > 0) {
+            int[] index = new int[sameItemBoxList.Count];//声明映射数组
 
             for (int i = 0; i < index.Length; i++) {
                 index[i] = i;//数组初始化
@@ -695,15 +695,15 @@ public class TaskQueueManage : MonoSingletonBase<TaskQueueManage> {
             int[] randomIndex = index.OrderBy(x => System.Guid.NewGuid()).ToArray();
 
             if (numType == 1) {
-                for (int i = 0; i < list.Count; i++) {
-                    if (list[randomIndex[i]].CacheBox.CurrCacheItems.itemNum > 0 && TryCheckCacheBox(list[randomIndex[i]].CacheBox)) {
-                        return list[randomIndex[i]].CacheBox;
+                for (int i = 0; i < sameItemBoxList.Count; i++) {
+                    if (sameItemBoxList[randomIndex[i]].CacheBox.CurrCacheItems.itemNum > 0 && TryCheckCacheBox(sameItemBoxList[randomIndex[i]].CacheBox)) {
+                        return sameItemBoxList[randomIndex[i]].CacheBox;
                     }
                 }
             } else {
-                for (int i = 0; i < list.Count; i++) {
-                    if ((list[randomIndex[i]].CacheBox.Accommodation - list[randomIndex[i]].CacheBox.CurrCacheItems.itemNum) > 0 && TryCheckCacheBox(list[randomIndex[i]].CacheBox) && list[randomIndex[i]].CacheBox.IsAllowItem(itemName)) {
-                        return list[randomIndex[i]].CacheBox;
+                for (int i = 0; i < sameItemBoxList.Count; i++) {
+                    if ((sameItemBoxList[randomIndex[i]].CacheBox.Accommodation - sameItemBoxList[randomIndex[i]].CacheBox.CurrCacheItems.itemNum) > 0 && TryCheckCacheBox(sameItemBoxList[randomIndex[i]].CacheBox) && sameItemBoxList[randomIndex[i]].CacheBox.IsAllowItem(itemName)) {
+                        return sameItemBoxList[randomIndex[i]].CacheBox;
                     }
                 }
             }
@@ -714,5 +714,5 @@ public class TaskQueueManage : MonoSingletonBase<TaskQueueManage> {
 
     #endregion
 
-    private List<CacheBoxManageItem> list;
+    private List<CacheBoxManageItem> sameItemBoxList;
 }
