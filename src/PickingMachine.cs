@@ -175,9 +175,9 @@ public class PickingMachine : MonoBehaviour
                 {
                     // Production rooms with a machine refill inputs first, then push out outputs.
                     // Both steps draw on the same budget, so inputs take precedence.
-                    if (belongToRoom.GetComponent<RoomItem>().RoomType == RoomTypeEnum.Plant && belongToRoom.GetComponent<RoomItem>().Machine != null)
+                    if (belongToRoom.RoomType == RoomTypeEnum.Plant && belongToRoom.Machine != null)
                     {
-                        machine = belongToRoom.GetComponent<RoomItem>().Machine;
+                        machine = belongToRoom.Machine;
 
                         ///计算拾取重量
                         ///对加工厂来说，优先运送进仓物品至加工厂，再运送出仓物品至周边缓存盒或仓库，至拾取重量满为止
@@ -424,13 +424,13 @@ public class PickingMachine : MonoBehaviour
                             }
                         }
                     }
-                    else if (belongToRoom.GetComponent<RoomItem>().RoomType == RoomTypeEnum.TransportCart)
+                    else if (belongToRoom.RoomType == RoomTypeEnum.TransportCart)
                     {
                         // The cart is read from its own TransportCart component. Its goods live in
                         // the slots of its wareHouse.
                         transportCart = belongToRoom.GetComponent<TransportCart>();
                         /// 超重量退出，未超重量
-                        float minWeight = 0;
+                        float cartCurrWeight = 0;
                         // Use 1 unloads the cart and use 2 loads it. Any other value moves
                         // nothing.
                         if (transportCart.TransportCartUse == 1)
@@ -445,7 +445,7 @@ public class PickingMachine : MonoBehaviour
                                     itemWeight = MonoSingletonBase<ItemManage>.Instance.TryGetItemWeight(transportCart.wareHouse.cacheBoxeList[j].CurrCacheItems.itemName);
 
                                     //本次允许取出的物品个数
-                                    itemNumAccommodate = (int)((maxPickWeight - minWeight) / itemWeight);
+                                    itemNumAccommodate = (int)((maxPickWeight - cartCurrWeight) / itemWeight);
 
                                     needItemNum = transportCart.wareHouse.cacheBoxeList[j].CurrCacheItems.itemNum; //最大容纳量
                                     int[] index = new int[pickRoomItems.Count];
@@ -478,7 +478,7 @@ public class PickingMachine : MonoBehaviour
                                                                 itemNumAccommodate -= (int)minNum;
 
                                                                 cacheBoxes[k1].CurrCacheItems.itemNum += minNum;
-                                                                minWeight += itemWeight * minNum;
+                                                                cartCurrWeight += itemWeight * minNum;
 
                                                                 isPickItem = true; //防止速度过快一次搬运过多
                                                             }
@@ -541,7 +541,7 @@ public class PickingMachine : MonoBehaviour
                                                                     itemNumAccommodate -= (int)minNum;
 
                                                                     pickRoomItems[j1].WareHouse.cacheBoxeList[b].CurrCacheItems.itemNum += minNum;
-                                                                    minWeight += itemWeight * minNum;
+                                                                    cartCurrWeight += itemWeight * minNum;
 
                                                                     isPickItem = true;//防止速度过快一次搬运过多
                                                                 }
@@ -588,7 +588,7 @@ public class PickingMachine : MonoBehaviour
                                     itemWeight = MonoSingletonBase<ItemManage>.Instance.TryGetItemWeight(transportCart.wareHouse.cacheBoxeList[j].CurrCacheItems.itemName);
 
                                     //本次允许取出的物品个数
-                                    itemNumAccommodate = (int)((maxPickWeight - minWeight) / itemWeight);
+                                    itemNumAccommodate = (int)((maxPickWeight - cartCurrWeight) / itemWeight);
 
                                     // Example: a slot of 50 holding 20 asks for 30, capped by the
                                     // weight budget.
@@ -621,7 +621,7 @@ public class PickingMachine : MonoBehaviour
                                                                 itemNumAccommodate -= (int)minNum;
 
                                                                 cacheBoxes[k1].CurrCacheItems.itemNum -= minNum;
-                                                                minWeight += itemWeight * minNum;
+                                                                cartCurrWeight += itemWeight * minNum;
 
                                                                 isPickItem = true; //防止速度过快一次搬运过多
                                                             }
@@ -653,12 +653,12 @@ public class PickingMachine : MonoBehaviour
                             }
                         }
                     }
-                    else if (belongToRoom.GetComponent<RoomItem>().RoomType == RoomTypeEnum.Warehouse)
+                    else if (belongToRoom.RoomType == RoomTypeEnum.Warehouse)
                     {
                         // The warehouse runs three steps on one budget: push stock out to nearby
                         // boxes, refill unfilled slots from nearby boxes, then name empty slots
                         // for items nearby that it has nowhere to put.
-                        wareHouse = belongToRoom.GetComponent<RoomItem>().WareHouse;
+                        wareHouse = belongToRoom.WareHouse;
                         ///计算拾取重量
                         ///仓库物品转移至周边缓存盒
                         itemCurrWeight = 0;

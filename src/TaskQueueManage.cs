@@ -525,51 +525,51 @@ public class TaskQueueManage : MonoSingletonBase<TaskQueueManage> {
     /// <summary> 获得最佳匹配的存储箱子 </summary>
     public CacheBox GetBestRoomByItem1(string itemName, float ItemNum, Vector2 fromPos, int searchType, int numType) {
         //先搜索仓库和有同类物资的
-        list = AllCacheBoxList.FindAll(x => x.CacheBox.CurrCacheItems.itemName == itemName && (x.CacheBoxType == searchType || x.CacheBoxType == 3));
-        if (list != null && list.Count > 0) {
-            int[] arrayY = new int[list.Count];//声明映射数组
+        sameItemBoxList = AllCacheBoxList.FindAll(x => x.CacheBox.CurrCacheItems.itemName == itemName && (x.CacheBoxType == searchType || x.CacheBoxType == 3));
+        if (sameItemBoxList != null && sameItemBoxList.Count > 0) {
+            int[] index = new int[sameItemBoxList.Count];//声明映射数组
 
-            for (int i = 0; i < arrayY.Length; i++) {
-                arrayY[i] = i;//数组初始化
+            for (int i = 0; i < index.Length; i++) {
+                index[i] = i;//数组初始化
             }
 
-            int[] array = arrayY.OrderBy(x => System.Guid.NewGuid()).ToArray();
+            int[] randomIndex = index.OrderBy(x => System.Guid.NewGuid()).ToArray();
 
-            for (int i = 0; i < list.Count; i++) {
+            for (int i = 0; i < sameItemBoxList.Count; i++) {
                 if (numType == 1) {
-                    if (list[array[i]].CacheBox.CacheBoxType == searchType && list[array[i]].CacheBox.CurrCacheItems.itemNum >= ItemNum && TryCheckCacheBox(list[array[i]].CacheBox)) {
-                        return list[array[i]].CacheBox;
+                    if (sameItemBoxList[randomIndex[i]].CacheBox.CacheBoxType == searchType && sameItemBoxList[randomIndex[i]].CacheBox.CurrCacheItems.itemNum >= ItemNum && TryCheckCacheBox(sameItemBoxList[randomIndex[i]].CacheBox)) {
+                        return sameItemBoxList[randomIndex[i]].CacheBox;
                     }
                 } else {
-                    if (list[array[i]].CacheBox.CacheBoxType == searchType && (list[array[i]].CacheBox.Accommodation - list[array[i]].CacheBox.CurrCacheItems.itemNum) >= (ItemNum / 3f) && TryCheckCacheBox(list[array[i]].CacheBox) && list[array[i]].CacheBox.IsAllowItem(itemName)) {
-                        return list[array[i]].CacheBox;
+                    if (sameItemBoxList[randomIndex[i]].CacheBox.CacheBoxType == searchType && (sameItemBoxList[randomIndex[i]].CacheBox.Accommodation - sameItemBoxList[randomIndex[i]].CacheBox.CurrCacheItems.itemNum) >= (ItemNum / 3f) && TryCheckCacheBox(sameItemBoxList[randomIndex[i]].CacheBox) && sameItemBoxList[randomIndex[i]].CacheBox.IsAllowItem(itemName)) {
+                        return sameItemBoxList[randomIndex[i]].CacheBox;
                     }
                 }
             }
 
             //如果上面寻找失败了，则到原本的库存上寻找  这里不用检查物品类型
-            for (int i = 0; i < list.Count; i++) {
+            for (int i = 0; i < sameItemBoxList.Count; i++) {
                 if (numType == 1) {
-                    if (list[array[i]].CacheBox.CurrCacheItems.itemNum >= ItemNum && TryCheckCacheBox(list[array[i]].CacheBox)) {
-                        return list[array[i]].CacheBox;
+                    if (sameItemBoxList[randomIndex[i]].CacheBox.CurrCacheItems.itemNum >= ItemNum && TryCheckCacheBox(sameItemBoxList[randomIndex[i]].CacheBox)) {
+                        return sameItemBoxList[randomIndex[i]].CacheBox;
                     }
                 } else {
-                    if ((list[array[i]].CacheBox.Accommodation - list[array[i]].CacheBox.CurrCacheItems.itemNum) >= ItemNum && TryCheckCacheBox(list[array[i]].CacheBox) && list[array[i]].CacheBox.IsAllowItem(itemName)) {
-                        return list[array[i]].CacheBox;
+                    if ((sameItemBoxList[randomIndex[i]].CacheBox.Accommodation - sameItemBoxList[randomIndex[i]].CacheBox.CurrCacheItems.itemNum) >= ItemNum && TryCheckCacheBox(sameItemBoxList[randomIndex[i]].CacheBox) && sameItemBoxList[randomIndex[i]].CacheBox.IsAllowItem(itemName)) {
+                        return sameItemBoxList[randomIndex[i]].CacheBox;
                     }
                 }
             }
 
             if (numType == 1) {
-                for (int i = 0; i < list.Count; i++) {
-                    if (list[array[i]].CacheBox.CurrCacheItems.itemNum > (ItemNum / 4f) && TryCheckCacheBox(list[array[i]].CacheBox)) {
-                        return list[array[i]].CacheBox;
+                for (int i = 0; i < sameItemBoxList.Count; i++) {
+                    if (sameItemBoxList[randomIndex[i]].CacheBox.CurrCacheItems.itemNum > (ItemNum / 4f) && TryCheckCacheBox(sameItemBoxList[randomIndex[i]].CacheBox)) {
+                        return sameItemBoxList[randomIndex[i]].CacheBox;
                     }
                 }
             } else {
-                for (int i = 0; i < list.Count; i++) {
-                    if ((list[array[i]].CacheBox.Accommodation - list[array[i]].CacheBox.CurrCacheItems.itemNum) > (ItemNum / 4f) && TryCheckCacheBox(list[array[i]].CacheBox) && list[array[i]].CacheBox.IsAllowItem(itemName)) {
-                        return list[array[i]].CacheBox;
+                for (int i = 0; i < sameItemBoxList.Count; i++) {
+                    if ((sameItemBoxList[randomIndex[i]].CacheBox.Accommodation - sameItemBoxList[randomIndex[i]].CacheBox.CurrCacheItems.itemNum) > (ItemNum / 4f) && TryCheckCacheBox(sameItemBoxList[randomIndex[i]].CacheBox) && sameItemBoxList[randomIndex[i]].CacheBox.IsAllowItem(itemName)) {
+                        return sameItemBoxList[randomIndex[i]].CacheBox;
                     }
                 }
             }
@@ -587,25 +587,25 @@ public class TaskQueueManage : MonoSingletonBase<TaskQueueManage> {
         }
 
         //如果还是失败了，就只随机返回一个存储物品种类是本次物品的cachebox
-        if (list != null && list.Count > 0) {
-            int[] arrayY = new int[list.Count];//声明映射数组
+        if (sameItemBoxList != null && sameItemBoxList.Count > 0) {
+            int[] index = new int[sameItemBoxList.Count];//声明映射数组
 
-            for (int i = 0; i < arrayY.Length; i++) {
-                arrayY[i] = i;//数组初始化
+            for (int i = 0; i < index.Length; i++) {
+                index[i] = i;//数组初始化
             }
 
-            int[] array = arrayY.OrderBy(x => System.Guid.NewGuid()).ToArray();
+            int[] randomIndex = index.OrderBy(x => System.Guid.NewGuid()).ToArray();
 
             if (numType == 1) {
-                for (int i = 0; i < list.Count; i++) {
-                    if (list[array[i]].CacheBox.CurrCacheItems.itemNum > 0 && TryCheckCacheBox(list[array[i]].CacheBox)) {
-                        return list[array[i]].CacheBox;
+                for (int i = 0; i < sameItemBoxList.Count; i++) {
+                    if (sameItemBoxList[randomIndex[i]].CacheBox.CurrCacheItems.itemNum > 0 && TryCheckCacheBox(sameItemBoxList[randomIndex[i]].CacheBox)) {
+                        return sameItemBoxList[randomIndex[i]].CacheBox;
                     }
                 }
             } else {
-                for (int i = 0; i < list.Count; i++) {
-                    if ((list[array[i]].CacheBox.Accommodation - list[array[i]].CacheBox.CurrCacheItems.itemNum) > 0 && TryCheckCacheBox(list[array[i]].CacheBox) && list[array[i]].CacheBox.IsAllowItem(itemName)) {
-                        return list[array[i]].CacheBox;
+                for (int i = 0; i < sameItemBoxList.Count; i++) {
+                    if ((sameItemBoxList[randomIndex[i]].CacheBox.Accommodation - sameItemBoxList[randomIndex[i]].CacheBox.CurrCacheItems.itemNum) > 0 && TryCheckCacheBox(sameItemBoxList[randomIndex[i]].CacheBox) && sameItemBoxList[randomIndex[i]].CacheBox.IsAllowItem(itemName)) {
+                        return sameItemBoxList[randomIndex[i]].CacheBox;
                     }
                 }
             }
@@ -615,43 +615,43 @@ public class TaskQueueManage : MonoSingletonBase<TaskQueueManage> {
     }
     public CacheBox GetBestRoomByItem(string itemName, float ItemNum, Vector2 fromPos, int searchType, int numType) {
         //先搜索仓库和有同类物资的
-        var list = AllCacheBoxList.FindAll(x => x.CacheBox.CurrCacheItems.itemName == itemName && (x.CacheBoxType == searchType || x.CacheBoxType == 3));
-        if (list != null && list.Count > 0) {
-            int[] arrayY = new int[list.Count];//声明映射数组
+        var sameItemBoxList = AllCacheBoxList.FindAll(x => x.CacheBox.CurrCacheItems.itemName == itemName && (x.CacheBoxType == searchType || x.CacheBoxType == 3));
+        if (sameItemBoxList != null && sameItemBoxList.Count > 0) {
+            int[] index = new int[sameItemBoxList.Count];//声明映射数组
 
-            for (int i = 0; i < arrayY.Length; i++) {
-                arrayY[i] = i;//数组初始化
+            for (int i = 0; i < index.Length; i++) {
+                index[i] = i;//数组初始化
             }
 
             // The Guid keys give a random visiting order on each call, so repeated requests spread
             // across the candidate boxes. All later passes walk the candidates in this one order.
-            int[] array = arrayY.OrderBy(x => System.Guid.NewGuid()).ToArray();
+            int[] randomIndex = index.OrderBy(x => System.Guid.NewGuid()).ToArray();
 
             // numType 1 means taking items out and needs stock. Any other value means putting
             // items in and needs free space (Accommodation minus itemNum) plus IsAllowItem. This
             // pass takes only boxes whose own type equals searchType and accepts a third of
             // ItemNum as enough space. For example, ItemNum 12 needs 4 free.
-            for (int i = 0; i < list.Count; i++) {
+            for (int i = 0; i < sameItemBoxList.Count; i++) {
                 if (numType == 1) {
-                    if (list[array[i]].CacheBox.CacheBoxType == searchType && list[array[i]].CacheBox.CurrCacheItems.itemNum >= ItemNum && TryCheckCacheBox(list[array[i]].CacheBox)) {
-                        return list[array[i]].CacheBox;
+                    if (sameItemBoxList[randomIndex[i]].CacheBox.CacheBoxType == searchType && sameItemBoxList[randomIndex[i]].CacheBox.CurrCacheItems.itemNum >= ItemNum && TryCheckCacheBox(sameItemBoxList[randomIndex[i]].CacheBox)) {
+                        return sameItemBoxList[randomIndex[i]].CacheBox;
                     }
                 } else {
-                    if (list[array[i]].CacheBox.CacheBoxType == searchType && (list[array[i]].CacheBox.Accommodation - list[array[i]].CacheBox.CurrCacheItems.itemNum) >= (ItemNum / 3f) && TryCheckCacheBox(list[array[i]].CacheBox) && list[array[i]].CacheBox.IsAllowItem(itemName)) {
-                        return list[array[i]].CacheBox;
+                    if (sameItemBoxList[randomIndex[i]].CacheBox.CacheBoxType == searchType && (sameItemBoxList[randomIndex[i]].CacheBox.Accommodation - sameItemBoxList[randomIndex[i]].CacheBox.CurrCacheItems.itemNum) >= (ItemNum / 3f) && TryCheckCacheBox(sameItemBoxList[randomIndex[i]].CacheBox) && sameItemBoxList[randomIndex[i]].CacheBox.IsAllowItem(itemName)) {
+                        return sameItemBoxList[randomIndex[i]].CacheBox;
                     }
                 }
             }
 
             //如果上面寻找失败了，则到原本的库存上寻找  这里不用检查物品类型
-            for (int i = 0; i < list.Count; i++) {
+            for (int i = 0; i < sameItemBoxList.Count; i++) {
                 if (numType == 1) {
-                    if (list[array[i]].CacheBox.CurrCacheItems.itemNum >= ItemNum && TryCheckCacheBox(list[array[i]].CacheBox)) {
-                        return list[array[i]].CacheBox;
+                    if (sameItemBoxList[randomIndex[i]].CacheBox.CurrCacheItems.itemNum >= ItemNum && TryCheckCacheBox(sameItemBoxList[randomIndex[i]].CacheBox)) {
+                        return sameItemBoxList[randomIndex[i]].CacheBox;
                     }
                 } else {
-                    if ((list[array[i]].CacheBox.Accommodation - list[array[i]].CacheBox.CurrCacheItems.itemNum) >= ItemNum && TryCheckCacheBox(list[array[i]].CacheBox) && list[array[i]].CacheBox.IsAllowItem(itemName)) {
-                        return list[array[i]].CacheBox;
+                    if ((sameItemBoxList[randomIndex[i]].CacheBox.Accommodation - sameItemBoxList[randomIndex[i]].CacheBox.CurrCacheItems.itemNum) >= ItemNum && TryCheckCacheBox(sameItemBoxList[randomIndex[i]].CacheBox) && sameItemBoxList[randomIndex[i]].CacheBox.IsAllowItem(itemName)) {
+                        return sameItemBoxList[randomIndex[i]].CacheBox;
                     }
                 }
             }
@@ -659,15 +659,15 @@ public class TaskQueueManage : MonoSingletonBase<TaskQueueManage> {
             // This pass settles for more than a quarter of the amount. With ItemNum 12 that means
             // more than 3.
             if (numType == 1) {
-                for (int i = 0; i < list.Count; i++) {
-                    if (list[array[i]].CacheBox.CurrCacheItems.itemNum > (ItemNum / 4f) && TryCheckCacheBox(list[array[i]].CacheBox)) {
-                        return list[array[i]].CacheBox;
+                for (int i = 0; i < sameItemBoxList.Count; i++) {
+                    if (sameItemBoxList[randomIndex[i]].CacheBox.CurrCacheItems.itemNum > (ItemNum / 4f) && TryCheckCacheBox(sameItemBoxList[randomIndex[i]].CacheBox)) {
+                        return sameItemBoxList[randomIndex[i]].CacheBox;
                     }
                 }
             } else {
-                for (int i = 0; i < list.Count; i++) {
-                    if ((list[array[i]].CacheBox.Accommodation - list[array[i]].CacheBox.CurrCacheItems.itemNum) > (ItemNum / 4f) && TryCheckCacheBox(list[array[i]].CacheBox) && list[array[i]].CacheBox.IsAllowItem(itemName)) {
-                        return list[array[i]].CacheBox;
+                for (int i = 0; i < sameItemBoxList.Count; i++) {
+                    if ((sameItemBoxList[randomIndex[i]].CacheBox.Accommodation - sameItemBoxList[randomIndex[i]].CacheBox.CurrCacheItems.itemNum) > (ItemNum / 4f) && TryCheckCacheBox(sameItemBoxList[randomIndex[i]].CacheBox) && sameItemBoxList[randomIndex[i]].CacheBox.IsAllowItem(itemName)) {
+                        return sameItemBoxList[randomIndex[i]].CacheBox;
                     }
                 }
             }
@@ -685,25 +685,25 @@ public class TaskQueueManage : MonoSingletonBase<TaskQueueManage> {
         }
 
         //如果还是失败了，就只随机返回一个存储物品种类是本次物品的cachebox
-        if (list != null && list.Count > 0) {
-            int[] arrayY = new int[list.Count];//声明映射数组
+        if (sameItemBoxList != null && sameItemBoxList.Count > 0) {
+            int[] index = new int[sameItemBoxList.Count];//声明映射数组
 
-            for (int i = 0; i < arrayY.Length; i++) {
-                arrayY[i] = i;//数组初始化
+            for (int i = 0; i < index.Length; i++) {
+                index[i] = i;//数组初始化
             }
 
-            int[] array = arrayY.OrderBy(x => System.Guid.NewGuid()).ToArray();
+            int[] randomIndex = index.OrderBy(x => System.Guid.NewGuid()).ToArray();
 
             if (numType == 1) {
-                for (int i = 0; i < list.Count; i++) {
-                    if (list[array[i]].CacheBox.CurrCacheItems.itemNum > 0 && TryCheckCacheBox(list[array[i]].CacheBox)) {
-                        return list[array[i]].CacheBox;
+                for (int i = 0; i < sameItemBoxList.Count; i++) {
+                    if (sameItemBoxList[randomIndex[i]].CacheBox.CurrCacheItems.itemNum > 0 && TryCheckCacheBox(sameItemBoxList[randomIndex[i]].CacheBox)) {
+                        return sameItemBoxList[randomIndex[i]].CacheBox;
                     }
                 }
             } else {
-                for (int i = 0; i < list.Count; i++) {
-                    if ((list[array[i]].CacheBox.Accommodation - list[array[i]].CacheBox.CurrCacheItems.itemNum) > 0 && TryCheckCacheBox(list[array[i]].CacheBox) && list[array[i]].CacheBox.IsAllowItem(itemName)) {
-                        return list[array[i]].CacheBox;
+                for (int i = 0; i < sameItemBoxList.Count; i++) {
+                    if ((sameItemBoxList[randomIndex[i]].CacheBox.Accommodation - sameItemBoxList[randomIndex[i]].CacheBox.CurrCacheItems.itemNum) > 0 && TryCheckCacheBox(sameItemBoxList[randomIndex[i]].CacheBox) && sameItemBoxList[randomIndex[i]].CacheBox.IsAllowItem(itemName)) {
+                        return sameItemBoxList[randomIndex[i]].CacheBox;
                     }
                 }
             }
@@ -714,5 +714,5 @@ public class TaskQueueManage : MonoSingletonBase<TaskQueueManage> {
 
     #endregion
 
-    private List<CacheBoxManageItem> list;
+    private List<CacheBoxManageItem> sameItemBoxList;
 }
