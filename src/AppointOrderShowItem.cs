@@ -275,7 +275,7 @@ public class AppointOrderShowItem : MonoBehaviour
                 float unitValue = item.MarketValue * brandRate * itemPriceRate;
                 // The top markup falls as unit value rises: 100 or more → 1.2, 50–100 → 1.5, 10–50
                 // → 1.8, below 10 → 2.
-                float max = ((!(unitValue >= 100f)) ? ((!(unitValue >= 50f) || !(unitValue < 100f)) ? ((!(unitValue >= 10f) || !(unitValue < 50f)) ? ((!(unitValue < 10f)) ? 1.2f : 2f) : 1.8f) : 1.5f) : 1.2f);
+                float max = (unitValue < 100f) ? ((unitValue < 50f || unitValue >= 100f) ? ((unitValue < 10f || unitValue >= 50f) ? ((unitValue >= 10f) ? 1.2f : 2f) : 1.8f) : 1.5f) : 1.2f;
                 // The float Range includes both ends. A unit value of 30 gives a price between 33
                 // and 54.
                 dealItem.DealPrice = unitValue * UnityEngine.Random.Range(1.1f, max);
